@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CreditsData
+{
+	public string name;
+	public string jobTitle;
+	public string position;
+}

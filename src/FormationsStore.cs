@@ -1,0 +1,69 @@
+using Mono.Data.Sqlite;
+using UnityEngine;
+using System.Collections.Generic;
+
+public class FormationsStore {
+    /// <summary>
+    /// Player positions come from one row per player in the formations table. The camera and
+    /// goalkeeper come from the first matching camera row.
+    /// </summary>
+    public static FormationData retrieveFormationAndCameraById(string formationId, string cameraId) {
+        var connection = SqliteUtils.instance.getConnection("CoreData");
+
+        SqliteCommand command;
+        SqliteDataReader reader;
+
+        var details = new FormationData();
+
+        command = connection.CreateCommand();
+        command.CommandText = "SELECT playerPosition FROM formations WHERE formationId = ?";
+        command.Parameters.Add(SqliteUtils.newSqlParameter(formationId));
+        reader = command.ExecuteReader();
+        var positions = new List<Vector3>();
+        while (reader.Read()) {
+            positions.Add(parsePosition(reader.GetString(0)));
+        }
+        reader.Close();
+
+        command = connection.CreateCommand();
+        command.CommandText = "SELECT position, rotation, gkPosition FROM cameras WHERE cameraId = ?";
+        command.Parameters.Add(SqliteUtils.newSqlParameter(cameraId));
+        reader = command.ExecuteReader();
+        // Positions are only assigned when a camera row exists. If there is no camera row,
+        // positions stays null and the camera fields stay at their defaults.
+        if (reader.Read()) {
+            details.positions = positions.ToArray();
+            details.cameraPosition = parsePosition(reader.GetString(0));
+            details.cameraRotation = parseRotation(reader.GetString(1));
+            details.goalkeeperPosition = parsePosition(reader.GetString(2));
+       }
+        reader.Close();
+
+        command.Dispose();
+        return details;
+    }
+
+    /// <summary>
+    /// Expects "x,y,z" text and parses each part with float.Parse. Extra parts are ignored, and
+    /// fewer than three parts throw.
+    /// </summary>
+    private static Vector3 parsePosition(string playerPosition) {
+        var positionParts = playerPosition.Split(',');
+        float x = float.Parse(positionParts[0]);
+        float y = float.Parse(positionParts[1]);
+        float z = float.Parse(positionParts[2]);
+        return new Vector3(x,y,z);
+    }
+
+    /// <summary>
+    /// The three values are Euler angles in degrees, turned into a quaternion through the
+    /// eulerAngles setter.
+    /// </summary>
+    private static Quaternion parseRotation(string cameraRotation) {
+        var rotationParts = cameraRotation.Split(',');
+        float x = float.Parse(rotationParts[0]);
+        float y = float.Parse(rotationParts[1]);
+        float z = float.Parse(rotationParts[2]);
+        return new Quaternion{eulerAngles = new Vector3(x, y, z)};
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Lists every achievement tied to one boot: the template row shows the first and a clone is made
+/// for each further id.
+/// </summary>
+public class ShowBootAchievementsItem : MonoBehaviour
+{
+	private const float itemSize = 63f;
+
+	public TextMesh numberOfAchievementsTitle;
+
+	public TextMesh bootName;
+
+	public UnlockableItem unlockableItem;
+	
+	public SpriteRenderer sprite;
+
+	public void init(BootsData bootsData)
+	{
+        sprite.sprite = Resources.Load("Boots/" + bootsData.sprite, typeof(Sprite)) as Sprite;
+		this.bootName.text = bootsData.name;
+		// An achievement counts as done only when its stored progress is exactly 1; partial
+		// progress leaves it open.
+		float num = ProgressStore.retrieveUnlockable(bootsData.unlockableIds[0]);
+		bool flag = num == 1f;
+		this.unlockableItem.init(this.createUnlockableMessage(bootsData.unlockableIds[0]), flag);
+		int num2 = 0;
+		if (flag)
+		{
+			num2++;
+		}
+		// Starts at 1 because index 0 already filled the template row; a boot with one id clones
+		// nothing.
+		for (int i = 1; i < bootsData.unlockableIds.Length; i++)
+		{
+			num = ProgressStore.retrieveUnlockable(bootsData.unlockableIds[i]);
+			flag = (num == 1f);
+			if (flag)
+			{
+				num2++;
+			}
+			GameObject gameObject = UnityEngine.Object.Instantiate(this.unlockableItem.gameObject) as GameObject;
+			UnlockableItem component = gameObject.GetComponent<UnlockableItem>();
+			component.init(this.createUnlockableMessage(bootsData.unlockableIds[i]), flag);
+			component.transform.parent = base.transform;
+			// Each clone sits 63 units below the template per index, so id 3 lands 189 units
+			// lower.
+			component.transform.localPosition = new Vector3(this.unlockableItem.transform.localPosition.x, this.unlockableItem.transform.localPosition.y - (float)i * 63f, this.unlockableItem.transform.localPosition.z);
+		}
+		// The "#" in the title becomes done/total, e.g. "2/5" when two of five are complete.
+		this.numberOfAchievementsTitle.text = StringsStore.retrieve("endNumberOfAchievements").Replace("#", num2.ToString() + '/' + bootsData.unlockableIds.Length.ToString());
+	}
+
+	private string createUnlockableMessage(string id)
+	{
+		Unlockable unlockable = BootsStore.retrieveUnlockable(id);
+		string text = StringsStore.retrieve(id);
+		// A nonzero float fills "#"; otherwise a string value other than "-" is looked up and
+		// used, and with neither the text is left as is.
+		if (unlockable.floatValue != 0f)
+		{
+			text = text.Replace("#", unlockable.floatValue.ToString());
+		}
+        else if (unlockable.stringValue != "-")
+		{
+			text = text.Replace("#", StringsStore.retrieve(unlockable.stringValue));
+		}
+		return text;
+	}
+}
