@@ -383,7 +383,7 @@ public class AllStarPostMatchOverlay : Menu {
         flow.destroy();
 
         tweening = false;
-        App.instance.fadeInBackground();
+        App.instance.fadeInBackground(true, false);
     }
 
     /// <summary>

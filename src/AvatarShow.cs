@@ -243,7 +243,7 @@ public class AvatarShow : MonoBehaviour
 		fbRenderer.gameObject.SetActive(true);
 
 		// Only the 50 by 50 corner of the downloaded texture is used.
-		fbRenderer.sprite = Sprite.Create(fbImage.myTexture,
+		fbRenderer.sprite = Sprite.Create((Texture2D)fbImage.myTexture,
 			new Rect(0,0,50,50),new Vector2(0.5f,0.5f),1);
 	}
 }

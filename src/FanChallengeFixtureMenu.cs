@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Prime31;
-using Tweener.Core;
-using Tweener;
 
 #pragma warning disable 0618
 
@@ -221,7 +218,7 @@ public class FanChallengeFixtureMenu : Menu
 		
 		int level_stage = 0;
 		int level_number = 0;
-		FanChallengePlayerData.parseLevel (fanTeamData.playerData.level, out level_stage, out level_number);
+		FanChallengePlayerData.parseLevel (fanTeamData.playerData.level, ref level_stage, ref level_number);
 		// Unlockables are checked against the level stage, not the level number.
 		ProgressStore.checkFanChallengeUnlockablesForLevel (level_stage);
 		rankField.text = level_stage.ToString();

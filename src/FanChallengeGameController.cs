@@ -154,7 +154,7 @@ public class FanChallengeGameController : GameController
 		if (null != howToPlayOverlay)
 		{
 			howToPlayOverlay.onContinueButtonClick = null;
-			Destroy(howToPlayOverlay.gameObject);
+			UnityEngine.Object.Destroy(howToPlayOverlay.gameObject);
 		}
 		
 		MessageBus.instance.dispatchGamePaused(false);
@@ -167,7 +167,7 @@ public class FanChallengeGameController : GameController
 		if (null != howToPlayOverlay)
 		{
 			howToPlayOverlay.onContinueButtonClick = null;
-			Destroy(howToPlayOverlay.gameObject);
+			UnityEngine.Object.Destroy(howToPlayOverlay.gameObject);
 		}
 		
 		MessageBus.instance.dispatchGamePaused(false);
@@ -289,7 +289,7 @@ public class FanChallengeGameController : GameController
 	{
 		if (null != worldDomHalfTimeOverlay)
 		{
-			Destroy(worldDomHalfTimeOverlay.gameObject);
+			UnityEngine.Object.Destroy(worldDomHalfTimeOverlay.gameObject);
 		}
 		
 		worldDomHUD.reactivate();
@@ -427,7 +427,7 @@ public class FanChallengeGameController : GameController
 		// The score overlay is destroyed even when it is the object that raised this callback.
 		if (null != fanChallengeEndGameOverlay)
 		{
-			Destroy(fanChallengeEndGameOverlay.gameObject);
+			UnityEngine.Object.Destroy(fanChallengeEndGameOverlay.gameObject);
 		}
 	}
 	
@@ -435,7 +435,7 @@ public class FanChallengeGameController : GameController
 	{
 		if (null != postMatchUpsellOverlay)
 		{
-			Destroy(postMatchUpsellOverlay.gameObject);
+			UnityEngine.Object.Destroy(postMatchUpsellOverlay.gameObject);
 		}
 		
 		AudioManager.instance.stopCrowd();
@@ -448,7 +448,7 @@ public class FanChallengeGameController : GameController
 	private void resumeMatch()
 	{
 		pauseOverlay.onResume -= resumeMatch;
-		Destroy(pauseOverlay.gameObject);
+		UnityEngine.Object.Destroy(pauseOverlay.gameObject);
 	}
 	
 	private void onEnd()
@@ -548,12 +548,12 @@ public class FanChallengeGameController : GameController
 		
 		if (null != worldDomHUD)
 		{
-			Destroy(worldDomHUD.gameObject);
+			UnityEngine.Object.Destroy(worldDomHUD.gameObject);
 			worldDomHUD = null;
 		}
 		
 		// Assumes the pause overlay is open, since forfeit is reached from the pause screen.
-		Destroy(pauseOverlay.gameObject);
+		UnityEngine.Object.Destroy(pauseOverlay.gameObject);
 		endGame();
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Globalization;
 using UnityEngine;
-using Prime31;
 
 
 /// <summary>

@@ -203,7 +203,7 @@ public class GarteNoMenu : Menu
         {
 		    Application.OpenURL("market://search?q=\"GarteNo ltd\"");
         }
-        else if (Unibiller.BillingPlatform == Unibill.Impl.BillingPlatform.AmazonAppStore)
+        else if (Unibiller.BillingPlatform == Unibill.Impl.BillingPlatform.AmazonAppstore)
         {
             Application.OpenURL(("http://www.amazon.com/gp/mas/dl/android?p=com.garteno.ixrobex&showAll=1"));
         }

@@ -65,7 +65,7 @@ public class LoginMenu : Menu
 		{
 			initButtonsGooglePlay();
 		}
-		else if (Unibiller.BillingPlatform == Unibill.Impl.BillingPlatform.AmazonAppStore)
+		else if (Unibiller.BillingPlatform == Unibill.Impl.BillingPlatform.AmazonAppstore)
 		{
 			initButtonsAmazonAppstore();
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GoEngine;
 
 /// <summary>
 /// Main menu: a horizontal carousel of three mode tiles flanked by end tiles, plus login, boots,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GoEngine;
 
 /// <summary>
 /// Base for menus: pins anchors to screen edges, maps the back key to the back button, and shows a

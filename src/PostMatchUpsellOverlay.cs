@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 
-using Prime31;
 
 /// <summary>
 /// After-match upsell that suggests switching to a better owned boot or buying one.

@@ -3,8 +3,6 @@ using System.Threading;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MiniJSON;
-using LitJson;
 using Unibill;
 
 /// <summary>

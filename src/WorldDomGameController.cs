@@ -93,7 +93,7 @@ public class WorldDomGameController : GameController
 		if(howToPlayOverlay != null)
 		{
 			howToPlayOverlay.onContinueButtonClick = null;
-			Destroy(howToPlayOverlay.gameObject);
+			UnityEngine.Object.Destroy(howToPlayOverlay.gameObject);
 		}
 			MessageBus.instance.dispatchGamePaused(false);
 		MessageBus.instance.GamePaused += gamePaused;
@@ -105,7 +105,7 @@ public class WorldDomGameController : GameController
 		if(howToPlayOverlay != null)
 		{
 			howToPlayOverlay.onContinueButtonClick = null;
-			Destroy(howToPlayOverlay.gameObject);
+			UnityEngine.Object.Destroy(howToPlayOverlay.gameObject);
 		}
 		
 		MessageBus.instance.dispatchGamePaused(false);
@@ -248,7 +248,7 @@ public class WorldDomGameController : GameController
 	{
 		if (worldDomHalfTimeOverlay != null)
 		{
-			Destroy(worldDomHalfTimeOverlay.gameObject);
+			UnityEngine.Object.Destroy(worldDomHalfTimeOverlay.gameObject);
 		}
 		
 		worldDomHUD.reactivate();
@@ -261,7 +261,7 @@ public class WorldDomGameController : GameController
 	{
 		if (worldDomDrawOverlay != null)
 		{
-			Destroy(worldDomDrawOverlay.gameObject);
+			UnityEngine.Object.Destroy(worldDomDrawOverlay.gameObject);
 		}
 		
 		MessageBus.instance.dispatchGamePaused(false);
@@ -316,7 +316,7 @@ public class WorldDomGameController : GameController
 		// Destroy the WDDominated overlay
 		if (worldDomEndGameOverlay != null)
 		{
-			Destroy(worldDomEndGameOverlay.gameObject);
+			UnityEngine.Object.Destroy(worldDomEndGameOverlay.gameObject);
 		}
 		
 		bool showUpsell = false;
@@ -356,7 +356,7 @@ public class WorldDomGameController : GameController
 		// Destroy the post-match upsell overlay
 		if (postMatchUpsellOverlay != null)
 		{
-			Destroy(postMatchUpsellOverlay.gameObject);
+			UnityEngine.Object.Destroy(postMatchUpsellOverlay.gameObject);
 		}
 		
 		AudioManager.instance.stopCrowd();
@@ -369,7 +369,7 @@ public class WorldDomGameController : GameController
 	private void resumeMatch()
 	{
 		worldDomPauseOverlay.onResume -= resumeMatch;
-		Destroy(worldDomPauseOverlay.gameObject);
+		UnityEngine.Object.Destroy(worldDomPauseOverlay.gameObject);
 	}
 	
 	private void restartMatch()

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Prime31;
 
 /// <summary>
 /// Pre-match screen: shows chosen boots, the fixture and followed friends' world-domination scores,

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Prime31;
 
 /// <summary>
 /// Ranking screen with three boards side by side: last week at -1536, this week at 0, all time at
