@@ -50,16 +50,16 @@ public class SignInMenu : Menu
 
         this.addAccount = addAccount;
 
-        this.signInTitle.text = StringsStore.retrieve(StringsIds.signIn);
-        this.emailField.text = StringsStore.retrieve(StringsIds.stickUsername);
-        this.passwordField.text = StringsStore.retrieve(StringsIds.stickPassword);
+        this.signInTitle.text = StringsStore.retrieve(StringIds.signIn);
+        this.emailField.text = StringsStore.retrieve(StringIds.stickUsername);
+        this.passwordField.text = StringsStore.retrieve(StringIds.stickPassword);
         // Handlers are added with += on each call, so calling init twice on the same instance
         // would fire each click twice.
         this.emailArea.click += this.usernameAreaClick;
         this.passwordArea.click += this.passwordAreaClick;
-        this.signInButton.setText(StringsStore.retrieve(StringsIds.signIn));
-        this.forgotPasswordButton.setText(StringsStore.retrieve(StringsIds.stickForgotPassword));
-        this.createAccountButton.setText(StringsStore.retrieve(StringsIds.stickCreateAccount));
+        this.signInButton.setText(StringsStore.retrieve(StringIds.signIn));
+        this.forgotPasswordButton.setText(StringsStore.retrieve(StringIds.stickForgotPassword));
+        this.createAccountButton.setText(StringsStore.retrieve(StringIds.stickCreateAccount));
         this.signInButton.click += this.signInButtonClicked;
         this.createAccountButton.click += this.createAccountButtonClicked;
         this.forgotPasswordButton.click += this.forgotPasswordButtonClicked;
@@ -281,7 +281,7 @@ public class SignInMenu : Menu
         this.conflictUser = userData;
         // The message differs for an anonymous local player; #player1 is the local name and
         // #player2 the conflicting account name.
-        string confirmationText = SettingsStore.retrieveSetting<int>(SettingsIds.isAnonymous) == 1 ? StringsStore.retrieve(StringsIds.loginConflictAnonymous) : StringsStore.retrieve(StringsIds.loginConflict);
+        string confirmationText = SettingsStore.retrieveSetting<int>(SettingsIds.isAnonymous) == 1 ? StringsStore.retrieve(StringIds.loginConflictAnonymous) : StringsStore.retrieve(StringIds.loginConflict);
         string firstPlayerName = SettingsStore.retrieveSetting<string>(SettingsIds.playerFullName);
         confirmationText = confirmationText.Replace("#player1", firstPlayerName).Replace("#player2", userData.displayName);
 

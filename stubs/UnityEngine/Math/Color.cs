@@ -1,0 +1,45 @@
+// Stands in for the Unity engine type Color.
+namespace UnityEngine
+{
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+
+		public static Color white => new Color(1f, 1f, 1f);
+		public static Color black => new Color(0f, 0f, 0f);
+		public static Color red => new Color(1f, 0f, 0f);
+		public static Color green => new Color(0f, 1f, 0f);
+		public static Color blue => new Color(0f, 0f, 1f);
+		public static Color grey => new Color(0.5f, 0.5f, 0.5f);
+		public static Color gray => grey;
+		public static Color clear => new Color(0f, 0f, 0f, 0f);
+		public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f);
+		public static Color cyan => new Color(0f, 1f, 1f);
+		public static Color magenta => new Color(1f, 0f, 1f);
+
+		public static Color Lerp(Color a, Color b, float t) => a + (b - a) * Mathf.Clamp01(t);
+
+		public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
+		public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
+		public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
+		public static Color operator *(Color a, float f) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
+		public static Color operator *(float f, Color a) => a * f;
+		public static Color operator /(Color a, float f) => new Color(a.r / f, a.g / f, a.b / f, a.a / f);
+
+		public static bool operator ==(Color x, Color y)
+		{
+			Color d = x - y;
+			return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 9.99999944E-11f;
+		}
+
+		public static bool operator !=(Color x, Color y) => !(x == y);
+
+		public override string ToString() => string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+	}
+}

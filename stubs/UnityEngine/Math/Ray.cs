@@ -1,0 +1,17 @@
+// Stands in for the Unity engine type Ray.
+namespace UnityEngine
+{
+	public struct Ray
+	{
+		Vector3 dir;
+
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
+
+		public Vector3 origin { get; set; }
+		public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
+
+		public Vector3 GetPoint(float distance) => origin + dir * distance;
+
+		public override string ToString() => string.Format("Origin: {0}, Dir: {1}", origin, dir);
+	}
+}
