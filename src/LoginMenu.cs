@@ -118,7 +118,9 @@ public class LoginMenu : Menu
 		gameCenterButton.setEnabled (isEnabled);
 		googlePlusButton.setEnabled (isEnabled);
 		facebookButton.setEnabled (isEnabled);
-		signInAnonymousButton.setEnabled (isEnabled);
+		// Destroyed in init when there is no anonymous option.
+		if (signInAnonymousButton != null)
+			signInAnonymousButton.setEnabled (isEnabled);
 	}
 	
 	public override IEnumerator tweenIn ()

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Turns a tap into the click of the Button or Clickable whose collider it hits. Only those colliders
+/// Turns a tap (a press and a release in about the same place, so a drag that scrolls a list is not
+/// a tap) into the click of the Button or Clickable whose collider it hits. Only those colliders
 /// and the masks count, and only while enabled, active and on a layer the camera renders. The front
 /// camera (highest depth) that hits one decides, and within it the nearest. A mask (a collider on the
 /// ClickableMaskLayer, e.g. in front of a list) swallows the tap.
@@ -38,13 +39,34 @@ public class MenuTouchTracker : MonoBehaviour
 		this.isEnabled = isEnabled;
 	}
 
+	private GameObject pressed;
+	private Vector3 pressPosition;
+
 	private void Update()
 	{
-		if (!isEnabled || !Input.GetMouseButtonDown(0))
+		if (!isEnabled)
 		{
+			pressed = null;
 			return;
 		}
+		if (Input.GetMouseButtonDown(0))
+		{
+			pressed = hitTarget();
+			pressPosition = Input.mousePosition;
+		}
+		else if (Input.GetMouseButtonUp(0) && pressed != null)
+		{
+			GameObject target = (Input.mousePosition - pressPosition).magnitude < 20f ? hitTarget() : null;
+			if (target == pressed)
+			{
+				tap(target);
+			}
+			pressed = null;
+		}
+	}
 
+	private GameObject hitTarget()
+	{
 		GameObject target = null;
 		float targetDepth = 0f;
 		float targetDistance = 0f;
@@ -70,20 +92,16 @@ public class MenuTouchTracker : MonoBehaviour
 				}
 			}
 		}
-		if (target == null || isMask(target))
-		{
-			return;
-		}
+		return target == null || isMask(target) ? null : target;
+	}
 
+	private void tap(GameObject target)
+	{
 		Button button = target.GetComponent<Button>();
 		Action click = button != null ? button.click : target.GetComponent<Clickable>().click;
 		if (click != null)
 		{
-			// The AudioManager is only in the Game scene.
-			if (GameObject.Find("AudioManager") != null)
-			{
-				AudioManager.instance.play(AudioIds.ButtonPress);
-			}
+			AudioManager.instance.play(AudioIds.ButtonPress);
 			click();
 		}
 	}

@@ -1,0 +1,90 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Mono.Data.Sqlite;
+
+/// <summary>
+/// Runs the start (host/) as a player does: typed commands on standard input, the screen print on
+/// standard output. Online, the game-server stand-in runs on this machine and the game reaches it
+/// through http_proxy. Each Run is one start of the app on the same stored data.
+/// </summary>
+public sealed class Start : IDisposable
+{
+    static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+    public readonly string Data = Path.Combine(Path.GetTempPath(), "penalty-" + Guid.NewGuid().ToString("N"));
+    readonly Process server;
+    readonly int port;
+    readonly System.Text.StringBuilder errors = new System.Text.StringBuilder(), requests = new System.Text.StringBuilder();
+
+    /// <summary>The requests the server stand-in answered, a line each (method, path, status).</summary>
+    public string Requests { get { lock (requests) return requests.ToString(); } }
+
+    /// <summary>What the game wrote to standard error (its exceptions among it) in all runs.</summary>
+    public string Errors { get { lock (errors) return errors.ToString(); } }
+
+    public Start(bool online)
+    {
+        Directory.CreateDirectory(Data);
+        if (!online) return;
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        server = Launch("Server.exe", port.ToString());
+        var ready = new System.Threading.ManualResetEvent(false);
+        server.OutputDataReceived += (s, e) => { lock (requests) requests.AppendLine(e.Data); ready.Set(); };
+        server.BeginOutputReadLine();
+        ready.WaitOne(20000);
+    }
+
+    /// <summary>The commands, one a line, then quit; gives what the start printed.</summary>
+    public string Run(string commands)
+    {
+        using (Process host = Launch("Host.exe", ""))
+        {
+            host.StandardInput.Write(commands.Replace("; ", "\n") + "\nquit\n");
+            host.StandardInput.Close();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            return output;
+        }
+    }
+
+    /// <summary>The first value of a query on the game's Progress.db.</summary>
+    public object Query(string sql)
+    {
+        using (var connection = new SqliteConnection("URI=file:" + Path.Combine(Data, "Data", "Progress.db")))
+        {
+            connection.Open();
+            using (SqliteCommand command = connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                return command.ExecuteScalar();
+            }
+        }
+    }
+
+    Process Launch(string exe, string arguments)
+    {
+        var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\" " + arguments)
+        {
+            UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+        };
+        info.EnvironmentVariables["PERSISTENT_DATA_PATH"] = Data;
+        info.EnvironmentVariables["UNITY_LOG"] = "0";
+        if (port != 0) info.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + port;
+        else info.EnvironmentVariables.Remove("http_proxy");
+        Process process = Process.Start(info);
+        process.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
+        process.BeginErrorReadLine();
+        return process;
+    }
+
+    public void Dispose()
+    {
+        if (server != null) { server.Kill(); server.Dispose(); }
+        try { Directory.Delete(Data, true); } catch (IOException) { }
+    }
+}
