@@ -24,6 +24,13 @@ public sealed class Start : IDisposable
     /// <summary>What the game wrote to standard error (its exceptions among it) in all runs.</summary>
     public string Errors { get { lock (errors) return errors.ToString(); } }
 
+    /// <summary>Another device, with its own data, on the same server.</summary>
+    public Start(Start sameServer)
+    {
+        Directory.CreateDirectory(Data);
+        port = sameServer.port;
+    }
+
     public Start(bool online)
     {
         Directory.CreateDirectory(Data);
