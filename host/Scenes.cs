@@ -27,14 +27,8 @@ public static class Scenes
         var app = Make("App").AddComponent<App>();
         app.squareSprite = Resources.Load<Sprite>("Menus/square");
         app.bgSprite = Resources.Load<Sprite>("Menus/background");
-        var avatars = Make("AvatarManager").AddComponent<AvatarManager>();
-        avatars.shirtNames = new[] { "vstripe", "sleeves", "hstripe", "plain" };
-        avatars.maleShirtVariants = Sprites("Avatars/male_shirt_", 4);
-        avatars.femaleShirtVariants = Sprites("Avatars/female_shirt_", 4);
-        avatars.maleShirtBase = Resources.Load<Sprite>("Avatars/male_shirt_base");
-        avatars.femaleShirtBase = Resources.Load<Sprite>("Avatars/female_shirt_base");
         var merchandise = Make("MerchandiseManager").AddComponent<MerchandiseManager>();
-        merchandise.shirtTypes = avatars.shirtNames;
+        merchandise.shirtTypes = AvatarManager.instance.shirtNames;
         merchandise.topShirtSprites = Sprites("Merchandise/top_shirt_", 4);
         merchandise.merchandiseKeys = (MerchandiseManager.MerchKey[])Enum.GetValues(typeof(MerchandiseManager.MerchKey));
         merchandise.merchandisePrefabs = Array.ConvertAll(merchandise.merchandiseKeys, k => Resources.Load<GameObject>("Prefabs/Items/HD/MerchandiseItem"));
@@ -69,7 +63,7 @@ public static class Scenes
         float[] ahead = { 4f, 4.5f, 3.5f, 3.8f, 4f };
         float[] power = { 4f, 5f, 3f, 4.5f, 4f };
         for (int i = 0; i < 5; i++)
-            Make("BallPoint" + i, new Vector3(side[i], 0.11f, ahead[i]), balls.transform).AddComponent<BallPoint>().power = power[i];
+            Make("BallPoint" + i, new Vector3(side[i], -1.69f, ahead[i]), balls.transform).AddComponent<BallPoint>().power = power[i];
 
         var keeperObject = Make("GoalKeeper", new Vector3(0, 0, 1), null, game);
         var keeperBox = keeperObject.AddComponent<BoxCollider>();
@@ -115,9 +109,15 @@ public static class Scenes
         match.goalKeeper = keeper;
     }
 
-    /// <summary>What the menus need in both Main and Game: the sound and the tween anchors.</summary>
+    /// <summary>What the menus need in both Main and Game: the sound, the avatars and the tween anchors.</summary>
     static void Shared()
     {
+        var avatars = Make("AvatarManager").AddComponent<AvatarManager>();
+        avatars.shirtNames = new[] { "vstripe", "sleeves", "hstripe", "plain" };
+        avatars.maleShirtVariants = Sprites("Avatars/male_shirt_", 4);
+        avatars.femaleShirtVariants = Sprites("Avatars/female_shirt_", 4);
+        avatars.maleShirtBase = Resources.Load<Sprite>("Avatars/male_shirt_base");
+        avatars.femaleShirtBase = Resources.Load<Sprite>("Avatars/female_shirt_base");
         var audio = Make("AudioManager").AddComponent<AudioManager>();
         foreach (var field in typeof(AudioManager).GetFields())
             if (field.FieldType == typeof(AudioClip)) field.SetValue(audio, Resources.Load<AudioClip>("Audio/" + field.Name));

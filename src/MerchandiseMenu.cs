@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,7 +34,8 @@ public class MerchandiseMenu : Menu
 		string unlockedSetting = SettingsStore.retrieveSetting<string>(SettingsIds.fcUnlockedMerchandise);
 		List<string> unlocked = new List<string>(unlockedSetting == null ? new string[0] : unlockedSetting.Split(','));
 		FanTeam team = SettingsStore.retrieveFanTeam();
-		MerchandiseManager.MerchKey[] keys = MerchandiseManager.instance.merchandiseKeys;
+		// The poster is what the fixture hub shows before anything is unlocked; it is not one to unlock.
+		MerchandiseManager.MerchKey[] keys = Array.FindAll(MerchandiseManager.instance.merchandiseKeys, k => k != MerchandiseManager.MerchKey.merchPoster);
 		int numUnlocked = 0;
 
 		int rows = (keys.Length + COLUMNS - 1) / COLUMNS;
