@@ -75,8 +75,10 @@ namespace UnityEngine
             Vector3 v = body.velocity;
             if (depth > ContactOffset) body.transform.position += normal * (depth - ContactOffset);
             float into = Vector3.Dot(v, normal);
-            if (into < 0f)
-                body.velocity = (v - normal * into) * (1f - Friction) - normal * (into < -BounceThreshold ? into * Bounce : 0f);
+            if (into < -BounceThreshold)
+                body.velocity = (v - normal * into) * (1f - Friction) - normal * into * Bounce;
+            else if (into < 0f)
+                body.velocity = v - normal * into;
             if (!entered) return;
             Rigidbody otherBody = other.attachedRigidbody;
             Vector3 otherVelocity = otherBody != null ? otherBody.velocity : Vector3.zero;
