@@ -138,3 +138,26 @@ public class JobTests
         }
     }
 }
+
+public class MatchJobTests
+{
+    const string ToWorldDomMatch = "wait 6; tap StickFootballWorldDomItem(Clone); wait 2; tap button; wait 2; tap button; wait 3; "
+        + "tap 320 480; wait 3; tap playButton; wait 6; tap continueButton";
+
+    [Fact]
+    public void Job16_SwipeThroughTheBallScoresAndTheHudCounts()
+    {
+        using (var start = new Start(false))
+        using (Start.Session play = start.Open())
+        {
+            foreach (string command in ToWorldDomMatch.Split(new[] { "; " }, System.StringSplitOptions.None)) play.Do(command);
+            Assert.True(play.Shoot(420));
+            string screen = play.Do("wait 2\nscreen");
+            Assert.Contains("\"1 - 0\"", screen);
+            Assert.True(play.Shoot(900));
+            screen = play.Do("wait 1.5\nscreen");
+            Assert.Contains("\"1 - 0\"", screen);
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+}

@@ -3,6 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using RegexMatch = System.Text.RegularExpressions.Match;
 using Mono.Data.Sqlite;
 
 /// <summary>
@@ -16,7 +19,7 @@ public sealed class Start : IDisposable
     public readonly string Data = Path.Combine(Path.GetTempPath(), "penalty-" + Guid.NewGuid().ToString("N"));
     readonly Process server;
     readonly int port;
-    readonly System.Text.StringBuilder errors = new System.Text.StringBuilder(), requests = new System.Text.StringBuilder();
+    readonly StringBuilder errors = new StringBuilder(), requests = new StringBuilder();
 
     /// <summary>The requests the server stand-in answered, a line each (method, path, status).</summary>
     public string Requests { get { lock (requests) return requests.ToString(); } }
@@ -59,6 +62,60 @@ public sealed class Start : IDisposable
         }
     }
 
+    /// <summary>A start played one command at a time, for play that reads the screen; offline even when a server runs.</summary>
+    public Session Open(bool offline = false) { return new Session(Launch("Host.exe", "", offline)); }
+
+    public sealed class Session : IDisposable
+    {
+        readonly Process host;
+
+        internal Session(Process host) { this.host = host; }
+
+        /// <summary>Plays a command and gives what it printed; the help an unknown command prints marks the end.</summary>
+        public string Do(string command)
+        {
+            host.StandardInput.WriteLine(command + "\n?");
+            var output = new StringBuilder();
+            string line;
+            while ((line = host.StandardOutput.ReadLine()) != null && !line.StartsWith("commands:"))
+                if (line != "> ?") output.AppendLine(line);
+            return output.ToString();
+        }
+
+        /// <summary>Waits for a ball to cross in front and swipes up through where it will be, towards a point
+        /// of the goal's width (screen x); false when no ball came.</summary>
+        public bool Shoot(int aimX)
+        {
+            RegexMatch last = null;
+            for (int i = 0; i < 300; i++)
+            {
+                RegexMatch ball = Regex.Match(Do("screen"), @"\[(?:Golden)?Ball\(Clone\)\]\s+\((-?\d+), (-?\d+)\)");
+                if (ball.Success && last != null && last.Success && X(ball) > 150 && X(ball) < 500 && Y(ball) < 450)
+                {
+                    float x = X(ball) + (X(ball) - X(last)) * 1.5f, y = Y(ball), dx = aimX - x, dy = 610 - y;
+                    float n = (float)Math.Sqrt(dx * dx + dy * dy);
+                    dx /= n; dy /= n;
+                    Do(string.Format("swipe {0:0} {1:0} {2:0} {3:0}", x - dx * 60, y - dy * 60, x + dx * 220, y + dy * 220));
+                    return true;
+                }
+                last = ball;
+                Do("wait 0.04");
+            }
+            return false;
+        }
+
+        static float X(RegexMatch m) { return float.Parse(m.Groups[1].Value); }
+        static float Y(RegexMatch m) { return float.Parse(m.Groups[2].Value); }
+
+        public void Dispose()
+        {
+            host.StandardInput.WriteLine("quit");
+            host.StandardInput.Close();
+            host.WaitForExit();
+            host.Dispose();
+        }
+    }
+
     /// <summary>The first value of a query on the game's Progress.db.</summary>
     public object Query(string sql)
     {
@@ -73,7 +130,7 @@ public sealed class Start : IDisposable
         }
     }
 
-    Process Launch(string exe, string arguments)
+    Process Launch(string exe, string arguments, bool offline = false)
     {
         var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\" " + arguments)
         {
@@ -81,7 +138,7 @@ public sealed class Start : IDisposable
         };
         info.EnvironmentVariables["PERSISTENT_DATA_PATH"] = Data;
         info.EnvironmentVariables["UNITY_LOG"] = "0";
-        if (port != 0) info.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + port;
+        if (port != 0 && !offline) info.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + port;
         else info.EnvironmentVariables.Remove("http_proxy");
         Process process = Process.Start(info);
         process.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
