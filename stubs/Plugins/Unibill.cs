@@ -1,6 +1,6 @@
 // Stand-in for the Unibill in-app billing plugin. Billing is not rebuilt: it answers unpaid.
 // Nothing is owned and no currency is held until a caller credits it; a purchase fails. The
-// items on sale, their names and prices are read from unibill-inventory.txt beside Plugins.dll.
+// items on sale, their names and prices are read from unibill-inventory.txt beside the program.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,7 +62,7 @@ public static class Unibiller
 
 	static PurchasableItem[] readInventory()
 	{
-		string path = Path.Combine(Path.GetDirectoryName(typeof(Unibiller).Assembly.Location), "unibill-inventory.txt");
+		string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "unibill-inventory.txt");
 		List<PurchasableItem> list = new List<PurchasableItem>();
 		foreach (string line in File.ReadAllLines(path))
 		{

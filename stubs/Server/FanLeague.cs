@@ -249,8 +249,8 @@ class FanLeague
 			p.lastGoals = goals;
 		}
 		return new JsonObject {
-			{ "result", result }, { "playerTeamPoints", TeamPoints(c.fixture, c.team) }, { "playerTeamGain", gain },
-			{ "opponentTeamPoints", TeamPoints(c.fixture, c.opponentTeam) }, { "opponentTeamGain", opponentGain },
+			{ "result", result }, { "playerTeamPoints", TeamPoints(c.fixture, c.team) - gain }, { "playerTeamGain", gain },
+			{ "opponentTeamPoints", TeamPoints(c.fixture, c.opponentTeam) - opponentGain }, { "opponentTeamGain", opponentGain },
 			{ "pointsBefore", before }, { "pointsAfter", PointsBlock(p) }
 		};
 	}

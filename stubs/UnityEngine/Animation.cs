@@ -129,6 +129,7 @@ namespace UnityEngine
         {
             AnimationClip clip;
             if (!m_clips.TryGetValue(stateName, out clip)) { Debug.LogWarning("Animator.Play: state " + stateName + " could not be found"); return; }
+            if (m_current != null && m_current.enabled && m_current.clip == clip) return;
             m_current = new AnimationState { clip = clip, enabled = true };
         }
 

@@ -1,0 +1,46 @@
+using Xunit;
+
+[Collection(GameWorld.Collection)]
+public class OfflineQueueTests
+{
+    public OfflineQueueTests() { GameWorld.Open(); }
+
+    static int Pending() { return GameWorld.Query("SELECT id FROM pendingPosts").Count; }
+
+    static void Send(int playerId) { new GarteNoLogin().sendTimeAttack(new TimeAttackScoreData { playerId = playerId, score = 200 }); }
+
+    // Offline a post is kept on "Check your internet connection"; signed out none is sent. Online
+    // they go oldest first (by the time stored, not the order written), and a post the server
+    // rejects (an unknown player) is dropped while the queue goes on.
+    [Fact]
+    public void PostsAreKeptOfflineAndSentOldestFirstOnline()
+    {
+        SettingsStore.storeSetting(SettingsIds.playerId, 1);
+        Send(0);
+        Send(999);
+        new GarteNoLogin().sendWorldDom(new WorldDomScoreData { id = "worldDom01", index = 1, country = "Brazil", stars = 2, playerGoals = 3 });
+        GameWorld.Query("UPDATE pendingPosts SET timestamp = timestamp - CASE id WHEN 1 THEN 1 WHEN 3 THEN 3 ELSE 0 END");
+        RetryingPostManager.sendPendingPosts();
+        GameWorld.Run(0.5f);
+        RetryingPostManager.sendPendingPosts();
+        GameWorld.Run(0.5f);
+        Assert.Equal(3, Pending());
+
+        using (var server = new GameServer())
+        {
+            SettingsStore.storeSetting(SettingsIds.playerId, 0);
+            RetryingPostManager.sendPendingPosts();
+            GameWorld.Run(0.5f);
+            Assert.Empty(server.Requests());
+
+            int player = server.NewPlayer("queue-test");
+            SettingsStore.storeSetting(SettingsIds.playerId, player);
+            RetryingPostManager.sendPendingPosts();
+            GameWorld.Run(1);
+            string at = "POST /api/soccer/player/" + player + "/";
+            Assert.Equal(new[] { "POST /api/soccer/player/auth 200", at + "worlddom/1/result 200", at + "timeattack/result 200",
+                "POST /api/soccer/player/999/timeattack/result 404" }, server.Requests(4));
+            Assert.Equal(0, Pending());
+        }
+    }
+}

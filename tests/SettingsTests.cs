@@ -1,0 +1,115 @@
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[Collection(GameWorld.Collection)]
+public class SettingsTests
+{
+    static string Raw(string id) { var rows = GameWorld.Query("SELECT value FROM settings WHERE id=?", id); return rows.Count > 0 ? (string)rows[0] : null; }
+
+    // Each kind of value comes back as stored, whatever the device's number format; bools are "1"/"0".
+    [Fact]
+    public void ValuesRoundTripInAnyCulture()
+    {
+        GameWorld.Open();
+        CultureInfo before = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            SettingsStore.storeSetting(SettingsIds.country, "Brazil");
+            SettingsStore.storeSetting(SettingsIds.numberOfGames, 12);
+            SettingsStore.storeSetting(SettingsIds.isMuted, true);
+            SettingsStore.storeSetting(SettingsIds.fcPlayerLevel, 3.75f);
+            Assert.Equal("Brazil", SettingsStore.retrieveSetting<string>(SettingsIds.country));
+            Assert.Equal(12, SettingsStore.retrieveSetting<int>(SettingsIds.numberOfGames));
+            Assert.True(SettingsStore.retrieveSetting<bool>(SettingsIds.isMuted));
+            Assert.Equal("1", Raw(SettingsIds.isMuted));
+            Assert.Equal(3.75f, SettingsStore.retrieveSetting<float>(SettingsIds.fcPlayerLevel));
+            SettingsStore.storeSetting(SettingsIds.isMuted, false);
+            Assert.False(SettingsStore.retrieveSetting<bool>(SettingsIds.isMuted));
+        }
+        finally { Thread.CurrentThread.CurrentCulture = before; }
+    }
+
+    // Encrypted ids keep no plain value in Progress.db, read back through the id they were stored
+    // under (also the defaults SqliteUtils writes), and a value moved to another id reads as nothing.
+    [Fact]
+    public void EncryptedIdsHideTheirValueAndBindItToTheId()
+    {
+        GameWorld.Open();
+        Assert.Equal("boots_01", SettingsStore.retrieveSetting<string>(SettingsIds.bootId));
+        Assert.Equal(0, SettingsStore.retrieveSetting<int>(SettingsIds.playerId));
+        Assert.NotEqual("0", Raw(SettingsIds.playerId));
+
+        SettingsStore.storeSetting(SettingsIds.playerId, 4711);
+        Assert.DoesNotContain("4711", Raw(SettingsIds.playerId));
+        Assert.Equal(4711, SettingsStore.retrieveSetting<int>(SettingsIds.playerId));
+        SettingsStore.storeSetting(SettingsIds.hasPurchased, true);
+        Assert.True(SettingsStore.retrieveSetting<bool>(SettingsIds.hasPurchased));
+
+        GameWorld.Query("UPDATE settings SET value=? WHERE id=?", Raw(SettingsIds.playerId), SettingsIds.facebookPlayerId);
+        Assert.Null(SettingsStore.retrieveSetting<string>(SettingsIds.facebookPlayerId));
+        GameWorld.Query("UPDATE settings SET value='4711' WHERE id=?", SettingsIds.playerId);
+        Assert.Equal(0, SettingsStore.retrieveSetting<int>(SettingsIds.playerId));
+    }
+
+    // A setting never stored reads as null, 0, false or 0; storing null removes one.
+    [Fact]
+    public void MissingValuesReadAsEmpty()
+    {
+        GameWorld.Open();
+        Assert.Null(SettingsStore.retrieveSetting<string>(SettingsIds.avatarImageSelected));
+        Assert.Equal(0, SettingsStore.retrieveSetting<int>(SettingsIds.fcEndTime));
+        Assert.False(SettingsStore.retrieveSetting<bool>(SettingsIds.hasPurchased));
+        Assert.Equal(0f, SettingsStore.retrieveSetting<float>(SettingsIds.fcOpponentLevel));
+        SettingsStore.storeSetting(SettingsIds.avatarImageSelected, "avatar_3");
+        SettingsStore.storeSetting<string>(SettingsIds.avatarImageSelected, null);
+        Assert.Null(SettingsStore.retrieveSetting<string>(SettingsIds.avatarImageSelected));
+        Assert.Null(Raw(SettingsIds.avatarImageSelected));
+    }
+
+    // The fan team and the opponent's team are kept apart; with none stored, or after clearing,
+    // there is no team (the fan-challenge tile then asks for one).
+    [Fact]
+    public void FanTeamIsKeptApartFromTheOpponentAndCleared()
+    {
+        GameWorld.Open();
+        Assert.False(SettingsStore.retrieveFanTeam().isInitialised());
+        SettingsStore.storeFanTeam(new FanTeam { id = 7, name = "Reds", shortName = "RED", shirtPattern = "plain", shirtColour1 = "FF0000",
+            shirtColour2 = "FFFFFF", shortsColour = "000000", hairColour = "111111", socksColour = "FF0000", skinColour = "EEDDCC",
+            primaryColour = "FF0000", secondaryColour = "FFFFFF" });
+        SettingsStore.storeOpponentTeam(new FanTeam { id = 9, name = "Blues", shortName = "BLU" });
+        FanTeam team = SettingsStore.retrieveFanTeam();
+        Assert.True(team.isInitialised());
+        Assert.Equal(7, team.id);
+        Assert.Equal("Reds", team.name);
+        Assert.Equal("FFFFFF", team.secondaryColour);
+        Assert.Equal("Blues", SettingsStore.retrieveOpponentTeam().name);
+
+        SettingsStore.clearFanTeam();
+        Assert.False(SettingsStore.retrieveFanTeam().isInitialised());
+        Assert.Equal(9, SettingsStore.retrieveOpponentTeam().id);
+    }
+
+    // Progress from version 1 (a build up to 319) is carried over at the start: plain and
+    // twice-encrypted ids are encrypted once, owned purchases ("1") are kept as owned, and queued
+    // posts are moved to the new queue, encrypted.
+    [Fact]
+    public void VersionOneProgressIsCarriedOver()
+    {
+        string twice = EncryptionHelper.EncryptString(SettingsIds.bootId + EncryptionHelper.EncryptString(SettingsIds.bootId + "boots_03"));
+        GameWorld.Open("CREATE TABLE settings (id TEXT PRIMARY KEY, value TEXT); CREATE TABLE purchases (id TEXT PRIMARY KEY, value TEXT);"
+            + "CREATE TABLE pendingPosts (timestamp INTEGER, url TEXT, body TEXT);"
+            + "INSERT INTO settings VALUES ('version', '1.3.6'), ('buildNumber', '300'), ('playerId', '7'), ('bootId', '" + twice + "');"
+            + "INSERT INTO purchases VALUES ('boots_04', '1'), ('boots_05', '0');"
+            + "INSERT INTO pendingPosts VALUES (1, '/api/soccer/player/{playerId}/timeattack/result', '{\"points\": 500}');");
+        Assert.Equal(7, SettingsStore.retrieveSetting<int>(SettingsIds.playerId));
+        Assert.Equal("boots_03", SettingsStore.retrieveSetting<string>(SettingsIds.bootId));
+        Assert.True(PurchaseStore.retrievePurchase("boots_04"));
+        Assert.False(PurchaseStore.retrievePurchase("boots_05"));
+        Assert.Equal("/api/soccer/player/{playerId}/timeattack/result", EncryptionHelper.DecryptString((string)GameWorld.Query("SELECT url FROM pendingPosts")[0]));
+        Assert.Equal(AppConfig.version, Raw(SettingsIds.version));
+        Assert.Empty(Engine.Errors);
+    }
+}
