@@ -16,8 +16,6 @@ public class JobTests
             + "; tap signInButton; wait 3; screen; ";
     }
 
-    static void NoScriptErrors(Start start) { Assert.DoesNotContain("Exception", start.Errors); }
-
     [Fact]
     public void Job01_StartShowsTheSplashThenTheMainMenuOffline()
     {
@@ -27,7 +25,7 @@ public class JobTests
             Assert.Contains("All rights reserved", screen);
             Assert.Contains("\"World Domination\"", screen);
             Assert.Equal("2.0.7.6", start.Query("SELECT value FROM settings WHERE id='version'"));
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 
@@ -40,7 +38,7 @@ public class JobTests
             Assert.Contains("\"Play anonymously\"", screen);
             Assert.Contains("\"Player1\"", screen);
             Assert.Contains("POST /api/soccer/player/auth 200", start.Requests);
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 
@@ -54,7 +52,7 @@ public class JobTests
             string wrong = second.Run(Boot + SignIn("ann@example.com", "wrong12"));
             Assert.Contains("\"OK\"", wrong);
             Assert.Contains("\"ann\"", second.Run(Boot + SignIn("ann@example.com", "secret1")));
-            NoScriptErrors(second);
+            Assert.DoesNotContain("Exception", second.Errors);
         }
     }
 
@@ -66,7 +64,7 @@ public class JobTests
         {
             Assert.Contains("\"ann\"", first.Run(CreateAnn + "screen"));
             Assert.Contains("already in use", second.Run(CreateAnn + "screen"));
-            NoScriptErrors(second);
+            Assert.DoesNotContain("Exception", second.Errors);
         }
     }
 
@@ -95,7 +93,7 @@ public class JobTests
             Assert.Contains("\"Player2\"", kept.Substring(kept.LastIndexOf("> screen")));
             string switched = second.Run(Boot + "tap loginButton; wait 2; " + SignIn("ann@example.com", "secret1") + "tap yesButton; wait 3; screen");
             Assert.Contains("\"ann\"", switched.Substring(switched.LastIndexOf("> screen")));
-            NoScriptErrors(second);
+            Assert.DoesNotContain("Exception", second.Errors);
         }
     }
 
@@ -106,7 +104,7 @@ public class JobTests
         {
             string screen = start.Run(Boot + "tap facebookButton; wait 2; tap googlePlusButton; wait 2; screen");
             Assert.Contains("\"Play anonymously\"", screen);
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 
@@ -120,7 +118,7 @@ public class JobTests
             Assert.Contains("\"Time Attack\"", screen);
             Assert.Contains("Quit the game?", screen);
             Assert.Contains("[quit]", screen);
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 
@@ -134,7 +132,7 @@ public class JobTests
             Assert.Contains("\"v2.0.7.6 b429\"", screen);
             Assert.Contains("[open url] http://www.sports-server.example/mobile/", screen);
             Assert.Contains("[open url] market://", screen);
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 }
@@ -150,7 +148,7 @@ public class MatchJobTests
         using (var start = new Start(false))
         using (Start.Session play = start.Open())
         {
-            foreach (string command in ToWorldDomMatch.Split(new[] { "; " }, System.StringSplitOptions.None)) play.Do(command);
+            play.Do(ToWorldDomMatch);
             Assert.True(play.Shoot(420));
             string screen = play.Do("wait 2\nscreen");
             Assert.Contains("\"1 - 0\"", screen);

@@ -71,15 +71,36 @@ public sealed class Start : IDisposable
 
         internal Session(Process host) { this.host = host; }
 
-        /// <summary>Plays a command and gives what it printed; the help an unknown command prints marks the end.</summary>
-        public string Do(string command)
+        /// <summary>Plays commands ("a; b") and gives what they printed; the help an unknown command prints marks the end.</summary>
+        public string Do(string commands)
         {
-            host.StandardInput.WriteLine(command + "\n?");
             var output = new StringBuilder();
-            string line;
-            while ((line = host.StandardOutput.ReadLine()) != null && !line.StartsWith("commands:"))
-                if (line != "> ?") output.AppendLine(line);
+            foreach (string command in commands.Split(new[] { "; " }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                host.StandardInput.WriteLine(command + "\n?");
+                string line;
+                while ((line = host.StandardOutput.ReadLine()) != null && !line.StartsWith("commands:"))
+                    if (line != "> ?") output.AppendLine(line);
+            }
             return output.ToString();
+        }
+
+        /// <summary>Lets the match run until the screen shows the text, past the how-to, shooting at every
+        /// ball (at either half of the goal in turn) or not; gives every screen seen.</summary>
+        public string PlayUntil(string text, bool shoot = true)
+        {
+            var seen = new StringBuilder();
+            int aim = 420;
+            for (int i = 0; i < 400; i++)
+            {
+                string screen = Do("screen");
+                seen.Append(screen);
+                if (screen.Contains(text)) break;
+                if (screen.Contains("Swipe up through")) Do("tap continueButton");
+                else if (shoot && screen.Contains("Ball(Clone)]") && Shoot(aim)) aim = 640 - aim;
+                else Do("wait 0.5");
+            }
+            return seen.ToString();
         }
 
         /// <summary>Waits for a ball to cross in front and swipes up through where it will be, towards a point
@@ -116,10 +137,17 @@ public sealed class Start : IDisposable
         }
     }
 
-    /// <summary>The first value of a query on the game's Progress.db.</summary>
-    public object Query(string sql)
+    /// <summary>Calls the server stand-in's API as another player's device would: a GET, or a POST of the JSON.</summary>
+    public string Api(string path, string json = null)
     {
-        using (var connection = new SqliteConnection("URI=file:" + Path.Combine(Data, "Data", "Progress.db")))
+        using (var web = new WebClient { Proxy = null, BaseAddress = "http://127.0.0.1:" + port + "/api/soccer/" })
+            return json == null ? web.DownloadString(path) : web.UploadString(path, json);
+    }
+
+    /// <summary>The first value of a query on one of the game's databases (Progress.db, or the copied CoreData.db).</summary>
+    public object Query(string sql, string database = "Progress.db")
+    {
+        using (var connection = new SqliteConnection("URI=file:" + Path.Combine(Data, "Data", database)))
         {
             connection.Open();
             using (SqliteCommand command = connection.CreateCommand())

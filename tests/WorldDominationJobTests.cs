@@ -1,7 +1,4 @@
-using System.Net;
-using System.IO;
 using System.Text.RegularExpressions;
-using Mono.Data.Sqlite;
 using Xunit;
 
 /// <summary>
@@ -16,50 +13,6 @@ public class WorldDominationJobTests
     const string ToLevelMap = "tap StickFootballWorldDomItem(Clone); wait 2; tap button; wait 2; tap button; wait 3; ";
     const string ToMatch = Boot + ToLevelMap + "tap playButton; wait 3; tap playButton; wait 5; tap continueButton; ";
 
-    static string Do(Start.Session play, string commands)
-    {
-        string output = "";
-        foreach (string command in commands.Split(new[] { "; " }, System.StringSplitOptions.RemoveEmptyEntries)) output += play.Do(command);
-        return output;
-    }
-
-    /// <summary>Until the screen shows the text: shoots at every ball (or waits), past the how-to; gives that screen.</summary>
-    static string PlayUntil(Start.Session play, string text, bool shoot)
-    {
-        int aim = 420;
-        for (int i = 0; i < 100; i++)
-        {
-            string screen = play.Do("screen");
-            if (screen.Contains(text)) return screen;
-            if (screen.Contains("Swipe up through")) play.Do("tap continueButton");
-            else if (shoot && play.Shoot(aim)) aim = 640 - aim;
-            else play.Do("wait 2");
-        }
-        return "";
-    }
-
-    /// <summary>Posts to the server stand-in's HTTP API, as another player's device would.</summary>
-    static void Post(Start start, string path, string json)
-    {
-        string server = Regex.Match(start.Requests, @"http://127\.0\.0\.1:\d+/").Value;
-        using (var web = new WebClient { Proxy = null }) web.UploadString(server + "api/soccer/" + path, json);
-    }
-
-    static void Sql(Start start, string db, string sql)
-    {
-        using (var connection = new SqliteConnection("URI=file:" + Path.Combine(start.Data, "Data", db)))
-        {
-            connection.Open();
-            using (SqliteCommand command = connection.CreateCommand())
-            {
-                command.CommandText = sql;
-                command.ExecuteNonQuery();
-            }
-        }
-    }
-
-    static void NoScriptErrors(Start start) { Assert.DoesNotContain("Exception", start.Errors); }
-
     [Fact]
     public void Job09_WorldDominationFromCountryPickToTheNextLevelUnlocked()
     {
@@ -67,30 +20,30 @@ public class WorldDominationJobTests
         using (Start.Session play = start.Open())
         {
             // Set up through the server's API: bob (player 1) scored 4-1 on level 1; the game's player 2 follows him.
-            Post(start, "player/registration", "{\"email\": \"bob@example.com\", \"password\": \"secret1\"}");
-            Post(start, "player/1/worlddom/1/result", "{\"level\": 1, \"stars\": 2, \"goalsFor\": 4, \"goalsAgainst\": 1, \"country\": \"France\"}");
-            Do(play, Anonymous);
-            Post(start, "player/2/follow", "{\"service\": \"garteno\", \"serviceIds\": [\"1\"]}");
-            string picks = Do(play, "tap StickFootballWorldDomItem(Clone); wait 2; screen; tap button; wait 2; screen; tap button; wait 3; screen");
+            start.Api("player/registration", "{\"email\": \"bob@example.com\", \"password\": \"secret1\"}");
+            start.Api("player/1/worlddom/1/result", "{\"level\": 1, \"stars\": 2, \"goalsFor\": 4, \"goalsAgainst\": 1, \"country\": \"France\"}");
+            play.Do(Anonymous);
+            start.Api("player/2/follow", "{\"service\": \"garteno\", \"serviceIds\": [\"1\"]}");
+            string picks = play.Do("tap StickFootballWorldDomItem(Clone); wait 2; screen; tap button; wait 2; screen; tap button; wait 3; screen");
             Assert.Contains("\"Select your region\"", picks);
             Assert.Contains("\"Select your country\"", picks);
             Assert.Contains("\"ENG vs SCO\"", picks);
             Assert.Contains("\"0 / 36\"", picks);
-            string preMatch = Do(play, "tap playButton; wait 3; screen");
+            string preMatch = play.Do("tap playButton; wait 3; screen");
             Assert.Contains("\"bob\"", preMatch);
             Assert.Contains("\"4 - 1\"", preMatch);
-            Do(play, "tap playButton; wait 5");
-            Assert.Contains("\"Half time\"", PlayUntil(play, "Half time", true));
+            play.Do("tap playButton; wait 5");
+            Assert.Contains("\"Half time\"", play.PlayUntil("Half time", true));
             play.Do("tap continueButton");
-            PlayUntil(play, "Dominated!", true);
-            string end = Do(play, "wait 8; screen");
+            play.PlayUntil("Dominated!", true);
+            string end = play.Do("wait 8; screen");
             Assert.Equal(3, Regex.Matches(end, "\"star\"").Count);
             Assert.Equal(3L, start.Query("SELECT stars FROM worldDom WHERE matchId='worldDom01'"));
             Assert.Contains("POST /api/soccer/player/2/worlddom/1/result 200", start.Requests);
-            string map = Do(play, "tap continueButton; wait 6; screen");
+            string map = play.Do("tap continueButton; wait 6; screen");
             Assert.Contains("\"ENG vs GHA\"", map);
             Assert.Contains("\"3 / 36\"", map);
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 
@@ -100,8 +53,8 @@ public class WorldDominationJobTests
         using (var start = new Start(true))
         {
             // Set up through the server's API: another player scored 7 goals for France this week.
-            Post(start, "player/auth", "{\"method\": \"device\", \"deviceId\": \"other\"}");
-            Post(start, "player/1/worlddom/1/result", "{\"level\": 1, \"stars\": 3, \"goalsFor\": 7, \"goalsAgainst\": 1, \"country\": \"France\"}");
+            start.Api("player/auth", "{\"method\": \"device\", \"deviceId\": \"other\"}");
+            start.Api("player/1/worlddom/1/result", "{\"level\": 1, \"stars\": 3, \"goalsFor\": 7, \"goalsAgainst\": 1, \"country\": \"France\"}");
             string[] screens = start.Run(Anonymous + ToLevelMap + "tap MainMenuFanChallengeTile(Clone); wait 3; screen; "
                 + "tap lastWeekButton; wait 2; screen; tap thisWeekButton; wait 2; tap allTimeButton; wait 2; screen").Split(new[] { "> screen" }, System.StringSplitOptions.None);
             Assert.Matches("\"France\"[^\"]+\"7\"", screens[1]);
@@ -111,7 +64,7 @@ public class WorldDominationJobTests
             Assert.Contains("\"All time\"", screens[3]);
             Assert.Matches("\"France\"[^\"]+\"7\"", screens[3]);
             Assert.Contains("GET /api/soccer/player/2/fanchallenge/alltime 200", start.Requests);
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 
@@ -121,26 +74,26 @@ public class WorldDominationJobTests
         using (var start = new Start(false))
         using (Start.Session play = start.Open())
         {
-            Do(play, ToMatch);
-            string paused = Do(play, "tap pauseButton; tap soundButton; screen");
+            play.Do(ToMatch);
+            string paused = play.Do("tap pauseButton; tap soundButton; screen");
             Assert.Contains("\"Paused\"", paused);
             Assert.Contains("\"Resume\"", paused);
             Assert.Contains("\"Restart\"", paused);
             Assert.Contains("\"off\"", paused);
             Assert.Equal("1", start.Query("SELECT value FROM settings WHERE id='isMuted'"));
             play.Do("tap resumeButton");
-            Assert.Contains("\"45.000\"", PlayUntil(play, "Half time", false));
+            Assert.Contains("\"45.000\"", play.PlayUntil("Half time", false));
             // the back key pauses too; restart plays the match again from the kick-off
-            string restarted = Do(play, "tap continueButton; wait 3; back; tap restartButton; wait 5; screen");
+            string restarted = play.Do("tap continueButton; wait 3; back; tap restartButton; wait 5; screen");
             Assert.Contains("\"0 - 0\"", restarted);
             Assert.Matches("\"0\\d\\.\\d{3}\"", restarted);
-            string asked = Do(play, "tap pauseButton; tap forfeitButton; screen; tap noButton; screen");
+            string asked = play.Do("tap pauseButton; tap forfeitButton; screen; tap noButton; screen");
             Assert.Contains("\"Forfeit the match?\"", asked);
             Assert.Contains("[resumeButton]", asked.Substring(asked.LastIndexOf("> screen")));
-            string map = Do(play, "tap forfeitButton; tap yesButton; wait 5; screen");
+            string map = play.Do("tap forfeitButton; tap yesButton; wait 5; screen");
             Assert.Contains("\"ENG vs SCO\"", map);
             Assert.Equal(0L, start.Query("SELECT count(*) FROM worldDom"));
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 
@@ -150,14 +103,14 @@ public class WorldDominationJobTests
         using (var start = new Start(true))
         {
             // Set up through the server's API: a second player, bob.
-            Post(start, "player/registration", "{\"email\": \"bob@example.com\", \"password\": \"secret1\"}");
+            start.Api("player/registration", "{\"email\": \"bob@example.com\", \"password\": \"secret1\"}");
             string screen = start.Run(Boot + "tap garteNoButton; wait 2; tap createAccountButton; wait 2; tap emailArea; type ann@example.com; "
                 + "tap passwordArea; type secret1; tap createAccountButton; wait 3; " + ToLevelMap + "tap playButton; wait 3; "
                 + "tap garteNoButton; wait 3; tap textArea; type bo; tap searchButton; wait 3; tap followButton; wait 3; "
                 + "tap cancelButton; wait 2; back; wait 3; tap addMoreFriendsButtons; wait 3; screen");
             Assert.Matches("\"bob\"[^\"]+\"Following\"", screen.Substring(screen.LastIndexOf("> screen")));
             Assert.Contains("POST /api/soccer/player/2/follow 200", start.Requests);
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 
@@ -169,20 +122,20 @@ public class WorldDominationJobTests
             // The first start copies CoreData.db; its copy then asks for a newer version of world domination.
             // Stored setting: two time attack plays so far, so the next one reaches the first rating milestone.
             start.Run(Boot);
-            Sql(start, "CoreData.db", "UPDATE config SET value='9.0.0' WHERE id='worldDomMinimumVersion'");
-            Sql(start, "Progress.db", "INSERT OR REPLACE INTO settings VALUES ('timeAttackPlayedTimes', '2')");
+            start.Query("UPDATE config SET value='9.0.0' WHERE id='worldDomMinimumVersion'", "CoreData.db");
+            start.Query("INSERT OR REPLACE INTO settings VALUES ('timeAttackPlayedTimes', '2')", "Progress.db");
             using (Start.Session play = start.Open())
             {
-                string update = Do(play, Boot + "tap StickFootballWorldDomItem(Clone); wait 2; screen");
+                string update = play.Do(Boot + "tap StickFootballWorldDomItem(Clone); wait 2; screen");
                 Assert.Contains("\"Update required\"", update);
                 Assert.Contains("\"Please update the game to play WORLD DOMINATION.\"", update);
-                Do(play, "tap notNowButton; wait 2; tap StickFootballAllStarItem(Clone); wait 3; tap 95 805; wait 3; tap playButton; wait 5; tap continueButton");
+                play.Do("tap notNowButton; wait 2; tap StickFootballAllStarItem(Clone); wait 3; tap 95 805; wait 3; tap playButton; wait 5; tap continueButton");
                 Assert.True(play.Shoot(420));
-                PlayUntil(play, "Out of time!", false);
-                string rating = Do(play, "tap continueButton; wait 3; tap noButton; wait 3; tap continueButton; wait 3; screen");
+                play.PlayUntil("Out of time!", false);
+                string rating = play.Do("tap continueButton; wait 3; tap noButton; wait 3; tap continueButton; wait 3; screen");
                 Assert.Contains("\"Rate the game\"", rating);
             }
-            NoScriptErrors(start);
+            Assert.DoesNotContain("Exception", start.Errors);
         }
     }
 }
