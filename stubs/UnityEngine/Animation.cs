@@ -75,7 +75,6 @@ namespace UnityEngine
         public AnimationState this[string name] { get { AnimationState s; return m_states.TryGetValue(name, out s) ? s : null; } }
 
         public bool isPlaying { get { return m_states.Values.Any(s => s.enabled); } }
-        public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
         public bool Play() { return clip != null && Play(clip.name); }
 

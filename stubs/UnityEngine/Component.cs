@@ -47,8 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_enabled && m_gameObject.activeInHierarchy; } }
-
         // Life-cycle state kept by the engine.
         [NonSerialized] internal bool m_awoken, m_onEnabled, m_started;
     }

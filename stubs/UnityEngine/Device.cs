@@ -41,8 +41,6 @@ namespace UnityEngine
             s_layers.Add(layerName);
             return s_layers.Count - 1;
         }
-
-        public static string LayerToName(int layer) { return layer < s_layers.Count ? s_layers[layer] : ""; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -27,11 +27,6 @@ namespace UnityEngine
             if (m_inScene) Engine.AddToScene(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform { get { return m_transform; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_activeSelf; } }
@@ -120,13 +115,6 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag)
         {
             return Engine.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
         }
 
         /// <summary>A primitive with its collider and a renderer; a Quad is one unit square facing -z.</summary>

@@ -17,7 +17,6 @@ namespace UnityEngine
         public Vector2 position { get; internal set; }
         public Vector2 deltaPosition { get; internal set; }
         public float deltaTime { get; internal set; }
-        public int tapCount { get; internal set; }
         public TouchPhase phase { get; internal set; }
     }
 
@@ -30,7 +29,6 @@ namespace UnityEngine
         static Vector3 s_mouse;
 
         public static int touchCount { get { return s_touches.Length; } }
-        public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
         public static Touch GetTouch(int index) { return s_touches[index]; }
         public static Vector3 mousePosition { get { return s_mouse; } }
 
@@ -70,7 +68,7 @@ namespace UnityEngine
 
         static Touch Make(Vector2 p, Vector2 delta, TouchPhase phase)
         {
-            return new Touch { position = p, deltaPosition = delta, deltaTime = Engine.FrameTime, phase = phase, tapCount = 1 };
+            return new Touch { position = p, deltaPosition = delta, deltaTime = Engine.FrameTime, phase = phase };
         }
 
         internal static void BeginFrame()
@@ -88,7 +86,6 @@ namespace UnityEngine
         static TouchScreenKeyboard s_open;
 
         public string text;
-        public bool done;
         bool m_active = true;
 
         public bool active { get { return m_active; } set { m_active = value; if (!value && s_open == this) s_open = null; } }

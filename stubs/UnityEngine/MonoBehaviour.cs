@@ -21,18 +21,6 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Engine.Message(GetType(), methodName, 0).Invoke(this, null));
-        }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_coroutines.ToArray()) if (c.routine == routine) c.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in m_coroutines.ToArray()) c.Stop();
@@ -46,12 +34,6 @@ namespace UnityEngine
         }
 
         public void CancelInvoke() { m_invokes.Clear(); }
-
-        public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.method == methodName); }
-
-        public bool IsInvoking(string methodName) { return m_invokes.Exists(i => i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
 
         /// <summary>Runs the due Invoke calls and resumes the coroutines whose wait is over.</summary>
         internal void Tick()
@@ -80,13 +62,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     /// <summary>A running coroutine; a coroutine that yields it waits until it ends.</summary>
     public sealed class Coroutine : YieldInstruction

@@ -50,7 +50,6 @@ namespace UnityEngine
     {
         Mesh m_mesh;
         public Mesh mesh { get { return m_mesh ?? (m_mesh = new Mesh()); } set { m_mesh = value; } }
-        public Mesh sharedMesh { get { return mesh; } set { m_mesh = value; } }
     }
 
     public class Material : Object
@@ -95,13 +94,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / m_pixelsPerUnit, rect.height / m_pixelsPerUnit, 0f)); } }
-        float m_pixelsPerUnit = 100f;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, m_pixelsPerUnit = pixelsPerUnit };
+            return new Sprite { texture = texture };
         }
     }
 
@@ -110,7 +106,6 @@ namespace UnityEngine
         public Vector3[] vertices = new Vector3[0];
         public Vector3[] normals = new Vector3[0];
         public Color[] colors = new Color[0];
-        public Vector2[] uv = new Vector2[0];
         public int[] triangles = new int[0];
     }
 
@@ -125,7 +120,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
         [NonSerialized] float m_left = -1f;
 
         public bool isPlaying { get { return m_left >= 0f; } }

@@ -10,22 +10,18 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return s_fixedDeltaTime; } set { s_fixedDeltaTime = value; } }
         public static float timeScale { get; set; } = 1f;
         public static float time { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
-            realtimeSinceStartup += step;
             s_deltaTime = step * timeScale;
             time += s_deltaTime;
         }
 
         internal static void Reset()
         {
-            time = realtimeSinceStartup = unscaledDeltaTime = s_deltaTime = 0f;
+            time = s_deltaTime = 0f;
             timeScale = 1f;
             s_fixedDeltaTime = 0.02f;
         }

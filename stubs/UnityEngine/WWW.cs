@@ -11,11 +11,10 @@ namespace UnityEngine
 {
     public class WWW : IDisposable
     {
-        public string url { get; private set; }
+        readonly string url;
         public byte[] bytes { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
         public int bytesDownloaded { get { return bytes == null ? 0 : bytes.Length; } }
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
         public Dictionary<string, string> responseHeaders { get; private set; }
@@ -24,8 +23,6 @@ namespace UnityEngine
         public Texture2D texture { get { return new Texture2D(1, 1); } }
 
         public WWW(string url) : this(url, null, null) { }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
