@@ -166,8 +166,8 @@ public sealed class Start : IDisposable
         };
         info.EnvironmentVariables["PERSISTENT_DATA_PATH"] = Data;
         info.EnvironmentVariables["UNITY_LOG"] = "0";
-        if (port != 0 && !offline) info.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + port;
-        else info.EnvironmentVariables.Remove("http_proxy");
+        // Offline, requests go to a closed port on this machine: refused at once, whatever the network.
+        info.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + (port != 0 && !offline ? port : 9);
         Process process = Process.Start(info);
         process.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
         process.BeginErrorReadLine();
