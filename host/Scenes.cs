@@ -59,6 +59,8 @@ public static class Scenes
         var balls = Make("BallManager").AddComponent<BallManager>();
         balls.ballPrefab = Resources.Load<GameObject>("Prefabs/Game/Ball");
         balls.goldenBallPrefab = Resources.Load<GameObject>("Prefabs/Game/GoldenBall");
+        // The delivery points, under the BallManager that the match moves to the camera (1.8 m up):
+        // on the ground ahead of the kicker, to one side; each rolls the ball across along its right.
         float[] side = { -3f, -3.5f, -2.5f, -3f, -3f };
         float[] ahead = { 4f, 4.5f, 3.5f, 3.8f, 4f };
         float[] power = { 4f, 5f, 3f, 4.5f, 4f };
