@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's text component; it shows its text through the TextMesh on the same object and adds
-/// one if there is none.
+/// The game's text component; it shows its text through the TextMesh on the same object.
 /// </summary>
 public class CCText : MonoBehaviour
 {
@@ -10,8 +9,7 @@ public class CCText : MonoBehaviour
 	{
 		get
 		{
-			TextMesh mesh = GetComponent<TextMesh>();
-			return mesh != null ? mesh : gameObject.AddComponent<TextMesh>();
+			return GetComponent<TextMesh>();
 		}
 	}
 

@@ -6,12 +6,12 @@ public class ConfigurationParameters
 	/// <summary>
 	/// Swipe speed, in screen heights per second (x0.75 on a phone), is multiplied by this and held
 	/// between the two values below; times the boots' power it is the ball's speed in units per
-	/// second. A third of the screen height in 0.15 seconds gives 26, which with boots of power 1
-	/// carries the ball 20 units to the goal about 2 units high; a slower swipe drops shorter.
+	/// second. At the cap, 30, boots of power 1 lift the ball over the 2.44 bar 20 units away; a
+	/// slightly softer swipe meets the bar, an ordinary one scores and a slower one drops shorter.
 	/// </summary>
 	public static float swipeSpeedFactor = 16f;
 	public static float swipeMinSpeed = 10f;
-	public static float swipeMaxSpeed = 26f;
+	public static float swipeMaxSpeed = 30f;
 	/// <summary>
 	/// Degrees the spin axis tilts per unit of swipe curve.
 	/// </summary>

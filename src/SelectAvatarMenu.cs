@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Avatar picker, shown on the first entry to time attack or fan challenge and from the avatar
 /// button. Avatar i shows the built-in avatar AvatarMapper names for id i + 1, in the fan team's
-/// shirt in fan challenge. A pick is stored and App carries on into the mode.
+/// shirt in fan challenge. A pick is stored, sent with the profile, and App carries on into the mode.
 /// </summary>
 public class SelectAvatarMenu : Menu
 {
@@ -39,6 +39,9 @@ public class SelectAvatarMenu : Menu
 		{
 			SettingsStore.storeSetting(SettingsIds.avatarImageSelected, avatarName);
 			SettingsStore.storeSetting(SettingsIds.avatarSelected, avatarName);
+			int playerId = SettingsStore.retrieveSetting<int>(SettingsIds.playerId);
+			string country = SettingsStore.retrieveSetting<string>(SettingsIds.country);
+			new GarteNoLogin().sendUpdateProfile(playerId, country, avatarName);
 			StartCoroutine(avatarPickedCR());
 		}
 	}

@@ -464,8 +464,6 @@ public class WorldDomGameController : GameController
 			SSAchievementManager.instance.updateAchievement(AchievementIds.buildingBlocks, 100);
 		}
 		
-		ProgressStore.checkWorldDomUnlockables();
-		
 		updateAchievements();
 		
 		string eventId = "World Domination - Level " + match.matchConfig.worldDomIndex + " finished";
@@ -485,6 +483,7 @@ public class WorldDomGameController : GameController
 		}
 		
 		storeWorldDomScore(won, stars, goalDifference);
+		ProgressStore.checkWorldDomUnlockables();
 		SettingsStore.storeSetting(SettingsIds.numberOfGames, SettingsStore.retrieveSetting<int>(SettingsIds.numberOfGames) + 1);
 		
 		// determine the loss-streak logic for when to show the post-match upsell

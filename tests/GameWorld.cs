@@ -20,8 +20,8 @@ static class GameWorld
     static string data;
 
     /// <summary>Starts the game afresh, as a first install does and offline (or over the Progress.db
-    /// an older version left, made by the SQL): the splash copies the databases, then the main menu is up.</summary>
-    public static void Open(string oldProgress = null)
+    /// an older version left, made by the SQL with the values as @1, @2, ...): the splash copies the databases, then the main menu is up.</summary>
+    public static void Open(string oldProgress = null, params object[] values)
     {
         Engine.Reset();
         App.comeFromSplash = true;   // the statics of a new process
@@ -37,6 +37,7 @@ static class GameWorld
             {
                 connection.Open();
                 cmd.CommandText = oldProgress;
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@" + (i + 1), values[i]);
                 cmd.ExecuteNonQuery();
             }
         }

@@ -24,7 +24,7 @@ public class JobTests
             string screen = start.Run("wait 1; screen; wait 5; screen");
             Assert.Contains("All rights reserved", screen);
             Assert.Contains("\"World Domination\"", screen);
-            Assert.Equal("2.0.7.6", start.Query("SELECT value FROM settings WHERE id='version'"));
+            Assert.Equal("2.0.7.6", start.Query("SELECT value FROM settings WHERE id=?", "version"));
             Assert.DoesNotContain("Exception", start.Errors);
         }
     }

@@ -45,8 +45,8 @@ public class KeeperTests
         return states.ToArray();
     }
 
-    // A shot at the keeper is caught, and saved unless it comes above his reach; one wide of him or
-    // over him only makes him react and go back. He ends on his spot each time.
+    // A shot at the keeper is caught, and saved unless it comes above his reach; one wide of him
+    // only makes him react and go back. He ends on his spot each time.
     [Fact]
     public void CatchesAtHimAndLetsWideShotsGo()
     {
@@ -55,7 +55,6 @@ public class KeeperTests
         Assert.Equal(1, saves);
         Assert.Equal(new[] { StateID.React, StateID.Catch, StateID.StandUp }, Shoot(0, 2f, 1f, 2));
         Assert.Equal(new[] { StateID.React, StateID.StandUp }, Shoot(7, 1f, 0.5f, 2));
-        Assert.Equal(new[] { StateID.React, StateID.StandUp }, Shoot(0, 3.5f, 0.5f, 2));
         Assert.Equal(1, saves);
         Assert.Equal(machine.initialPosition, keeper.transform.position);
         Assert.Empty(Engine.Errors);

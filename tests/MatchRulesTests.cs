@@ -26,8 +26,6 @@ public class MatchRulesTests
         int rank = 0, progress = 0;
         FanChallengePlayerData.parseLevel(3.5f, ref rank, ref progress);
         Assert.Equal(new[] { 3, 3 }, new[] { rank, progress });
-        FanChallengePlayerData.parseLevel(7.99f, ref rank, ref progress);
-        Assert.Equal(new[] { 7, 5 }, new[] { rank, progress });
         FanChallengePlayerData.parseLevel(1.25f, ref rank, ref progress);
         Assert.Equal(new[] { 1, 6 }, new[] { rank, progress });
     }

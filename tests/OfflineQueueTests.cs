@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 [Collection(GameWorld.Collection)]
@@ -5,7 +6,8 @@ public class OfflineQueueTests
 {
     public OfflineQueueTests() { GameWorld.Open(); }
 
-    static int Pending() { return GameWorld.Query("SELECT id FROM pendingPosts").Count; }
+    /// <summary>The urls of the posts queued, in the order written.</summary>
+    static string[] Queued() { return GameWorld.Query("SELECT url FROM pendingPosts ORDER BY id").Select(u => EncryptionHelper.DecryptString((string)u)).ToArray(); }
 
     static void Send(int playerId) { new GarteNoLogin().sendTimeAttack(new TimeAttackScoreData { playerId = playerId, score = 200 }); }
 
@@ -19,12 +21,13 @@ public class OfflineQueueTests
         Send(0);
         Send(999);
         new GarteNoLogin().sendWorldDom(new WorldDomScoreData { id = "worldDom01", index = 1, country = "Brazil", stars = 2, playerGoals = 3 });
-        GameWorld.Query("UPDATE pendingPosts SET timestamp = timestamp - CASE id WHEN 1 THEN 1 WHEN 3 THEN 3 ELSE 0 END");
+        GameWorld.Query("UPDATE pendingPosts SET timestamp = timestamp - id WHERE id <> ?", 2);
         RetryingPostManager.sendPendingPosts();
         GameWorld.Run(0.5f);
         RetryingPostManager.sendPendingPosts();
         GameWorld.Run(0.5f);
-        Assert.Equal(3, Pending());
+        string[] queued = { "/api/soccer/player/{playerId}/timeattack/result", "/api/soccer/player/999/timeattack/result", "/api/soccer/player/{playerId}/worlddom/1/result" };
+        Assert.Equal(queued, Queued());
 
         using (var server = new GameServer())
         {
@@ -32,6 +35,7 @@ public class OfflineQueueTests
             RetryingPostManager.sendPendingPosts();
             GameWorld.Run(0.5f);
             Assert.Empty(server.Requests());
+            Assert.Equal(queued, Queued());
 
             int player = server.NewPlayer("queue-test");
             SettingsStore.storeSetting(SettingsIds.playerId, player);
@@ -40,7 +44,7 @@ public class OfflineQueueTests
             string at = "POST /api/soccer/player/" + player + "/";
             Assert.Equal(new[] { "POST /api/soccer/player/auth 200", at + "worlddom/1/result 200", at + "timeattack/result 200",
                 "POST /api/soccer/player/999/timeattack/result 404" }, server.Requests(4));
-            Assert.Equal(0, Pending());
+            Assert.Empty(Queued());
         }
     }
 }

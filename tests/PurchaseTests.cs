@@ -14,15 +14,15 @@ public class PurchaseTests
     public void OnlyFirstBootsAndOwnRecordsCountAsOwned()
     {
         Assert.Equal(new[] { "boots_01" }, BootsStore.retrieveBoots().Where(b => b.owned).Select(b => b.id).ToArray());
-        GameWorld.Query("DELETE FROM purchases WHERE id='boots_01'");
+        GameWorld.Query("DELETE FROM purchases WHERE id=?", "boots_01");
         Assert.True(Owned("boots_01"));
 
         PurchaseStore.storePurchase("boots_03");
         Assert.True(Owned("boots_03"));
         Assert.True(BootsStore.retrieveBootById("boots_03").owned);
 
-        GameWorld.Query("UPDATE purchases SET value=(SELECT value FROM purchases WHERE id='boots_03') WHERE id='boots_04'");
-        GameWorld.Query("UPDATE purchases SET value='1' WHERE id='boots_05'");
+        GameWorld.Query("UPDATE purchases SET value=(SELECT value FROM purchases WHERE id=?) WHERE id=?", "boots_03", "boots_04");
+        GameWorld.Query("UPDATE purchases SET value=? WHERE id=?", "1", "boots_05");
         Assert.False(Owned("boots_04"));
         Assert.False(Owned("boots_05"));
     }

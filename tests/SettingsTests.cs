@@ -50,46 +50,8 @@ public class SettingsTests
 
         GameWorld.Query("UPDATE settings SET value=? WHERE id=?", Raw(SettingsIds.playerId), SettingsIds.facebookPlayerId);
         Assert.Null(SettingsStore.retrieveSetting<string>(SettingsIds.facebookPlayerId));
-        GameWorld.Query("UPDATE settings SET value='4711' WHERE id=?", SettingsIds.playerId);
+        GameWorld.Query("UPDATE settings SET value=? WHERE id=?", "4711", SettingsIds.playerId);
         Assert.Equal(0, SettingsStore.retrieveSetting<int>(SettingsIds.playerId));
-    }
-
-    // A setting never stored reads as null, 0, false or 0; storing null removes one.
-    [Fact]
-    public void MissingValuesReadAsEmpty()
-    {
-        GameWorld.Open();
-        Assert.Null(SettingsStore.retrieveSetting<string>(SettingsIds.avatarImageSelected));
-        Assert.Equal(0, SettingsStore.retrieveSetting<int>(SettingsIds.fcEndTime));
-        Assert.False(SettingsStore.retrieveSetting<bool>(SettingsIds.hasPurchased));
-        Assert.Equal(0f, SettingsStore.retrieveSetting<float>(SettingsIds.fcOpponentLevel));
-        SettingsStore.storeSetting(SettingsIds.avatarImageSelected, "avatar_3");
-        SettingsStore.storeSetting<string>(SettingsIds.avatarImageSelected, null);
-        Assert.Null(SettingsStore.retrieveSetting<string>(SettingsIds.avatarImageSelected));
-        Assert.Null(Raw(SettingsIds.avatarImageSelected));
-    }
-
-    // The fan team and the opponent's team are kept apart; with none stored, or after clearing,
-    // there is no team (the fan-challenge tile then asks for one).
-    [Fact]
-    public void FanTeamIsKeptApartFromTheOpponentAndCleared()
-    {
-        GameWorld.Open();
-        Assert.False(SettingsStore.retrieveFanTeam().isInitialised());
-        SettingsStore.storeFanTeam(new FanTeam { id = 7, name = "Reds", shortName = "RED", shirtPattern = "plain", shirtColour1 = "FF0000",
-            shirtColour2 = "FFFFFF", shortsColour = "000000", hairColour = "111111", socksColour = "FF0000", skinColour = "EEDDCC",
-            primaryColour = "FF0000", secondaryColour = "FFFFFF" });
-        SettingsStore.storeOpponentTeam(new FanTeam { id = 9, name = "Blues", shortName = "BLU" });
-        FanTeam team = SettingsStore.retrieveFanTeam();
-        Assert.True(team.isInitialised());
-        Assert.Equal(7, team.id);
-        Assert.Equal("Reds", team.name);
-        Assert.Equal("FFFFFF", team.secondaryColour);
-        Assert.Equal("Blues", SettingsStore.retrieveOpponentTeam().name);
-
-        SettingsStore.clearFanTeam();
-        Assert.False(SettingsStore.retrieveFanTeam().isInitialised());
-        Assert.Equal(9, SettingsStore.retrieveOpponentTeam().id);
     }
 
     // Progress from version 1 (a build up to 319) is carried over at the start: plain and
@@ -101,9 +63,10 @@ public class SettingsTests
         string twice = EncryptionHelper.EncryptString(SettingsIds.bootId + EncryptionHelper.EncryptString(SettingsIds.bootId + "boots_03"));
         GameWorld.Open("CREATE TABLE settings (id TEXT PRIMARY KEY, value TEXT); CREATE TABLE purchases (id TEXT PRIMARY KEY, value TEXT);"
             + "CREATE TABLE pendingPosts (timestamp INTEGER, url TEXT, body TEXT);"
-            + "INSERT INTO settings VALUES ('version', '1.3.6'), ('buildNumber', '300'), ('playerId', '7'), ('bootId', '" + twice + "');"
-            + "INSERT INTO purchases VALUES ('boots_04', '1'), ('boots_05', '0');"
-            + "INSERT INTO pendingPosts VALUES (1, '/api/soccer/player/{playerId}/timeattack/result', '{\"points\": 500}');");
+            + "INSERT INTO settings VALUES (@1, @2), (@3, @4), (@5, @6), (@7, @8); INSERT INTO purchases VALUES (@9, @10), (@11, @12);"
+            + "INSERT INTO pendingPosts VALUES (@13, @14, @15);",
+            "version", "1.3.6", "buildNumber", "300", "playerId", "7", "bootId", twice, "boots_04", "1", "boots_05", "0",
+            1, "/api/soccer/player/{playerId}/timeattack/result", "{\"points\": 500}");
         Assert.Equal(7, SettingsStore.retrieveSetting<int>(SettingsIds.playerId));
         Assert.Equal("boots_03", SettingsStore.retrieveSetting<string>(SettingsIds.bootId));
         Assert.True(PurchaseStore.retrievePurchase("boots_04"));

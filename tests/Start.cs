@@ -144,8 +144,11 @@ public sealed class Start : IDisposable
             return json == null ? web.DownloadString(path) : web.UploadString(path, json);
     }
 
-    /// <summary>The first value of a query on one of the game's databases (Progress.db, or the copied CoreData.db).</summary>
-    public object Query(string sql, string database = "Progress.db")
+    /// <summary>The first value of a query on Progress.db, with the values as parameters.</summary>
+    public object Query(string sql, params object[] values) { return Query("Progress.db", sql, values); }
+
+    /// <summary>The same on one of the game's databases (Progress.db, or the copied CoreData.db).</summary>
+    public object Query(string database, string sql, object[] values)
     {
         using (var connection = new SqliteConnection("URI=file:" + Path.Combine(Data, "Data", database)))
         {
@@ -153,6 +156,7 @@ public sealed class Start : IDisposable
             using (SqliteCommand command = connection.CreateCommand())
             {
                 command.CommandText = sql;
+                foreach (object v in values) command.Parameters.Add(new SqliteParameter { Value = v });
                 return command.ExecuteScalar();
             }
         }

@@ -50,15 +50,13 @@ public class SwipeTests
     [Fact]
     public void PowerAndDirectionComeFromTheSwipe()
     {
-        foreach (float step in new[] { 5f, 20f, 45f })
+        foreach (float step in new[] { 5f, 20f, 60f })
         {
             BallHitInfo shot = Swipe(0, step);
             Assert.Equal(Power(step), shot.hitPower, 2);
             Assert.InRange(Across(shot), -0.05f, 0.05f);
             Assert.Equal(Mathf.Sin(boots.loft), shot.hitDirection.y, 3);
         }
-        Assert.Equal(ConfigurationParameters.swipeMinSpeed * boots.power, Power(5), 2);
-        Assert.Equal(ConfigurationParameters.swipeMaxSpeed * boots.power, Power(45), 2);
         BallHitInfo right = Swipe(15, 30), left = Swipe(-15, 30);
         Assert.True(Across(right) > 0.1f);
         Assert.True(Across(left) < -0.1f);

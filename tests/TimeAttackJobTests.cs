@@ -30,7 +30,7 @@ public class TimeAttackJobTests
             Assert.Contains("\"New best!\"", post);
             Assert.Contains("\"16,400\"", post);
             Assert.Contains("POST /api/soccer/player/1/timeattack/result 200", start.Requests);
-            Assert.Equal(16400L, start.Query("SELECT score FROM timeAttack WHERE id='best'"));
+            Assert.Equal(16400L, start.Query("SELECT score FROM timeAttack WHERE id=?", "best"));
             // back on the pre-match: last and best, and the server's score with a global rank
             string again = play.Do("tap continueButton; wait 4; screen");
             Assert.Contains("\"Your last score:\"", again);
@@ -77,7 +77,7 @@ public class TimeAttackJobTests
         {
             start.Run(SignIn);
             // the two achievements the Striker boot asks for, as the game stores them
-            start.Query("UPDATE unlockables SET unlocked = 1 WHERE id IN ('BeatWorldDomLevel01', 'OnlineLogIn')");
+            start.Query("UPDATE unlockables SET unlocked = ? WHERE id IN (?, ?)", 1, "BeatWorldDomLevel01", "OnlineLogIn");
             using (Start.Session play = start.Open())
             {
                 string room = play.Do("wait 6; tap bootsButton; wait 3; screen");
@@ -86,7 +86,7 @@ public class TimeAttackJobTests
                 Assert.Contains("\"Use\"", room);
                 Assert.Matches("\"In use\" +\\(445, 154\\)", play.Do("tap useBuyButton; wait 1; screen"));
                 Assert.Contains("\"Purchase failed.\"", play.Do("swipe 320 200 320 700; wait 2; tap 445 431; wait 3; screen"));
-                Assert.Equal("0", start.Query("SELECT value FROM purchases WHERE id = 'boots_05'"));
+                Assert.Equal("0", start.Query("SELECT value FROM purchases WHERE id = ?", "boots_05"));
                 string restored = play.Do("tap okButton; wait 1; swipe 320 100 320 900; wait 2; swipe 320 100 320 900; wait 2; "
                     + "swipe 320 100 320 900; wait 2; tap restorePurchasesButton; wait 3; screen");
                 Assert.Contains("\"Purchases restored.\"", restored);
@@ -102,8 +102,8 @@ public class TimeAttackJobTests
         {
             start.Run("wait 6");
             // two games played before and the Striker boot earned, as the game stores them
-            start.Query("UPDATE settings SET value = '3' WHERE id = 'numberOfGames'");
-            start.Query("UPDATE unlockables SET unlocked = 1 WHERE id IN ('BeatWorldDomLevel01', 'OnlineLogIn')");
+            start.Query("UPDATE settings SET value = ? WHERE id = ?", "3", "numberOfGames");
+            start.Query("UPDATE unlockables SET unlocked = ? WHERE id IN (?, ?)", 1, "BeatWorldDomLevel01", "OnlineLogIn");
             using (Start.Session play = start.Open())
             {
                 play.Do("wait 6; " + ToPreMatch + "tap playButton; wait 6; tap continueButton");
@@ -127,7 +127,7 @@ public class TimeAttackJobTests
         {
             play.Do(SignIn);
             // the other achievement the Curler boot asks for, as the game stores it
-            start.Query("UPDATE unlockables SET unlocked = 1 WHERE id = 'InviteFriends'");
+            start.Query("UPDATE unlockables SET unlocked = ? WHERE id = ?", 1, "InviteFriends");
             play.Do(ToPreMatch + "tap playButton; wait 6; tap continueButton");
             string screen = "";
             for (int i = 0; i < 60 && !screen.Contains("\"Out of time!\""); i++)
@@ -139,9 +139,9 @@ public class TimeAttackJobTests
             // double or nothing declined, the boot suggestion and the post-match overlay passed, back to the main menu
             play.Do("tap continueButton; wait 1; tap noButton; wait 2; tap continueButton; wait 3; tap continueButton; wait 4; "
                 + "tap backButton; wait 3; screen");
-            Assert.Equal(1.0, start.Query("SELECT unlocked FROM unlockables WHERE id = 'TimeAttackScore01'"));
+            Assert.Equal(1.0, start.Query("SELECT unlocked FROM unlockables WHERE id = ?", "TimeAttackScore01"));
             Assert.Contains("POST /api/soccer/player/1/achievements 200", start.Requests);
-            Assert.NotEqual("0", start.Query("SELECT value FROM purchases WHERE id = 'boots_03'"));
+            Assert.NotEqual("0", start.Query("SELECT value FROM purchases WHERE id = ?", "boots_03"));
             Assert.DoesNotContain("Exception", start.Errors);
         }
     }

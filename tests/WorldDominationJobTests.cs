@@ -38,7 +38,7 @@ public class WorldDominationJobTests
             play.PlayUntil("Dominated!", true);
             string end = play.Do("wait 8; screen");
             Assert.Equal(3, Regex.Matches(end, "\"star\"").Count);
-            Assert.Equal(3L, start.Query("SELECT stars FROM worldDom WHERE matchId='worldDom01'"));
+            Assert.Equal(3L, start.Query("SELECT stars FROM worldDom WHERE matchId=?", "worldDom01"));
             Assert.Contains("POST /api/soccer/player/2/worlddom/1/result 200", start.Requests);
             string map = play.Do("tap continueButton; wait 6; screen");
             Assert.Contains("\"ENG vs GHA\"", map);
@@ -80,7 +80,7 @@ public class WorldDominationJobTests
             Assert.Contains("\"Resume\"", paused);
             Assert.Contains("\"Restart\"", paused);
             Assert.Contains("\"off\"", paused);
-            Assert.Equal("1", start.Query("SELECT value FROM settings WHERE id='isMuted'"));
+            Assert.Equal("1", start.Query("SELECT value FROM settings WHERE id=?", "isMuted"));
             play.Do("tap resumeButton");
             Assert.Contains("\"45.000\"", play.PlayUntil("Half time", false));
             // the back key pauses too; restart plays the match again from the kick-off
@@ -122,8 +122,8 @@ public class WorldDominationJobTests
             // The first start copies CoreData.db; its copy then asks for a newer version of world domination.
             // Stored setting: two time attack plays so far, so the next one reaches the first rating milestone.
             start.Run(Boot);
-            start.Query("UPDATE config SET value='9.0.0' WHERE id='worldDomMinimumVersion'", "CoreData.db");
-            start.Query("INSERT OR REPLACE INTO settings VALUES ('timeAttackPlayedTimes', '2')", "Progress.db");
+            start.Query("CoreData.db", "UPDATE config SET value=? WHERE id=?", new object[] { "9.0.0", "worldDomMinimumVersion" });
+            start.Query("INSERT OR REPLACE INTO settings VALUES (?, ?)", "timeAttackPlayedTimes", "2");
             using (Start.Session play = start.Open())
             {
                 string update = play.Do(Boot + "tap StickFootballWorldDomItem(Clone); wait 2; screen");

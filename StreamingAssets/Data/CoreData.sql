@@ -113,7 +113,14 @@ CREATE TABLE fcScenarios (id INTEGER PRIMARY KEY, fanRank INTEGER, scenarioId IN
 INSERT INTO fcScenarios VALUES
 (1,10,1,'Formation_02_01','Camera_01','Formation_02_03','Camera_03'),
 (2,9,2,'Formation_03_02','Camera_02','Formation_02_04','Camera_04'),
-(3,8,3,'Formation_03_05','Camera_05','Formation_03_06','Camera_06');
+(3,8,3,'Formation_03_05','Camera_05','Formation_03_06','Camera_06'),
+(4,7,4,'Formation_03_01','Camera_01','Formation_03_04','Camera_04'),
+(5,6,5,'Formation_03_03','Camera_03','Formation_03_02','Camera_02'),
+(6,5,6,'Formation_04_01','Camera_01','Formation_03_05','Camera_05'),
+(7,4,7,'Formation_04_02','Camera_02','Formation_04_03','Camera_03'),
+(8,3,8,'Formation_04_04','Camera_04','Formation_04_06','Camera_06'),
+(9,2,9,'Formation_04_05','Camera_05','Formation_04_01','Camera_01'),
+(10,1,10,'Formation_04_06','Camera_06','Formation_04_04','Camera_04');
 
 CREATE TABLE cameras (cameraId TEXT PRIMARY KEY, position TEXT NOT NULL, rotation TEXT NOT NULL, gkPosition TEXT NOT NULL);
 INSERT INTO cameras VALUES

@@ -187,7 +187,7 @@ class FanLeague
 			open[p.id] = c = NewChallenge(p, team, fixture, opponent, fresh ? null : c);
 		}
 		return new JsonObject {
-			{ "challengeId", c.id }, { "scenarioId", p.rank >= 7 ? 1 : p.rank >= 4 ? 2 : 3 }, { "fixture", Fixture(team, Today) },
+			{ "challengeId", c.id }, { "scenarioId", 11 - p.rank }, { "fixture", Fixture(team, Today) },
 			{ "opponent", new JsonObject { { "name", c.name }, { "level", c.level }, { "avatar", c.avatar }, { "score", c.score }, { "goals", c.goals } } },
 			{ "canSwapOpponent", !swapped.Contains(key) }
 		};

@@ -161,7 +161,6 @@ static class Program
 		case "GET following": return store.Following(p);
 		case "POST follow": return store.Follow(p, b);
 		case "POST achievements": return store.StoreAchievement(p, b);
-		case "GET achievements": return store.Achievements(p);
 		case "POST fan/team": return league.PickTeam(p, b);
 		case "GET fan/status": return league.Status(p);
 		case "GET fan/challenge": return league.Challenge(p, false);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's legacy Animation and the Animator. No pose is computed: a clip or
 // state plays for its length, then stops (or loops), and the animation event its view names runs
-// at its end on the object's scripts, with the clip's name as the argument.
+// at its end on the object's scripts, with the clip's name as the argument. The objects of the view a
+// clip names are active while it plays, and those it ends on stay active after it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,18 +18,22 @@ namespace UnityEngine
         public WrapMode wrapMode;
         /// <summary>The method an animation event calls at the clip's end, if any.</summary>
         internal string endEvent;
+        /// <summary>The view's objects the clip shows; those ending in '!' it ends on.</summary>
+        internal string[] shows;
 
-        /// <summary>Reads "name:length[:loop][>event]" as a view writes a clip.</summary>
+        /// <summary>Reads "name:length[:loop][>event][+object[!] ...]" as a view writes a clip.</summary>
         internal static AnimationClip Parse(string text)
         {
-            string[] e = text.Split('>');
+            string[] o = text.Split('+');
+            string[] e = o[0].Split('>');
             string[] p = e[0].Split(':');
             return new AnimationClip
             {
                 name = p[0],
                 length = p.Length > 1 ? float.Parse(p[1], CultureInfo.InvariantCulture) : 1f,
                 wrapMode = p.Contains("loop") ? WrapMode.Loop : WrapMode.Once,
-                endEvent = e.Length > 1 ? e[1] : null
+                endEvent = e.Length > 1 ? e[1] : null,
+                shows = o.Skip(1).ToArray()
             };
         }
     }
@@ -59,7 +64,7 @@ namespace UnityEngine
         public AnimationClip clip;
         [NonSerialized] Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
 
-        /// <summary>The clips, as a view writes them: "name:length[:loop][>event] ...".</summary>
+        /// <summary>The clips, as a view writes them: "name:length[:loop][>event][+object[!] ...] ...".</summary>
         public string clips
         {
             set
@@ -85,7 +90,15 @@ namespace UnityEngine
             foreach (AnimationState s in m_states.Values) if (s != state) s.enabled = false;
             if (!state.enabled) state.time = state.speed < 0 ? state.length : 0f;
             state.enabled = true;
+            Show(state.clip, true);
             return true;
+        }
+
+        /// <summary>Sets the objects the clip names active: all while it plays, after it those it ends on.</summary>
+        void Show(AnimationClip clip, bool playing)
+        {
+            foreach (string name in clip.shows)
+                transform.root.GetComponentsInChildren<Transform>(true).First(t => t.name == name.TrimEnd('!')).gameObject.SetActive(playing || name.EndsWith("!"));
         }
 
         public void Stop() { foreach (AnimationState s in m_states.Values) { s.enabled = false; s.time = 0f; } }
@@ -104,7 +117,11 @@ namespace UnityEngine
         {
             if (!enabled) return;
             foreach (AnimationState s in m_states.Values.Where(s => s.enabled).ToArray())
-                if (s.Advance(deltaTime) && s.clip.endEvent != null) Engine.SendToObject(gameObject, s.clip.endEvent, s.name);
+                if (s.Advance(deltaTime))
+                {
+                    if (!s.enabled) Show(s.clip, false);
+                    if (s.clip.endEvent != null) Engine.SendToObject(gameObject, s.clip.endEvent, s.name);
+                }
         }
     }
 
@@ -112,7 +129,6 @@ namespace UnityEngine
     {
         public float speed = 1f;
         [NonSerialized] Dictionary<string, AnimationClip> m_clips = new Dictionary<string, AnimationClip>();
-        [NonSerialized] readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
         [NonSerialized] AnimationState m_current;
 
         /// <summary>The states, as a view writes them: "name:length[:loop][>event] ...".</summary>
@@ -132,8 +148,7 @@ namespace UnityEngine
             m_current = new AnimationState { clip = clip, enabled = true };
         }
 
-        public void SetBool(string name, bool value) { m_bools[name] = value; }
-        public bool GetBool(string name) { bool v; return m_bools.TryGetValue(name, out v) && v; }
+        public void SetBool(string name, bool value) { }
 
         internal override void OnCloned(Component original) { m_clips = ((Animator)original).m_clips; }
 

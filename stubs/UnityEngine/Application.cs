@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's Application: paths, platform, language, URLs, quitting and
 // scene loading (the loads themselves run in Engine.cs).
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -18,9 +17,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>The URLs the game opened, newest last (nothing is opened here).</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
-
         /// <summary>Set once the game calls Quit; the start ends then.</summary>
         public static bool QuitRequested { get; private set; }
 
@@ -47,7 +43,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            OpenedUrls.Add(url);
             Console.WriteLine("[open url] " + url);
         }
 
@@ -57,6 +52,6 @@ namespace UnityEngine
             Console.WriteLine("[quit]");
         }
 
-        internal static void Reset() { OpenedUrls.Clear(); QuitRequested = false; loadedLevelName = null; }
+        internal static void Reset() { QuitRequested = false; loadedLevelName = null; }
     }
 }

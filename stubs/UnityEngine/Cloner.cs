@@ -58,7 +58,7 @@ namespace UnityEngine
         }
 
         /// <summary>Copies what Unity serializes: for the engine's own types every field not marked
-        /// NonSerialized; for scripts the public and [SerializeField] fields of serializable types.</summary>
+        /// NonSerialized; for scripts the public fields of serializable types.</summary>
         internal static void CopyFields(object source, object target, Type type, Dictionary<Object, Object> map)
         {
             for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
@@ -74,7 +74,7 @@ namespace UnityEngine
 
         internal static bool Serialized(FieldInfo f)
         {
-            if (f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) return false;
+            if (f.IsNotSerialized || !f.IsPublic) return false;
             return SerializableType(f.FieldType);
         }
 

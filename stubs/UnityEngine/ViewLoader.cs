@@ -8,6 +8,10 @@
 // vectors, colours and rects as numbers separated by spaces, #name (an object of this view, or its
 // component of the member's type), @path (another view, or the placeholder sprite, texture,
 // material or sound of that path), or a list of those for an array.
+// An Animation's clips (an Animator's states) are a list of name:length[:loop][>event]: the clip
+// plays for length seconds (again and again with loop) and calls the event on the object's scripts
+// at its end. A clip of an Animation may end in +object for each object of the view it shows while
+// it plays (+object! for one it leaves shown after its end).
 // The serialized fields of the game's scripts that are left empty are wired by name: to the object
 // named like the field (under the script's object first, then anywhere in the view): its component of
 // the field's type, its GameObject or its Transform; an array takes every object of that name.

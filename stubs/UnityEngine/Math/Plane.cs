@@ -7,7 +7,6 @@ namespace UnityEngine
 		public float distance;
 
 		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
-		public Plane(Vector3 inNormal, float d) { normal = inNormal.normalized; distance = d; }
 
 		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(normal, point) + distance;
 
