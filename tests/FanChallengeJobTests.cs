@@ -63,6 +63,23 @@ public class FanChallengeJobTests
     }
 
     [Fact]
+    public void Job13_TheMatchPlaysTheScenarioOfTheFanRank()
+    {
+        using (var start = new Start(true))
+        {
+            start.Run(PickTeam);
+            // Set up through the server's API: two challenges won, six fan points, so the player is a rank 9 fan.
+            for (int i = 0; i < 2; i++) Challenge(start, "player/1/fan/", 9, "5,10,15,20,25,30,35,40,45");
+            using (Start.Session play = start.Open())
+            {
+                string kickOff = play.Do(ToFixtures + "tap playButton; wait 5; tap playButton; wait 6; screen");
+                Assert.Equal(3, Regex.Matches(kickOff, "\\[Body\\]").Count); // rank 9's first half: three defenders
+            }
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+
+    [Fact]
     public void Job14_FanLeagueTablesThisWeekLastWeekChampionsFixtures()
     {
         using (var start = new Start(true))

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -150,8 +151,13 @@ public class MatchJobTests
         {
             play.Do(ToWorldDomMatch);
             Assert.True(play.Shoot(420));
+            Assert.Contains("\"Goal!\"", play.Do(string.Join("; ", Enumerable.Repeat("wait 0.1; screen", 15))));
             string screen = play.Do("wait 2\nscreen");
             Assert.Contains("\"1 - 0\"", screen);
+            Assert.DoesNotContain("\"Goal!\"", screen);
+            // a harder swipe rises to the bar
+            Assert.True(play.Shoot(420, 300));
+            Assert.Contains("\"Hit the crossbar!\"", play.Do(string.Join("; ", Enumerable.Repeat("wait 0.1; screen", 15))));
             Assert.True(play.Shoot(900));
             screen = play.Do("wait 1.5\nscreen");
             Assert.Contains("\"1 - 0\"", screen);

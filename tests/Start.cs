@@ -104,8 +104,8 @@ public sealed class Start : IDisposable
         }
 
         /// <summary>Waits for a ball to cross in front and swipes up through where it will be, towards a point
-        /// of the goal's width (screen x); false when no ball came.</summary>
-        public bool Shoot(int aimX)
+        /// of the goal's width (screen x), reaching on past the ball (a longer swipe is a harder shot); false when no ball came.</summary>
+        public bool Shoot(int aimX, int reach = 220)
         {
             RegexMatch last = null;
             for (int i = 0; i < 300; i++)
@@ -116,7 +116,7 @@ public sealed class Start : IDisposable
                     float x = X(ball) + (X(ball) - X(last)) * 1.5f, y = Y(ball), dx = aimX - x, dy = 610 - y;
                     float n = (float)Math.Sqrt(dx * dx + dy * dy);
                     dx /= n; dy /= n;
-                    Do(string.Format("swipe {0:0} {1:0} {2:0} {3:0}", x - dx * 60, y - dy * 60, x + dx * 220, y + dy * 220));
+                    Do(string.Format("swipe {0:0} {1:0} {2:0} {3:0}", x - dx * 60, y - dy * 60, x + dx * reach, y + dy * reach));
                     return true;
                 }
                 last = ball;

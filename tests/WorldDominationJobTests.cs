@@ -48,6 +48,30 @@ public class WorldDominationJobTests
     }
 
     [Fact]
+    public void Job22_DominatingLevelFourMeetsTheStrikerBootsConditionAtOnce()
+    {
+        using (var start = new Start(false))
+        using (Start.Session play = start.Open())
+        {
+            play.Do(Boot);
+            // levels 1 to 3 dominated and the map on level 4, as the game stores them
+            for (int level = 1; level <= 3; level++)
+                start.Query("INSERT INTO worldDom VALUES (?, ?, ?, ?, ?)", "worldDom0" + level, 3, 0, 1, 3);
+            start.Query("INSERT OR REPLACE INTO settings VALUES (?, ?)", "worldDomLastSelectedTile", "3");
+            play.Do(ToLevelMap + "tap 320 480; wait 3; tap playButton; wait 5");
+            play.PlayUntil("Half time");
+            play.Do("tap continueButton");
+            play.PlayUntil("golden ball"); // a draw: the golden ball decides
+            play.Do("tap continueButton");
+            play.PlayUntil("Dominated!");
+            Assert.Equal(1.0, start.Query("SELECT unlocked FROM unlockables WHERE id=?", "BeatWorldDomLevel01"));
+            string room = play.Do("wait 8; tap continueButton; wait 6; back; wait 3; tap bootsButton; wait 3; screen");
+            Assert.Matches("\"done\"[^\"]+\"Dominate World Domination level 4\"", room);
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+
+    [Fact]
     public void Job10_WorldRankingsThisWeekLastWeekAndAllTime()
     {
         using (var start = new Start(true))
@@ -108,7 +132,10 @@ public class WorldDominationJobTests
                 + "tap passwordArea; type secret1; tap createAccountButton; wait 3; " + ToLevelMap + "tap playButton; wait 3; "
                 + "tap garteNoButton; wait 3; tap textArea; type bo; tap searchButton; wait 3; tap followButton; wait 3; "
                 + "tap cancelButton; wait 2; back; wait 3; tap addMoreFriendsButtons; wait 3; screen");
-            Assert.Matches("\"bob\"[^\"]+\"Following\"", screen.Substring(screen.LastIndexOf("> screen")));
+            string friends = screen.Substring(screen.LastIndexOf("> screen"));
+            Assert.Matches("\"bob\"[^\"]+\"Following\"", friends);
+            Assert.Contains("[facebookButton]", friends); // the Android buttons: no Game Center
+            Assert.DoesNotContain("[gameCenterButton]", friends);
             Assert.Contains("POST /api/soccer/player/2/follow 200", start.Requests);
             Assert.DoesNotContain("Exception", start.Errors);
         }
