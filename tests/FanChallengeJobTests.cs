@@ -68,8 +68,8 @@ public class FanChallengeJobTests
         using (var start = new Start(true))
         {
             start.Run(PickTeam);
-            // Set up through the server's API: two challenges won, six fan points, so the player is a rank 9 fan.
-            for (int i = 0; i < 2; i++) Challenge(start, "player/1/fan/", 9, "5,10,15,20,25,30,35,40,45");
+            // two challenges won through the server's API: six fan points, rank 9
+            for (int i = 0; i < 2; i++) Challenge(start, "player/1/fan/", 3, "5,10,15");
             using (Start.Session play = start.Open())
             {
                 string kickOff = play.Do(ToFixtures + "tap playButton; wait 5; tap playButton; wait 6; screen");

@@ -116,6 +116,7 @@ public class JobTests
         {
             string screen = start.Run(Boot + "screen; swipe 500 480 150 480; wait 2; screen; back; wait 1; screen; tap yesButton; wait 1");
             Assert.Contains("\"Fan Challenge\"", screen);
+            Assert.Contains("\"offline\"", screen);
             Assert.Contains("\"Time Attack\"", screen);
             Assert.Contains("Quit the game?", screen);
             Assert.Contains("[quit]", screen);
@@ -150,14 +151,15 @@ public class MatchJobTests
         using (Start.Session play = start.Open())
         {
             play.Do(ToWorldDomMatch);
+            string flight = string.Join("; ", Enumerable.Repeat("wait 0.1; screen", 15));
             Assert.True(play.Shoot(420));
-            Assert.Contains("\"Goal!\"", play.Do(string.Join("; ", Enumerable.Repeat("wait 0.1; screen", 15))));
+            Assert.Contains("\"Goal!\"", play.Do(flight));
             string screen = play.Do("wait 2\nscreen");
             Assert.Contains("\"1 - 0\"", screen);
             Assert.DoesNotContain("\"Goal!\"", screen);
             // a harder swipe rises to the bar
             Assert.True(play.Shoot(420, 300));
-            Assert.Contains("\"Hit the crossbar!\"", play.Do(string.Join("; ", Enumerable.Repeat("wait 0.1; screen", 15))));
+            Assert.Contains("\"Hit the crossbar!\"", play.Do(flight));
             Assert.True(play.Shoot(900));
             screen = play.Do("wait 1.5\nscreen");
             Assert.Contains("\"1 - 0\"", screen);

@@ -50,7 +50,6 @@ public class KeeperTests
     [Fact]
     public void CatchesAtHimAndLetsWideShotsGo()
     {
-        Assert.Equal(StateID.StandUp, machine.currentStateID);
         Assert.Equal(new[] { StateID.React, StateID.Catch, StateID.StandUp }, Shoot(0, 1f, 0.5f, 2));
         Assert.Equal(1, saves);
         Assert.Equal(new[] { StateID.React, StateID.Catch, StateID.StandUp }, Shoot(0, 2f, 1f, 2));

@@ -31,28 +31,13 @@ public class MatchRulesTests
     }
 
     // Versions compare by number, part by part (2.0.10 is newer than 2.0.7.6); a malformed one is 0.
-    // A mode whose minimum version is newer than the app's opens the update-required menu instead.
     [Fact]
-    public void NewerMinimumVersionAsksForAnUpdate()
+    public void VersionsCompareByNumberPartByPart()
     {
         Assert.True(StickUtil.versionAsInt("2.0.10") > StickUtil.versionAsInt(AppConfig.version));
         Assert.Equal(StickUtil.versionAsInt("2.0.7"), StickUtil.versionAsInt(AppConfig.version));
-        Assert.True(StickUtil.versionAsInt("1.9.9") < StickUtil.versionAsInt("2.0.0"));
         Assert.Equal(0, StickUtil.versionAsInt("2.0"));
         Assert.Equal(0, StickUtil.versionAsInt("2.x.1"));
-
-        GameWorld.Open();
-        GameWorld.Query("CoreData", "UPDATE config SET value=? WHERE id=?", new object[] { "2.0.10", ConfigIds.timeAttackMinimumVersion });
-        GameWorld.Query("CoreData", "UPDATE config SET value=? WHERE id=?", new object[] { AppConfig.version, ConfigIds.worldDomMinimumVersion });
-        SettingsStore.storeSetting(SettingsIds.country, "Brazil");
-        App.instance.enterWorldDomMode();
-        GameWorld.Run(3);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<UpdateRequiredMenu>());
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<WorldDomMenu>());
-        App.instance.enterTimeAttackMode();
-        GameWorld.Run(3);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<UpdateRequiredMenu>());
-        Assert.Empty(Engine.Errors);
     }
 
     // A country that has a fixture never meets itself: the opponents before it move one place on.

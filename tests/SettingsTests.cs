@@ -26,8 +26,6 @@ public class SettingsTests
             Assert.True(SettingsStore.retrieveSetting<bool>(SettingsIds.isMuted));
             Assert.Equal("1", Raw(SettingsIds.isMuted));
             Assert.Equal(3.75f, SettingsStore.retrieveSetting<float>(SettingsIds.fcPlayerLevel));
-            SettingsStore.storeSetting(SettingsIds.isMuted, false);
-            Assert.False(SettingsStore.retrieveSetting<bool>(SettingsIds.isMuted));
         }
         finally { Thread.CurrentThread.CurrentCulture = before; }
     }

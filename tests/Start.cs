@@ -104,7 +104,7 @@ public sealed class Start : IDisposable
         }
 
         /// <summary>Waits for a ball to cross in front and swipes up through where it will be, towards a point
-        /// of the goal's width (screen x), reaching on past the ball (a longer swipe is a harder shot); false when no ball came.</summary>
+        /// of the goal's width (screen x), reaching on past the ball (further is harder); false when no ball came.</summary>
         public bool Shoot(int aimX, int reach = 220)
         {
             RegexMatch last = null;

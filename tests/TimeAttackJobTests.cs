@@ -17,7 +17,7 @@ public class TimeAttackJobTests
         {
             Assert.Contains("[avatars]", play.Do(SignIn + "tap StickFootballAllStarItem(Clone); wait 3; screen"));
             Assert.Contains("\"Your best score:\"", play.Do("tap 245 805; wait 3; screen"));
-            Assert.Matches("\"avatar\": \"\\w+\"", start.Api("player/1/profile")); // the pick, for others' tables
+            Assert.Matches("\"avatar\": \"\\w+\"", start.Api("player/1/profile")); // the pick, for others
             play.Do("tap playButton; wait 6; tap continueButton");
             Assert.True(play.Shoot(420));
             string match = play.PlayUntil("\"Out of time!\"", false);

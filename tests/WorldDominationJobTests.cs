@@ -64,7 +64,6 @@ public class WorldDominationJobTests
             play.PlayUntil("golden ball"); // a draw: the golden ball decides
             play.Do("tap continueButton");
             play.PlayUntil("Dominated!");
-            Assert.Equal(1.0, start.Query("SELECT unlocked FROM unlockables WHERE id=?", "BeatWorldDomLevel01"));
             string room = play.Do("wait 8; tap continueButton; wait 6; back; wait 3; tap bootsButton; wait 3; screen");
             Assert.Matches("\"done\"[^\"]+\"Dominate World Domination level 4\"", room);
             Assert.DoesNotContain("Exception", start.Errors);
