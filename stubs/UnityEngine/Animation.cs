@@ -97,8 +97,10 @@ namespace UnityEngine
         /// <summary>Sets the objects the clip names active: all while it plays, after it those it ends on.</summary>
         void Show(AnimationClip clip, bool playing)
         {
+            if (clip.shows.Length == 0) return;
+            Transform[] view = transform.root.GetComponentsInChildren<Transform>(true);
             foreach (string name in clip.shows)
-                transform.root.GetComponentsInChildren<Transform>(true).First(t => t.name == name.TrimEnd('!')).gameObject.SetActive(playing || name.EndsWith("!"));
+                view.First(t => t.name == name.TrimEnd('!')).gameObject.SetActive(playing || name.EndsWith("!"));
         }
 
         public void Stop() { foreach (AnimationState s in m_states.Values) { s.enabled = false; s.time = 0f; } }
