@@ -1,5 +1,6 @@
 using Mono.Data.Sqlite;
 using System;
+using System.Globalization;
 
 public class ConfigStore
 {
@@ -36,7 +37,7 @@ public class ConfigStore
             }
             else if (typeof(T) == typeof(float))
             {
-                result = float.Parse(strValue);
+                result = float.Parse(strValue, CultureInfo.InvariantCulture);
             }
             else if (typeof(T) == typeof(Boolean))
             {

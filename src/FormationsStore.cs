@@ -1,6 +1,7 @@
 using Mono.Data.Sqlite;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class FormationsStore {
     /// <summary>
@@ -24,6 +25,7 @@ public class FormationsStore {
             positions.Add(parsePosition(reader.GetString(0)));
         }
         reader.Close();
+        command.Dispose();
 
         command = connection.CreateCommand();
         command.CommandText = "SELECT position, rotation, gkPosition FROM cameras WHERE cameraId = ?";
@@ -44,14 +46,14 @@ public class FormationsStore {
     }
 
     /// <summary>
-    /// Expects "x,y,z" text and parses each part with float.Parse. Extra parts are ignored, and
-    /// fewer than three parts throw.
+    /// Expects "x,y,z" text with dots for decimals, whatever the device's number format. Extra
+    /// parts are ignored, and fewer than three parts throw.
     /// </summary>
     private static Vector3 parsePosition(string playerPosition) {
         var positionParts = playerPosition.Split(',');
-        float x = float.Parse(positionParts[0]);
-        float y = float.Parse(positionParts[1]);
-        float z = float.Parse(positionParts[2]);
+        float x = float.Parse(positionParts[0], CultureInfo.InvariantCulture);
+        float y = float.Parse(positionParts[1], CultureInfo.InvariantCulture);
+        float z = float.Parse(positionParts[2], CultureInfo.InvariantCulture);
         return new Vector3(x,y,z);
     }
 
@@ -61,9 +63,9 @@ public class FormationsStore {
     /// </summary>
     private static Quaternion parseRotation(string cameraRotation) {
         var rotationParts = cameraRotation.Split(',');
-        float x = float.Parse(rotationParts[0]);
-        float y = float.Parse(rotationParts[1]);
-        float z = float.Parse(rotationParts[2]);
+        float x = float.Parse(rotationParts[0], CultureInfo.InvariantCulture);
+        float y = float.Parse(rotationParts[1], CultureInfo.InvariantCulture);
+        float z = float.Parse(rotationParts[2], CultureInfo.InvariantCulture);
         return new Quaternion{eulerAngles = new Vector3(x, y, z)};
     }
 }

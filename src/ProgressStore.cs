@@ -296,15 +296,14 @@ public class ProgressStore
 	{
 		if (bootsData.unlockableIds.Length > 0 && !bootsData.owned) {
 			float progress = 0;
-			// Float steps: three thirds may sum to slightly off 1, in which case progress == 1 is
-			// not met.
-			float step = 1f / bootsData.unlockableIds.Length;
 			for (int j = 0; j < bootsData.unlockableIds.Length; j++) {
 				float unlockable = ProgressStore.retrieveUnlockable(bootsData.unlockableIds[j]);
 				if (unlockable == 1) {
-					progress += step;
+					progress++;
 				}
 			}
+			// The count complete is divided once, so all of them complete gives exactly 1.
+			progress /= bootsData.unlockableIds.Length;
 			float achieveProgress = ProgressStore.retrieveUnlockable(bootsData.achievementId);
 
 			// Only acts when progress moved since the last stored achievement value, so the

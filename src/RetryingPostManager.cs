@@ -50,14 +50,16 @@ public class RetryingPostManager
 			return;
 		}
 		
+		SqliteCommand cmd = null;
+		SqliteDataReader reader = null;
 		try {
 			SqliteConnection connection = SqliteUtils.instance.getConnection("Progress");
-			SqliteCommand cmd = connection.CreateCommand();
+			cmd = connection.CreateCommand();
 			
 			// Oldest first, one at a time; the next post is sent only after this one finishes.
 			cmd.CommandText = "SELECT id, url, body FROM pendingPosts ORDER BY timestamp ASC LIMIT 1";
 			
-			SqliteDataReader reader = cmd.ExecuteReader();
+			reader = cmd.ExecuteReader();
 			
 			if (reader.Read()) {
 				id = reader.GetInt32(0);
@@ -77,7 +79,11 @@ public class RetryingPostManager
 			reader.Close();
 			cmd.Dispose();
 		} catch {
-			
+			if (reader != null) reader.Close();
+			if (cmd != null) cmd.Dispose();
+			// A row that cannot be read or sent is dropped, as a rejected post is, so it cannot
+			// block the queue.
+			if (id != 0) deletePostSent();
 		}
 	}
 

@@ -189,6 +189,7 @@ public class SqliteUtils : MonoBehaviour
 			reader.Close();
 
 			command.Dispose();
+			connection.Close();
 		}
 	}
 	

@@ -47,4 +47,15 @@ public class OfflineQueueTests
             Assert.Empty(Queued());
         }
     }
+
+    // A stored row that cannot be read (here one left unencrypted) is dropped, and the queue goes on.
+    [Fact]
+    public void AnUnreadablePostIsDroppedAndTheQueueGoesOn()
+    {
+        SettingsStore.storeSetting(SettingsIds.playerId, 1);
+        GameWorld.Query("INSERT INTO pendingPosts (timestamp, url, body) VALUES (0, ?, ?)", "/api/soccer/player/1/timeattack/result", "{}");
+        Send(0);
+        GameWorld.Run(0.5f);
+        Assert.Equal(new[] { "/api/soccer/player/{playerId}/timeattack/result" }, Queued());
+    }
 }

@@ -9,6 +9,7 @@ public class SettingsTests
     static string Raw(string id) { var rows = GameWorld.Query("SELECT value FROM settings WHERE id=?", id); return rows.Count > 0 ? (string)rows[0] : null; }
 
     // Each kind of value comes back as stored, whatever the device's number format; bools are "1"/"0".
+    // Config values and the bundled formations read their decimals with dots too.
     [Fact]
     public void ValuesRoundTripInAnyCulture()
     {
@@ -26,6 +27,9 @@ public class SettingsTests
             Assert.True(SettingsStore.retrieveSetting<bool>(SettingsIds.isMuted));
             Assert.Equal("1", Raw(SettingsIds.isMuted));
             Assert.Equal(3.75f, SettingsStore.retrieveSetting<float>(SettingsIds.fcPlayerLevel));
+            GameWorld.Query("CoreData", "INSERT INTO config VALUES (?, ?)", new object[] { "testFloat", "0.5" });
+            Assert.Equal(0.5f, ConfigStore.retrieveConfig<float>("testFloat"));
+            Assert.Equal(new Vector3(0, 1.8f, -20), FormationsStore.retrieveFormationAndCameraById("Formation_01_01", "Camera_01").cameraPosition);
         }
         finally { Thread.CurrentThread.CurrentCulture = before; }
     }
