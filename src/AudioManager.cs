@@ -71,7 +71,7 @@ public class AudioManager : MonoBehaviour
         cache = new Stack<AudioSource>();
         
         // A second copy takes over the static reference anyway; the first keeps its own sources.
-        if(_instance != null)
+        if(_instance != null && _instance != this)
         {
             Debug.LogError("Instantiating a second AudioManager!");
         }

@@ -107,6 +107,9 @@ public class BallManager : MonoBehaviour
 		{
 			MessageBus.instance.dispatchBallDestroyed(ball);
 			GameObject.Destroy(ball.gameObject);
+			// Counted off after the dispatch, so the end set up for the golden ball does not run
+			// on these balls.
+			numBalls--;
 		}
 		
 		

@@ -67,9 +67,9 @@ public class GameCamera : MonoBehaviour
         float distance = (endPosition - startPosition).magnitude;
         // Longer moves get a smaller step but still finish faster per unit distance: 64 units
         // gives log8 = 2, so 0.5 per second and a 2 second move; 8 units gives 1 second. A
-        // distance of 1 gives log 0 and an infinite step, and under 1 a negative step that never
-        // reaches 1.
-        timeStep = 1.0f / Mathf.Log(distance, 8.0f);
+        // distance of 1 or less, whose log is 0 or negative, takes the largest step instead, so
+        // the move ends on the next frame.
+        timeStep = distance > 1.0f ? 1.0f / Mathf.Log(distance, 8.0f) : float.MaxValue;
     }
 
     public void updateCamera()

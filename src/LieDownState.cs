@@ -11,6 +11,7 @@ public class LieDownState : State {
 
 	private float getUpTimeCounter;
 	private GoalKeeper goalKeeper;
+	private bool isGettingUp;
 
 	public override void doBefore ()
 	{
@@ -18,6 +19,7 @@ public class LieDownState : State {
 		if (!stateMachine.hasToReact)
 		{
 			getUpTimeCounter = ConfigurationParameters.gkGetUpTime;
+			isGettingUp = false;
 		} 
 		else 
 		{
@@ -28,17 +30,18 @@ public class LieDownState : State {
 	public override void update ()
 	{
 		getUpTimeCounter -= Time.deltaTime;
-		// Once the timer runs out, standUp runs and the handler is added again on every frame
-		// until the animation ends.
-		if (getUpTimeCounter < 0) 
+		// Once the timer runs out, standUp runs and the handler is added, once; the animation's
+		// end then makes the transition.
+		if (getUpTimeCounter < 0 && !isGettingUp) 
 		{
+			isGettingUp = true;
 			goalKeeper.animator.standUp();
 			goalKeeper.animator.onAnimationEnd += animationEnded;
 		}
 	}
 
 	/// <summary>
-	/// Removing the handler here undoes only one of the possibly many subscriptions.
+	/// Removes the one subscription that update added.
 	/// </summary>
 	private void animationEnded(string animationName)
 	{

@@ -47,6 +47,11 @@ public class ReactState : State
 		
 	}
 
+	public override void doAfter ()
+	{
+		MessageBus.instance.BallHitDefender -= ballHitDefender;
+	}
+
 	public override void update ()
 	{
 		if (goalKeeper.ball == null) 

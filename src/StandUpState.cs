@@ -33,9 +33,9 @@ public class StandUpState : State
 			Vector3 direction = (new Vector3(initialPosition.x,0,initialPosition.z) - new Vector3(playerTransform.position.x,0,playerTransform.position.z)).normalized;
 			Vector3 newPosition = playerTransform.position + direction * match.matchConfig.matchData.gkSpeed * Time.deltaTime;
 			playerTransform.position = newPosition;
-			// Within about 0.16 of home (squared distance 0.025) he snaps onto the spot and idles,
-			// so he does not overshoot and step back and forth.
-			if((playerTransform.position - initialPosition).sqrMagnitude < 0.025f)
+			// Within about 0.16 of home on the ground (squared distance 0.025) he snaps onto the spot
+			// and idles, so he does not overshoot and step back and forth.
+			if((new Vector3(initialPosition.x, playerTransform.position.y, initialPosition.z) - playerTransform.position).sqrMagnitude < 0.025f)
 			{
 				playerAnimator.idle();
 				playerTransform.position = new Vector3(initialPosition.x, playerTransform.position.y, initialPosition.z);

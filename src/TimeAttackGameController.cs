@@ -596,15 +596,15 @@ public class TimeAttackGameController : GameController
 		
 		//Update time attacks achievements
 		//get today
-		int today = (int)DateTime.Now.DayOfWeek;
+		int today = (DateTime.Now.Date - new DateTime(1970, 1, 1)).Days;
 		//get last day
 		int lastDay = SettingsStore.retrieveSetting<int>(SettingsIds.timeAttackSubmitLastDay);
 		
-		// A second game on the same weekday leaves both the streak and the stored day unchanged.
+		// A second game on the same day leaves both the streak and the stored day unchanged.
 		if(today != lastDay) {
 			int timeAttacksInARow;
 			//if was yesterday
-			if(today-lastDay == 1 || (today == 0 && lastDay == 6)) {
+			if(today-lastDay == 1) {
 				//get the number of time attacks in a row
 				timeAttacksInARow = SettingsStore.retrieveSetting<int>(SettingsIds.timeAttackSubmitInARow) + 1;
 				
@@ -620,7 +620,7 @@ public class TimeAttackGameController : GameController
 			}
 			//skipped a day or more
 			else {
-				// A gap of more than one weekday restarts the streak at 1 without touching the day
+				// A gap of more than one day restarts the streak at 1 without touching the day
 				// unlockables.
 				timeAttacksInARow = 1;
 			}

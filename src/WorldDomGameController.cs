@@ -698,6 +698,7 @@ public class ParameterSwipeHit : SwipeHit
 				if(currentScreen.y >= ballScreen.y && screenPoints.Count > 1)
 				{
 					state = HitState.hit;
+					MessageBus.instance.BallInGoal -= ballInGoal;
 					MessageBus.instance.BallInGoal += ballInGoal;
 				}
 			}
@@ -712,6 +713,7 @@ public class ParameterSwipeHit : SwipeHit
 			if(screenPoints.Count > 1)// Safety, don't let crash happen
 			{
 				state = HitState.hit;
+				MessageBus.instance.BallInGoal -= ballInGoal;
 				MessageBus.instance.BallInGoal += ballInGoal;
 			}
 			else

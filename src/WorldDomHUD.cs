@@ -99,7 +99,7 @@ public class WorldDomHUD : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// From now on the clock adds one half's length, so it counts down across both halves combined.
+	/// From now on the clock adds one half's length, so it counts up across both halves combined.
 	/// </summary>
 	public void secondHalfStarted()
 	{
@@ -146,7 +146,7 @@ public class WorldDomHUD : MonoBehaviour
 	
 	void updateTimeAndScore()
 	{
-		// For a 45 second half with 10 seconds played, the clock shows 35 in the first half and 80
+		// For a 45 second half with 10 seconds played, the clock shows 10 in the first half and 55
 		// in the second.
 		float secondsLeftForClock = matchLength - match.time;
 		if (secondHalf)

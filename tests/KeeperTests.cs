@@ -68,4 +68,15 @@ public class KeeperTests
         Assert.Equal(machine.initialPosition, keeper.transform.position);
         Assert.Empty(Engine.Errors);
     }
+
+    // Once the get-up time is over he starts standing up once, waiting on one animation end.
+    [Fact]
+    public void StartsStandingUpOnceAfterLyingDown()
+    {
+        Shoot(-2.5f, 1f, 0.5f, 0);
+        for (int i = 0; i < 300 && machine.currentStateID != StateID.LieDown; i++) Engine.Frame();
+        GameWorld.Run(ConfigurationParameters.gkGetUpTime + 0.4f);
+        Assert.Equal(StateID.LieDown, machine.currentStateID);
+        Assert.Single(keeper.animator.onAnimationEnd.GetInvocationList());
+    }
 }
