@@ -160,15 +160,15 @@ public class AllStarPostMatchOverlay : Menu {
 
     private void populateFriendsList() {
 
-        garteNoLogin.retrieveFriendListComplete += onRetrieveFriendListComplete;
-        garteNoLogin.retrieveFriendListFailed += onRetrieveFriendListFailed;
+        garteNoLogin.retrieveFollowedFriendListComplete += onRetrieveFriendListComplete;
+        garteNoLogin.retrieveFollowedFriendListFailed += onRetrieveFriendListFailed;
         garteNoLogin.retrieveFollowedFriendList(SettingsStore.retrieveSetting<int>(SettingsIds.playerId));
 
     }
 
     private void onRetrieveFriendListComplete(UserData[] userData) {
-        garteNoLogin.retrieveFriendListComplete -= onRetrieveFriendListComplete;
-        garteNoLogin.retrieveFriendListFailed -= onRetrieveFriendListFailed;
+        garteNoLogin.retrieveFollowedFriendListComplete -= onRetrieveFriendListComplete;
+        garteNoLogin.retrieveFollowedFriendListFailed -= onRetrieveFriendListFailed;
 
         // An empty list offers a find-friends button in place of the friends scores button.
         if (userData.Length == 0) {
@@ -188,8 +188,8 @@ public class AllStarPostMatchOverlay : Menu {
     }
 
     private void onRetrieveFriendListFailed() {
-        garteNoLogin.retrieveFriendListComplete -= onRetrieveFriendListComplete;
-        garteNoLogin.retrieveFriendListFailed -= onRetrieveFriendListFailed;
+        garteNoLogin.retrieveFollowedFriendListComplete -= onRetrieveFriendListComplete;
+        garteNoLogin.retrieveFollowedFriendListFailed -= onRetrieveFriendListFailed;
         // On failure neither friends button is shown except whatever the scene already had active.
         findFriendsButton.gameObject.SetActive(false);
 

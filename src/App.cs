@@ -91,7 +91,7 @@ public class App : MonoBehaviour
         transitionOverlay = MenuManager.instance.getTransitionOverlay();
 				transitionOverlay.init();
         transitionOverlay.transform.parent = transform;
-        // Starts true and is cleared only when there is no notification or the deep link type is
+        // Starts true and is cleared only when there is no notification or deep link, or its type is
         // unknown. Returning from a match with a match config keeps it true, so that path fades
         // out instead of playing the splash animation.
         bool isFromDeeplink = true;
@@ -159,6 +159,10 @@ public class App : MonoBehaviour
                         {
                             isFromDeeplink = false;
                         }
+                    }
+                    else
+                    {
+                        isFromDeeplink = false;
                     }
 
                     // Analytics is logged for any notification with a type, whether or not it

@@ -18,8 +18,7 @@ public class FriendList : MonoBehaviour {
 
 	public void init(UserData[] users) {
 		if(items != null) {
-			// Old rows are destroyed before rebuilding so they don't pile up; the scroll pane
-			// itself is created anew.
+			// Old rows and their scroll pane are destroyed before rebuilding so they don't pile up.
 			clearList();
 		}
 
@@ -56,6 +55,10 @@ public class FriendList : MonoBehaviour {
 				Destroy(items[i].gameObject);
 			}
 			items = null;
+		}
+
+		if(scrollPane != null) {
+			Destroy(scrollPane.gameObject);
 		}
 
 		if(fadeOverlay) {

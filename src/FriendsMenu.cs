@@ -163,6 +163,7 @@ public class FriendsMenu : Menu
 
 		if (hasToAutoLogin)
 		{
+			hasToAutoLogin = false;
 			if (autoLoginPlatform == LoginPlatform.GarteNo)
 			{
 				onGarteNoButtonClicked();
@@ -265,8 +266,8 @@ public class FriendsMenu : Menu
 		    !SettingsStore.retrieveSetting<bool>(SettingsIds.isAnonymous) && 
 		    	SettingsStore.retrieveSetting<int>(SettingsIds.playerId) != 0)
 		{
-			garteNoLogin.retrieveFriendListComplete += onRetrieveFriendListComplete;
-			garteNoLogin.retrieveFriendListFailed += onRetrieveFriendListFailed;
+			garteNoLogin.retrieveFollowedFriendListComplete += onRetrieveFriendListComplete;
+			garteNoLogin.retrieveFollowedFriendListFailed += onRetrieveFriendListFailed;
 
 			garteNoLogin.retrieveFollowedFriendList(SettingsStore.retrieveSetting<int>(SettingsIds.playerId));
 
@@ -285,8 +286,8 @@ public class FriendsMenu : Menu
 			loadingIcon.SetActive(false);
 		}
 
-		garteNoLogin.retrieveFriendListComplete -= onRetrieveFriendListComplete;
-		garteNoLogin.retrieveFriendListFailed -= onRetrieveFriendListFailed;
+		garteNoLogin.retrieveFollowedFriendListComplete -= onRetrieveFriendListComplete;
+		garteNoLogin.retrieveFollowedFriendListFailed -= onRetrieveFriendListFailed;
 
 		if (userData.Length > 0)
 		{
@@ -311,8 +312,8 @@ public class FriendsMenu : Menu
 	{
 		loadingIcon.SetActive(false);
 
-		garteNoLogin.retrieveFriendListComplete -= onRetrieveFriendListComplete;
-		garteNoLogin.retrieveFriendListFailed -= onRetrieveFriendListFailed;
+		garteNoLogin.retrieveFollowedFriendListComplete -= onRetrieveFriendListComplete;
+		garteNoLogin.retrieveFollowedFriendListFailed -= onRetrieveFriendListFailed;
 	}
 
 	private void onCancelButtonClicked()
@@ -328,6 +329,7 @@ public class FriendsMenu : Menu
 		
 		noFriendsTitle.gameObject.SetActive(true);
 		
+		textArea.click -= textAreaClick;
 		cancelButton.click -= onCancelButtonClicked;
 		searchButton.click -= onSearchButtonClicked;
 	}

@@ -1104,10 +1104,8 @@ public class GarteNoLogin {
 	public void retrieveFollowedFriendList(int playerId) {
 		string url = "/api/soccer/player/" + playerId + "/following";
 		request = new JsonRequest();
-		// This request is routed through the search-list parser and delegates, so its results
-		// arrive on retrieveFriendListComplete and retrieveFriendListFailed.
-		request.complete += parseFriendListResponse;
-		request.failed += parseFriendListError;
+		request.complete += parseFollowedFriendListResponse;
+		request.failed += parseFollowedFriendListError;
 		request.getRequest(url, false);	
 	}
 	
@@ -1252,9 +1250,11 @@ public class GarteNoLogin {
 	
 	void parseFanTeamsError(string error) {
 		
-		// Failures here are only logged; retrieveFanTeamsListFailed is never raised by this
-		// handler.
 		Debug.Log("parseFanTeamsError: " + error);
+		
+		if (retrieveFanTeamsListFailed != null) {
+			retrieveFanTeamsListFailed();
+		}
 	}	
 
 #endregion

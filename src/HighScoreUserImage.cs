@@ -36,15 +36,20 @@ public class HighScoreUserImage : MonoBehaviour {
 
     /// <summary>
     /// Each finished download destroys the previous texture before replacing it, so repeated loads
-    /// do not pile up textures.
+    /// do not pile up textures; a failed one keeps the previous texture and reports nothing.
     /// </summary>
     private IEnumerator loadImage(string imageURL) {
         var imageWWW = new WWW(imageURL);
         yield return imageWWW;
+        if (imageWWW.error != null) {
+            imageWWW.Dispose();
+            yield break;
+        }
         if (myTexture != null) {
             GameObject.Destroy(myTexture);
         }
         myTexture = imageWWW.texture;
+        imageWWW.Dispose();
         if (onimageLoaded != null) {
             onimageLoaded();
         }

@@ -196,8 +196,7 @@ public class LoginHandler : MonoBehaviour
         // #player1 is replaced with the current player's name and #player2 with the conflicting
         // account's name.
         text = text.Replace("#player1", playerFullName).Replace("#player2", userData.displayName);
-        // These subscriptions are never removed here, so each new conflict adds another pair of
-        // handlers to the overlay.
+        // Both are removed again when either answer is chosen.
         conflictOverlay.yesSelected += signInToConflict;
         conflictOverlay.noSelected += staySignedIn;
 
@@ -210,6 +209,8 @@ public class LoginHandler : MonoBehaviour
     /// </summary>
     private void signInToConflict()
     {
+        conflictOverlay.yesSelected -= signInToConflict;
+        conflictOverlay.noSelected -= staySignedIn;
         loading.SetActive(true);
         conflictOverlay.hide();
         garteNoLoginHandler.fetchProfileComplete += onConflictProfileComplete;
@@ -261,6 +262,7 @@ public class LoginHandler : MonoBehaviour
                 GooglePlusManager.instance.followFriends(followFriendsDone);
                 break;
             case LoginMode.Facebook:
+                SettingsStore.storeSetting(SettingsIds.facebookAvatarURL, pictureURL);
                 SettingsStore.storeSetting(SettingsIds.facebookPlayerId, loginId);
                 SettingsStore.storeSetting(SettingsIds.isSignedInWithFacebook, true);
                 SettingsStore.storeSetting(SettingsIds.isSignedInWithGooglePlus, false);
@@ -296,6 +298,8 @@ public class LoginHandler : MonoBehaviour
     {
         // Choosing to stay drops the conflicting account and keeps the current one; the loading
         // view was already hidden when the overlay opened.
+        conflictOverlay.yesSelected -= signInToConflict;
+        conflictOverlay.noSelected -= staySignedIn;
         conflictUser = null;
         conflictOverlay.hide();
         if (hidden != null)

@@ -126,8 +126,12 @@ public class RefreshProfile : MonoBehaviour
                 SettingsStore.storeSetting(SettingsIds.isSignedInWithGameCenter, false);
             }
         }
-        // Google Plus is checked whether authentication succeeded or failed.
-        checkGooglePlusLogin();
+        // Google Plus is checked whether authentication succeeded or failed, and Facebook when
+        // Google Plus is not set.
+        if (!checkGooglePlusLogin())
+        {
+            checkFacebookLogin();
+        }
     }
 
     // ======== GOOGLE PLUS ========

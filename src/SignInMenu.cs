@@ -186,11 +186,13 @@ public class SignInMenu : Menu
         if (this.hasPasswordBeenClicked == false)
         {
             this.passwordField.text = string.Empty;
+            this.password = string.Empty;
             this.hasPasswordBeenClicked = true;
         }
 
-        // The last argument opens a secure keyboard so the password is masked while typing.
-        this.keyboard = TouchScreenKeyboard.Open(this.passwordField.text, TouchScreenKeyboardType.Default, false, false, true);
+        // Seeded with the typed password, not the masked field; the last argument opens a secure
+        // keyboard so the password is masked while typing.
+        this.keyboard = TouchScreenKeyboard.Open(this.password, TouchScreenKeyboardType.Default, false, false, true);
     }
 
     private void signInButtonClicked()
@@ -285,8 +287,7 @@ public class SignInMenu : Menu
         string firstPlayerName = SettingsStore.retrieveSetting<string>(SettingsIds.playerFullName);
         confirmationText = confirmationText.Replace("#player1", firstPlayerName).Replace("#player2", userData.displayName);
 
-        // These overlay subscriptions are never removed here, so each new conflict adds another
-        // pair of handlers.
+        // Both overlay subscriptions are removed again when either answer is chosen.
         this.conflictOverlay.yesSelected += this.signInToConflict;
         this.conflictOverlay.noSelected += this.staySignedIn;
         this.conflictOverlay.init(confirmationText);
@@ -296,6 +297,8 @@ public class SignInMenu : Menu
 
     private void signInToConflict()
     {
+        this.conflictOverlay.yesSelected -= this.signInToConflict;
+        this.conflictOverlay.noSelected -= this.staySignedIn;
         this.loading.SetActive(true);
         this.conflictOverlay.hide();
 
@@ -337,6 +340,8 @@ public class SignInMenu : Menu
     /// </summary>
     private void staySignedIn()
     {
+        this.conflictOverlay.yesSelected -= this.signInToConflict;
+        this.conflictOverlay.noSelected -= this.staySignedIn;
         this.conflictUser = null;
         this.conflictOverlay.hide();
 

@@ -150,8 +150,8 @@ public class TimeAttackPreMatchMenu : Menu {
 	{
 		// Handlers are added on every call and removed by whichever result callback fires, so each
 		// request holds one subscription pair.
-		garteNoLogin.retrieveFriendListComplete += onRetrieveFriendListComplete;
-		garteNoLogin.retrieveFriendListFailed += onRetrieveFriendListFailed;
+		garteNoLogin.retrieveFollowedFriendListComplete += onRetrieveFriendListComplete;
+		garteNoLogin.retrieveFollowedFriendListFailed += onRetrieveFriendListFailed;
 
 		garteNoLogin.retrieveFollowedFriendList(SettingsStore.retrieveSetting<int>(SettingsIds.playerId));
 	}
@@ -361,8 +361,8 @@ public class TimeAttackPreMatchMenu : Menu {
 			
 	private void onRetrieveFriendListComplete(UserData[] userData)
 	{
-		garteNoLogin.retrieveFriendListComplete -= onRetrieveFriendListComplete;
-		garteNoLogin.retrieveFriendListFailed -= onRetrieveFriendListFailed;
+		garteNoLogin.retrieveFollowedFriendListComplete -= onRetrieveFriendListComplete;
+		garteNoLogin.retrieveFollowedFriendListFailed -= onRetrieveFriendListFailed;
 
 		// An empty list shows the find-friends prompt in place of the friends scores button.
 		if(userData.Length == 0)
@@ -381,8 +381,8 @@ public class TimeAttackPreMatchMenu : Menu {
 	
 	private void onRetrieveFriendListFailed()
 	{
-		garteNoLogin.retrieveFriendListComplete -= onRetrieveFriendListComplete;
-		garteNoLogin.retrieveFriendListFailed -= onRetrieveFriendListFailed;
+		garteNoLogin.retrieveFollowedFriendListComplete -= onRetrieveFriendListComplete;
+		garteNoLogin.retrieveFollowedFriendListFailed -= onRetrieveFriendListFailed;
 
 		findFriendsButton.gameObject.SetActive(false);
 	}

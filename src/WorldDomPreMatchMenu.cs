@@ -121,8 +121,8 @@ public class WorldDomPreMatchMenu : Menu
 	{
 		// Handlers are attached before the request starts and removed in both callbacks, so each
 		// request leaves no subscription behind.
-		garteNoLogin.retrieveFriendListComplete += onRetrieveFriendListComplete;
-		garteNoLogin.retrieveFriendListFailed += onRetrieveFriendListFailed;
+		garteNoLogin.retrieveFollowedFriendListComplete += onRetrieveFriendListComplete;
+		garteNoLogin.retrieveFollowedFriendListFailed += onRetrieveFriendListFailed;
 		garteNoLogin.retrieveFollowedFriendList (SettingsStore.retrieveSetting <int> (SettingsIds.playerId));
 	}
 
@@ -322,8 +322,8 @@ public class WorldDomPreMatchMenu : Menu
 	
 	void onRetrieveFriendListComplete (UserData[] userData)
 	{
-		garteNoLogin.retrieveFriendListComplete -= onRetrieveFriendListComplete;
-		garteNoLogin.retrieveFriendListFailed -= onRetrieveFriendListFailed;
+		garteNoLogin.retrieveFollowedFriendListComplete -= onRetrieveFriendListComplete;
+		garteNoLogin.retrieveFollowedFriendListFailed -= onRetrieveFriendListFailed;
 		
 		// No followed friends: the platform buttons replace the add-more button.
 		if (userData.Length == 0) {
@@ -348,8 +348,8 @@ public class WorldDomPreMatchMenu : Menu
 	
 	void onRetrieveFriendListFailed ()
 	{
-		garteNoLogin.retrieveFriendListComplete -= onRetrieveFriendListComplete;
-		garteNoLogin.retrieveFriendListFailed -= onRetrieveFriendListFailed;
+		garteNoLogin.retrieveFollowedFriendListComplete -= onRetrieveFriendListComplete;
+		garteNoLogin.retrieveFollowedFriendListFailed -= onRetrieveFriendListFailed;
 		
 		// On failure neither prompt is shown; the add-more button keeps its previous state.
 		findFriendsButtons.SetActive(false);

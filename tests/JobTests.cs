@@ -58,6 +58,18 @@ public class JobTests
     }
 
     [Fact]
+    public void Job03_ASecondTapOnThePasswordKeepsWhatWasTyped()
+    {
+        using (var first = new Start(true))
+        using (var second = new Start(first))
+        {
+            first.Run(CreateAnn);
+            Assert.Contains("\"ann\"", second.Run(Boot + "tap garteNoButton; wait 2; tap emailArea; type ann@example.com; "
+                + "tap passwordArea; type secret1; tap passwordArea; tap signInButton; wait 3; screen"));
+        }
+    }
+
+    [Fact]
     public void Job04_CreateAccountShowsTheNameAndRefusesATakenEmail()
     {
         using (var first = new Start(true))
@@ -136,6 +148,13 @@ public class JobTests
             Assert.Contains("[open url] market://", screen);
             Assert.DoesNotContain("Exception", start.Errors);
         }
+    }
+
+    [Fact]
+    public void Job21_ChangeFanTeamOfflineAsksToCheckTheConnection()
+    {
+        using (var start = new Start(false))
+            Assert.Contains("\"Check your internet connection\"", start.Run(Boot + "tap helpButton; wait 2; tap changeFanTeamButton; wait 4; screen"));
     }
 }
 
