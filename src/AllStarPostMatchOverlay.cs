@@ -86,11 +86,9 @@ public class AllStarPostMatchOverlay : Menu {
         replayButton.setText(StringsStore.retrieve("replay"));
         continueButton.setText(StringsStore.retrieve("continue"));
 
+        // The scores buttons are subscribed in OnEnable, which has run by now.
         facebookButton.click += onFacebookButtonClicked;
         twitterButton.click += onTwitterButtonClicked;
-        nationalScoresButton.click += onNationalScoresClicked;
-        globalScoresButton.click += onGlobalScoresClicked;
-        friendsScoresButton.click += onFriendsScoresClicked;
 
         // Score data must be requested first because it creates the login object that the friend
         // list request reuses.
@@ -175,7 +173,6 @@ public class AllStarPostMatchOverlay : Menu {
 
             findFriendsButton.gameObject.SetActive(true);
             findFriendsTitle.text = StringsStore.retrieve("findFriends");
-            findFriendsButton.click += onAddMoreFriendsButtonClicked;
             friendsScoresButton.gameObject.SetActive(false);
 
         } else {
@@ -255,7 +252,7 @@ public class AllStarPostMatchOverlay : Menu {
             nationalRank.text = scoreData.regionRank.ToString();
         }
         if (scoreData.followingRank == 0) {
-            friendsRank.gameObject.SetActive(false);
+            friendsScoresButton.gameObject.SetActive(false);
             friendsRank.text = "-";
         } else {
             friendsRank.text = scoreData.followingRank.ToString();
@@ -340,18 +337,24 @@ public class AllStarPostMatchOverlay : Menu {
     }
 
     /// <summary>
-    /// Any open warning is removed when the screen is hidden so it cannot outlive it.
+    /// Any open warning is removed when the screen is hidden so it cannot outlive it, and so are
+    /// the navigation handlers that OnEnable adds.
     /// </summary>
     public void OnDisable() {
         if (warningOverlay != null) {
             Destroy(warningOverlay.gameObject);
             warningOverlay = null;
         }
+        friendsScoresButton.click -= onFriendsScoresClicked;
+        nationalScoresButton.click -= onNationalScoresClicked;
+        globalScoresButton.click -= onGlobalScoresClicked;
+        findFriendsButton.click -= onAddMoreFriendsButtonClicked;
     }
 
     /// <summary>
     /// Adds the navigation handlers back each time the screen is shown, because each handler
-    /// removes itself after one use.
+    /// removes itself after one use and OnDisable removes the rest; these are their only
+    /// subscriptions.
     /// </summary>
     public void OnEnable() {
         friendsScoresButton.click += onFriendsScoresClicked;

@@ -83,10 +83,13 @@ public class TimeAttackPreMatchMenu : Menu {
 			populateFriendsList();
 		}
 
-		// Subscribes on every enable; onAddMoreFriendsButtonClicked unsubscribes itself, and a
-		// handler added here plus one added by onRetrieveFriendListComplete would both fire on one
-		// click.
+		// Subscribes on every enable, the handler's only subscription; OnDisable removes it again,
+		// so one click runs it once.
 		findFriendsButton.click += onAddMoreFriendsButtonClicked;
+	}
+
+	void OnDisable(){
+		findFriendsButton.click -= onAddMoreFriendsButtonClicked;
 	}
 	
 	public override void init(){		
@@ -241,7 +244,7 @@ public class TimeAttackPreMatchMenu : Menu {
 		}
 
 		// A rank of 0 means the player has no entry in that table; the button to open it is hidden
-		// and the rank shows "-".
+		// and the rank shows "-". A later refresh with a rank shows them again.
 		if(scoreData.globalRank == 0)
 		{
 			globalScoresButton.gameObject.SetActive(false);
@@ -249,6 +252,7 @@ public class TimeAttackPreMatchMenu : Menu {
 		}
 		else
 		{
+			globalScoresButton.gameObject.SetActive(true);
 			globalRank.text = scoreData.globalRank.ToString();
 		}
 		
@@ -259,6 +263,7 @@ public class TimeAttackPreMatchMenu : Menu {
 		}
 		else
 		{
+			nationalScoresButton.gameObject.SetActive(true);
 			nationalRank.text = scoreData.regionRank.ToString();
 		}
 		
@@ -271,6 +276,7 @@ public class TimeAttackPreMatchMenu : Menu {
 		}
 		else
 		{
+			friendsRank.gameObject.SetActive(true);
 			friendsRank.text = scoreData.followingRank.ToString();
 		}	
 	}
@@ -369,7 +375,6 @@ public class TimeAttackPreMatchMenu : Menu {
 		{
 			findFriendsButton.gameObject.SetActive(true);
 			findFriendsTitle.text = StringsStore.retrieve("findFriends");
-			findFriendsButton.click += onAddMoreFriendsButtonClicked;
 			friendsScoresButton.gameObject.SetActive(false);
 		}
 		else

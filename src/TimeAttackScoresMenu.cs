@@ -113,7 +113,13 @@ public class TimeAttackScoresMenu : Menu {
 
         int playerId = SettingsStore.retrieveSetting<int>(SettingsIds.playerId);
 		// A new login object per request; the handlers are attached after the request call, as in
-		// the pre-match menu.
+		// the pre-match menu. The previous request's handlers are removed first, so a late reply for
+		// the table left behind neither fills this list nor detaches this request's handlers.
+		if(garteNoLogin != null)
+		{
+			garteNoLogin.retrieveTimeAttackHighScoreListComplete -= onRetrieveTimeAttackHighScoreListComplete;
+			garteNoLogin.retrieveTimeAttackHighScoreListFailed -= onRetrieveTimeAttackHighScoreListFailed;
+		}
 		garteNoLogin = new GarteNoLogin();
         garteNoLogin.retrieveTimeAttackHighScoreList(playerId, _currentTable);
 		garteNoLogin.retrieveTimeAttackHighScoreListComplete += onRetrieveTimeAttackHighScoreListComplete;
@@ -149,6 +155,8 @@ public class TimeAttackScoresMenu : Menu {
     {
         garteNoLogin.retrieveTimeAttackHighScoreListComplete -= onRetrieveTimeAttackHighScoreListComplete;
         garteNoLogin.retrieveTimeAttackHighScoreListFailed -= onRetrieveTimeAttackHighScoreListFailed;
+
+		loadingIcon.SetActive(false);
     }
 
 	private void onLastWeekButtonClicked()

@@ -121,9 +121,9 @@ public class WorldDomMenu : Menu
 		tiledata = new WorldDomTileManager[matches.Length];
 		
 		createItems();
-		// The trophy is unlocked only when no next or just-dominated match was found, which means
-		// every match has been won.
-		createTrophyTile(matches.Length, !nextSelected, numStars, maxStars);
+		// The trophy is unlocked only when no next match tile was made, which means every match
+		// has been won, the last one perhaps just now.
+		createTrophyTile(matches.Length, nextIndex == -1, numStars, maxStars);
 		
 		if(!nextSelected)
 		{
@@ -280,6 +280,13 @@ public class WorldDomMenu : Menu
 	private void levelUnlockedTransitionComplete(int i)
 	{
 		scrollPane.itemChanged -= levelUnlockedTransitionComplete;
+		
+		// The last match has no following tile to unlock, so input comes back at once.
+		if(justDominatedUnlockedTile == null)
+		{
+			setTileListActive(true);
+			return;
+		}
 		
 		justDominatedLockedTile.gameObject.SetActive(false);
 		justDominatedUnlockedTile.gameObject.SetActive(true);
@@ -497,6 +504,8 @@ public class WorldDomMenu : Menu
 		maxStars = 3 * matches.Length;
 		
 		nextSelected = false;
+		nextIndex = -1;
+		dominatedTileIndex = -1;
 		justDominated = false;
 		justDominatedIndex = SettingsStore.retrieveSetting<int>(SettingsIds.justDominatedIndex);
 		showTransition = false;

@@ -65,13 +65,21 @@ public class WorldDomPreMatchMenu : Menu
 			populateFriendsList ();
 		}
 		      
-		// Each find-friends handler unsubscribes itself before leaving, so re-subscribing here on
-		// every enable keeps one handler per button.
+		// The only subscriptions of the find-friends handlers: OnDisable removes them again, so
+		// re-subscribing here on every enable keeps one handler per button.
 		addMoreFriendsButtons.click += onAddMoreFriendsButtonClicked;
 		garteNoButton.click += onGarteNoButtonClicked;
 		facebookButton.click += onFacebookButtonClicked;
 		
 		gameCenterButton.click += onGameCenterButtonClicked;
+	}
+
+	void OnDisable ()
+	{
+		addMoreFriendsButtons.click -= onAddMoreFriendsButtonClicked;
+		garteNoButton.click -= onGarteNoButtonClicked;
+		facebookButton.click -= onFacebookButtonClicked;
+		gameCenterButton.click -= onGameCenterButtonClicked;
 	}
 
 	/// <summary>
@@ -338,9 +346,6 @@ public class WorldDomPreMatchMenu : Menu
 			addMoreFriendsButtons.gameObject.SetActive (true);
 			
 			addMoreFriendsButtons.setText (StringsStore.retrieve("addMoreFriends"));
-			// Adds another subscription on top of the one made in OnEnable, so both may be active
-			// at once.
-			addMoreFriendsButtons.click += onAddMoreFriendsButtonClicked;
 			
 			findFriendsButtons.SetActive(false);
 		}
@@ -364,10 +369,6 @@ public class WorldDomPreMatchMenu : Menu
 		
 		gameCenterButton.gameObject.SetActive (true);
 		googlePlusButton.gameObject.SetActive (false);
-		
-		garteNoButton.click += onGarteNoButtonClicked;
-		gameCenterButton.click += onGameCenterButtonClicked;
-		facebookButton.click += onFacebookButtonClicked;
 	}
 	
 	void initButtonsAndroid ()
@@ -378,9 +379,6 @@ public class WorldDomPreMatchMenu : Menu
 		
 		gameCenterButton.gameObject.SetActive (false);
 		googlePlusButton.gameObject.SetActive (false);
-		
-		garteNoButton.click += onGarteNoButtonClicked;
-		facebookButton.click += onFacebookButtonClicked;
 	}
 	
 	#endregion

@@ -30,8 +30,8 @@ public class WorldDomRankingMenu : Menu
 	{
 		base.init ();
 
-		// All three boards are parented under one new container object; they are created as
-		// separate objects and destroyed explicitly in OnDestroy.
+		// All three boards are parented under one new container object; the boards and the
+		// container are created as separate objects and destroyed explicitly in OnDestroy.
 		container = new GameObject("Container").transform;
 		
 		fanChallengeBoxThisWeek = MenuManager.instance.instantiateWorldDomRankingMenuThisWeek();
@@ -95,13 +95,14 @@ public class WorldDomRankingMenu : Menu
 	}
 
 	/// <summary>
-	/// The boards are destroyed before the base teardown runs.
+	/// The boards and their container are destroyed before the base teardown runs.
 	/// </summary>
 	protected override void OnDestroy ()
 	{
 		GameObject.Destroy(fanChallengeBoxThisWeek.gameObject);
 		GameObject.Destroy(fanChallengeBoxLastWeek.gameObject);
 		GameObject.Destroy(fanChallengeBoxAllTime.gameObject);
+		GameObject.Destroy(container.gameObject);
 		
 		base.OnDestroy ();
 	}

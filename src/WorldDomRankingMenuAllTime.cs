@@ -80,9 +80,9 @@ public class WorldDomRankingMenuAllTime : WorldDomRankingMenuBox
         this.timePos = this.timeBox.position;
         this.thisWeekButtonPos = this.thisWeekButton.transform.position;
 
-        // Handlers are added, not assigned, so calling init twice makes each button post twice.
-        this.facebookButton.click += this.onFacebookButtonClicked;
-        this.twitterButton.click += this.onTwitterButtonClicked;
+        // Handlers are assigned, not added, so a repeated init still posts once per tap.
+        this.facebookButton.click = this.onFacebookButtonClicked;
+        this.twitterButton.click = this.onTwitterButtonClicked;
     }
 
     public void retrieveScoreData()
@@ -105,8 +105,7 @@ public class WorldDomRankingMenuAllTime : WorldDomRankingMenuBox
         this.garteNoLogin.retrieveFanChallengeScoreListComplete -= this.onRetrieveFanChallengeScoreListComplete;
         this.garteNoLogin.retrieveFanChallengeScoreListFailed -= this.onRetrieveFanChallengeScoreListFailed;
 
-        // The loading icon is hidden only on success; on failure it stays visible and the list is
-        // never filled.
+        // The loading icon is also hidden on failure, where the list is never filled.
         this.loadingIcon.SetActive(false);
 
         // Display text uses culture grouping, for example 12345 shows as "12,345" in English,
@@ -139,6 +138,8 @@ public class WorldDomRankingMenuAllTime : WorldDomRankingMenuBox
     {
         this.garteNoLogin.retrieveFanChallengeScoreListComplete -= this.onRetrieveFanChallengeScoreListComplete;
         this.garteNoLogin.retrieveFanChallengeScoreListFailed -= this.onRetrieveFanChallengeScoreListFailed;
+
+        this.loadingIcon.SetActive(false);
     }
 
     private void onFacebookButtonClicked()

@@ -80,9 +80,9 @@ public class WorldDomRankingMenuLastWeek : WorldDomRankingMenuBox
         this.timePos = this.timeBox.position;
         this.thisWeekButtonPos = this.thisWeekButton.transform.position;
 
-        // Handlers are added, not assigned, so a second init doubles each post.
-        this.facebookButton.click += this.onFacebookButtonClicked;
-        this.twitterButton.click += this.onTwitterButtonClicked;
+        // Handlers are assigned, not added, so a repeated init still posts once per tap.
+        this.facebookButton.click = this.onFacebookButtonClicked;
+        this.twitterButton.click = this.onTwitterButtonClicked;
     }
 
     public void retrieveScoreData()
@@ -104,7 +104,7 @@ public class WorldDomRankingMenuLastWeek : WorldDomRankingMenuBox
         this.garteNoLogin.retrieveFanChallengeScoreListComplete -= this.onRetrieveFanChallengeScoreListComplete;
         this.garteNoLogin.retrieveFanChallengeScoreListFailed -= this.onRetrieveFanChallengeScoreListFailed;
 
-        // Only hidden on success; on failure the icon remains and the list stays empty.
+        // Also hidden on failure, where the list stays empty.
         this.loadingIcon.SetActive(false);
 
         // Culture-formatted for display, for example 12345 shows as "12,345"; brags use the raw
@@ -134,6 +134,8 @@ public class WorldDomRankingMenuLastWeek : WorldDomRankingMenuBox
     {
         this.garteNoLogin.retrieveFanChallengeScoreListComplete -= this.onRetrieveFanChallengeScoreListComplete;
         this.garteNoLogin.retrieveFanChallengeScoreListFailed -= this.onRetrieveFanChallengeScoreListFailed;
+
+        this.loadingIcon.SetActive(false);
     }
 
     private void onFacebookButtonClicked()

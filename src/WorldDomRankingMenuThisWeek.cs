@@ -131,9 +131,9 @@ public class WorldDomRankingMenuThisWeek : WorldDomRankingMenuBox
         this.minsTitle.text = StringsStore.retrieve("timeMinutes");
         this.secsTitle.text = StringsStore.retrieve("timeSeconds");
 
-        // Handlers are added, not assigned, so repeated init doubles the posts.
-        this.facebookButton.click += this.onFacebookButtonClicked;
-        this.twitterButton.click += this.onTwitterButtonClicked;
+        // Handlers are assigned, not added, so a repeated init still posts once per tap.
+        this.facebookButton.click = this.onFacebookButtonClicked;
+        this.twitterButton.click = this.onTwitterButtonClicked;
 
         this.friendsPos = this.friendsBox.position;
         this.socialPos = this.socialBox.position;
@@ -160,7 +160,7 @@ public class WorldDomRankingMenuThisWeek : WorldDomRankingMenuBox
         this.garteNoLogin.retrieveFanChallengeScoreListComplete -= this.onRetrieveFanChallengeScoreListComplete;
         this.garteNoLogin.retrieveFanChallengeScoreListFailed -= this.onRetrieveFanChallengeScoreListFailed;
 
-        // Hidden only on success; a failed load leaves the icon spinning and the timer idle.
+        // Hidden here and on failure; a failed load leaves the timer idle.
         this.loadingIcon.SetActive(false);
 
         // Culture-formatted, for example 12345 shows as "12,345"; brags use the raw number.
@@ -201,6 +201,8 @@ public class WorldDomRankingMenuThisWeek : WorldDomRankingMenuBox
     {
         this.garteNoLogin.retrieveFanChallengeScoreListComplete -= this.onRetrieveFanChallengeScoreListComplete;
         this.garteNoLogin.retrieveFanChallengeScoreListFailed -= this.onRetrieveFanChallengeScoreListFailed;
+
+        this.loadingIcon.SetActive(false);
     }
 
     private void onFacebookButtonClicked()

@@ -42,6 +42,20 @@ public class TimeAttackJobTests
     }
 
     [Fact]
+    public void Job11_FriendsRankShowsOnceTheWeekHasAScore()
+    {
+        using (var start = new Start(true))
+        using (Start.Session play = start.Open())
+        {
+            Assert.DoesNotContain("(530, 635)", play.Do(SignIn + ToPreMatch + "screen")); // no score this week: no friends rank
+            // a score this week from another of the player's devices, then back from the friends menu
+            start.Api("player/1/timeattack/result", "{\"points\": 5000}");
+            Assert.Matches("\"1\" +\\(530, 635\\)", play.Do("tap findFriendsButton; wait 3; tap backButton; wait 3; screen"));
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+
+    [Fact]
     public void Job12_TimeAttackTablesComeFromTheServer()
     {
         using (var start = new Start(true))
@@ -67,6 +81,12 @@ public class TimeAttackJobTests
             Assert.DoesNotContain("\"bob\"", national);
             Assert.DoesNotContain("\"cat\"", play.Do("tap lastWeekButton; wait 3; screen"));
             Assert.Contains("GET /api/soccer/player/3/timeattack/regional/previous 200", start.Requests);
+            // a tab tapped as the friends table opens, before the friends' scores have come
+            play.Do("tap backButton; wait 3; tap friendsScoresButton");
+            for (int i = 0; i < 100 && !play.Do("wait 0.02; screen").Contains("[nationalTabButton]"); i++) { }
+            string quick = play.Do("tap nationalTabButton; wait 3; screen");
+            Assert.Contains("\"cat\"", quick);
+            Assert.DoesNotContain("\"bob\"", quick);
             Assert.DoesNotContain("Exception", start.Errors);
         }
     }

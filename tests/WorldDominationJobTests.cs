@@ -48,6 +48,25 @@ public class WorldDominationJobTests
     }
 
     [Fact]
+    public void Job09_WinningTheLastLevelLeavesTheMapInPlay()
+    {
+        using (var start = new Start(false))
+        using (Start.Session play = start.Open())
+        {
+            play.Do(Boot);
+            // a world of one level, as a CoreData whose last level is level 1
+            start.Query("CoreData.db", "DELETE FROM matches WHERE id > ?", new object[] { "worldDom01" });
+            play.Do(ToLevelMap + "tap playButton; wait 3; tap playButton; wait 5");
+            play.PlayUntil("Half time", true);
+            play.Do("tap continueButton");
+            play.PlayUntil("Dominated!", true);
+            string rankings = play.Do("wait 8; tap continueButton; wait 6; tap MainMenuFanChallengeTile(Clone); wait 3; screen");
+            Assert.Contains("[lastWeekButton]", rankings);
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+
+    [Fact]
     public void Job22_DominatingLevelFourMeetsTheStrikerBootsConditionAtOnce()
     {
         using (var start = new Start(false))
