@@ -224,6 +224,7 @@ public class AvatarShow : MonoBehaviour
 		{
 			avatarName = SettingsStore.retrieveSetting<string>(SettingsIds.avatarImageSelected);
 			showAvatar(avatarName); 
+			initTeamSpecifics();
 			checkAvatar = false;
 		}
 	}

@@ -402,7 +402,7 @@ public class FanChallengeFanRankMenu : Menu
 				if (nLevel < 1)
 					nLevel = 1;
 
-				StartCoroutine(changePointsRequiredCR(nLevel, data.pointsForNextLevel));
+				StartCoroutine(changePointsRequiredCR(nLevel, data.pointsForNextLevel - data.points));
 				StartCoroutine(changeRankNameCR(newRankLevel));
 				
 				yield return StartCoroutine(showRankProgressCR(6, rankProgressPauseBetweenLevelUp));
@@ -434,7 +434,7 @@ public class FanChallengeFanRankMenu : Menu
 				if (nLevel < 1)
 					nLevel = 1;
 
-				StartCoroutine(changePointsRequiredCR(nLevel, data.pointsForNextLevel));
+				StartCoroutine(changePointsRequiredCR(nLevel, data.pointsForNextLevel - data.points));
 				StartCoroutine(changeRankNameCR(newRankLevel));
 				
 				relegationAlertExclamation.gameObject.SetActive(false);
@@ -471,7 +471,9 @@ public class FanChallengeFanRankMenu : Menu
 					relegationSection.SetActive(false);
 				}
 				
-				yield return StartCoroutine(showRankProgressCR(rankProgress, 0));
+				rankFieldSmall.text = rankFieldLarge.text = newRankLevel.ToString();
+				
+				yield return StartCoroutine(showRankProgressCR(newRankProgress, 0));
 			}
 		}
 		else
@@ -670,7 +672,7 @@ public class FanChallengeFanRankMenu : Menu
 			int times = SettingsStore.retrieveSetting<int>(SettingsIds.hasNotRatedGameTimes);
 
 			// Get our current level
-			int current = Mathf.FloorToInt(SettingsStore.retrieveSetting<float>(SettingsIds.fcPlayerLevel));
+			int current = Mathf.FloorToInt(fanPointsData.level);
 			int index;
 			// Each "not now" advances to the next configured level. After three refusals the index
 			// is -1.

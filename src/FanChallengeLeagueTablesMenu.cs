@@ -48,6 +48,9 @@ public class FanChallengeLeagueTablesMenu : Menu
 
 	private GarteNoLogin garteNoLogin;
 	private bool isChampionsScreen;
+	// The player's team's position in the table the fixtures were opened from, which loading them
+	// clears; last week's fixtures share it.
+	private int fixturesTeamPosition;
 
 	// remember positions
 	private Vector3 championsButtonPos;
@@ -116,8 +119,17 @@ public class FanChallengeLeagueTablesMenu : Menu
 
 		int teamId = SettingsStore.retrieveSetting<int>(SettingsIds.fcTeamId);
 
-		// A new login object is made for every request. A response to an older request keeps its
-		// handlers on the old object and can still update the table after the view has changed.
+		// A new login object is made for every request. The older request's handlers are taken off
+		// its object first, so a late response to it neither updates the table nor removes the new
+		// request's handlers.
+		if(garteNoLogin!=null)  {
+			garteNoLogin.retrieveFanChallengeTeamLeagueComplete -= onRetrieveFanChallengeTeamLeagueComplete;
+			garteNoLogin.retrieveFanChallengeTeamLeagueFailed -= onRetrieveFanChallengeTeamLeagueFailed;
+			garteNoLogin.retrieveFanChallengeChampionsComplete -= onRetrieveFanChallengeChampionsComplete;
+			garteNoLogin.retrieveFanChallengeChampionsFailed -= onRetrieveFanChallengeChampionsFailed;
+			garteNoLogin.retrieveFanChallengeFixturesComplete -= onRetrieveFanChallengeFixturesComplete;
+			garteNoLogin.retrieveFanChallengeFixturesFailed -= onRetrieveFanChallengeFixturesFailed;
+		}
 		garteNoLogin = new GarteNoLogin();
 
 		switch(_currentTable)  {
@@ -188,12 +200,12 @@ public class FanChallengeLeagueTablesMenu : Menu
 	}
 
 	/// <summary>
-	/// On failure only the handlers are removed. The loading icon stays active and the table stays
-	/// cleared.
+	/// On failure the handlers are removed and the error is shown. The table stays cleared.
 	/// </summary>
 	private void onRetrieveFanChallengeTeamLeagueFailed(string error)  {
 		garteNoLogin.retrieveFanChallengeTeamLeagueComplete -= onRetrieveFanChallengeTeamLeagueComplete;
 		garteNoLogin.retrieveFanChallengeTeamLeagueFailed -= onRetrieveFanChallengeTeamLeagueFailed;
+		showRequestFailed(error);
 	}
 
 
@@ -217,6 +229,7 @@ public class FanChallengeLeagueTablesMenu : Menu
 	private void onRetrieveFanChallengeChampionsFailed(string error)  {
 		garteNoLogin.retrieveFanChallengeChampionsComplete -= onRetrieveFanChallengeChampionsComplete;
 		garteNoLogin.retrieveFanChallengeChampionsFailed -= onRetrieveFanChallengeChampionsFailed;
+		showRequestFailed(error);
 	}
 
 	private void onRetrieveFanChallengeFixturesComplete(FanChallengeFixtureData[] fixtureData)  {
@@ -232,6 +245,21 @@ public class FanChallengeLeagueTablesMenu : Menu
 	private void onRetrieveFanChallengeFixturesFailed(string error)  {
 		garteNoLogin.retrieveFanChallengeFixturesComplete -= onRetrieveFanChallengeFixturesComplete;
 		garteNoLogin.retrieveFanChallengeFixturesFailed -= onRetrieveFanChallengeFixturesFailed;
+		showRequestFailed(error);
+	}
+
+	/// <summary>
+	/// Stops the loading icon and tells the player why the request failed, in the text stored for
+	/// the error when there is one.
+	/// </summary>
+	private void showRequestFailed(string error)  {
+		loadingIcon.SetActive(false);
+		if(warningOverlay==null)  {
+			string message = StringsStore.retrieve(error);
+			warningOverlay = MenuManager.instance.instantiateWarningOkOverlay();
+			warningOverlay.init(message.Length>0 ? message : error);
+			warningOverlay.onOkButtonClicked += warningOkButtonClicked;
+		}
 	}
 	
 	private void onLastWeekButtonClicked() {
@@ -260,6 +288,7 @@ public class FanChallengeLeagueTablesMenu : Menu
 		championsButton.gameObject.SetActive(false);
 		lastWeekButton.gameObject.SetActive(false);
 		thisWeekButton.gameObject.SetActive(false);
+		fixturesTeamPosition = leagueTable.findPlayerTeamPosition();
 
 		// Keeps the week in step: fixtures reached from last week's table show the previous
 		// fixtures.
@@ -354,7 +383,8 @@ public class FanChallengeLeagueTablesMenu : Menu
 	/// <summary>
 	/// Builds the share text from the current view. The team name is lower-cased and then
 	/// title-cased with the current culture, e.g. "RED LIONS" becomes "Red Lions". Nothing is
-	/// posted when the player's team is not found in the loaded table (position -1).
+	/// posted when the player's team is not found in the loaded table, or for last week's fixtures
+	/// in the table they were opened from (position -1).
 	/// </summary>
 	public void onFacebookButtonClicked()  {
 		bool noErrors = true;
@@ -375,7 +405,7 @@ public class FanChallengeLeagueTablesMenu : Menu
 		else if((_currentTable == FanChallengeLeagueTable.fixturesPrevious) || (_currentTable == FanChallengeLeagueTable.lastWeek))
 		{
 			messageText = StringsStore.retrieve("bragFClastweekfb");
-			int teamPosition = leagueTable.findPlayerTeamPosition();
+			int teamPosition = (_currentTable == FanChallengeLeagueTable.fixturesPrevious) ? fixturesTeamPosition : leagueTable.findPlayerTeamPosition();
 			if(teamPosition!=-1)
 			{
 				messageText = messageText.Replace("#position",teamPosition.ToString());
@@ -427,7 +457,7 @@ public class FanChallengeLeagueTablesMenu : Menu
 		else if((_currentTable == FanChallengeLeagueTable.fixturesPrevious) || (_currentTable == FanChallengeLeagueTable.lastWeek))
 		{
 			messageText = StringsStore.retrieve("bragFClastweekfb");
-			int teamPosition = leagueTable.findPlayerTeamPosition();
+			int teamPosition = (_currentTable == FanChallengeLeagueTable.fixturesPrevious) ? fixturesTeamPosition : leagueTable.findPlayerTeamPosition();
 			if(teamPosition!=-1)
 			{
 				messageText = messageText.Replace("#position",teamPosition.ToString());

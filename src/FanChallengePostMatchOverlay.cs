@@ -545,6 +545,8 @@ public class FanChallengePostMatchOverlay : Overlay
 
 	void onContinueButton()
 	{
+        // The buttons are off until the exit tween ends, so a second tap starts no second exit.
+        setActive(false);
         StartCoroutine(continueCR());
 	}
     

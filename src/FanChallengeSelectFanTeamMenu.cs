@@ -58,8 +58,7 @@ public class FanChallengeSelectFanTeamMenu : Menu {
 	}
 	
 	private void searchAreaClick(){
-		// One-shot: the handler removes itself, so only the first tap clears the default text.
-		searchArea.click-=searchAreaClick;
+		// Every tap reopens the keyboard; only the first one clears the default text.
 		// clear the default text
 		if (!hasSearchBeenClicked) {
 			searchField.text = string.Empty;
@@ -224,8 +223,9 @@ public class FanChallengeSelectFanTeamMenu : Menu {
 	}
 	
 	private void sendFanTeamFailed(string errorMsg) {
-		// A failed send reuses the connection warning.
+		// A failed send reuses the connection warning, and a team can be confirmed again.
 		fanTeamsReceiveError();
+		selectTeamItemList.onChangeTeamConfirm+=onSelectTeamConfirmation;
 	}
 	
 	private void onBackButtonClicked(){

@@ -72,11 +72,13 @@ public class GarteNoMenu : Menu
 	/// <summary>
 	/// Runs on every enable, so leaving for another menu and coming back re-arms the one-shot
 	/// handlers removed on click. init also adds both handlers, so the first enable after init can
-	/// leave them attached twice.
+	/// leave them attached twice; each is removed before it is added, so later enables add no more.
 	/// </summary>
 	public void OnEnable()
 	{
 		dontMove = false;
+		garteNoMain.onChangeFanTeamButtonClick -= changeFanTeamButtonClicked;
+		garteNoMain.onChangeCountryButtonClick -= changeCountryButtonClicked;
 		garteNoMain.onChangeFanTeamButtonClick += changeFanTeamButtonClicked;
 		garteNoMain.onChangeCountryButtonClick += changeCountryButtonClicked;
 	}

@@ -229,22 +229,21 @@ public class MainMenu : Menu
 	}
 
 	/// <summary>
-	/// All achievement UI is hidden first, then shown for Game Center, which wins over Google Play
-	/// when both are authenticated.
+	/// All achievement UI is hidden and its handler removed first, then shown for Game Center, which
+	/// wins over Google Play when both are authenticated.
 	/// </summary>
 	public void enableAchievementButton()
 	{
 		gameCenterAchievementsIcon.SetActive (false);
 		googlePlusAchievementsIcon.SetActive (false);
 		achievementsButton.gameObject.SetActive (false);
+		achievementsButton.click -= onAchievementsButtonClicked;
 		
 		if (GameCenterManager.instance.authenticated)
 		{
 			gameCenterAchievementsIcon.SetActive (true);
 			googlePlusAchievementsIcon.SetActive (false);
 			achievementsButton.gameObject.SetActive (true);
-			// The handler is added on each call and removed only when the menu is deactivated, so
-			// repeated calls without deactivation stack subscriptions.
 			achievementsButton.click += onAchievementsButtonClicked;
 		}
 		else if (GooglePlusManager.instance.authenticated)
@@ -372,7 +371,9 @@ public class MainMenu : Menu
 		if (GooglePlusManager.instance.authenticated)
 		{
 			GooglePlusManager.instance.showAchievementsUI();
-			// The first check runs after 1 s and repeats every 1 s until the menu is disabled.
+			// The first check runs after 1 s and repeats every 1 s until the menu is disabled; a
+			// check already running from an earlier tap is cancelled first.
+			CancelInvoke();
 			InvokeRepeating ("checkForGooglePlusLogout", 1, 1);
 		}
     }

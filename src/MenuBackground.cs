@@ -44,14 +44,12 @@ public class MenuBackground : MonoBehaviour {
 
     public void hideOverlay()
     {
-        // hideOverlay passes true, so it activates the overlay, and showOverlay passes false; the
-        // names are the reverse of the effect.
-        showOverlay(true);
+        showOverlay(false);
     }
     
     public void showOverlay()
     {
-        showOverlay(false);
+        showOverlay(true);
     }
 	
 	// Update is called once per frame

@@ -43,8 +43,8 @@ public class MerchandiseItemInfoPanel : MonoBehaviour {
     }
 
     /// <summary>
-    /// Handlers are added on every enable, so repeated init calls on unlocked items stack up
-    /// duplicate click handlers; disabling removes one copy each time.
+    /// Enabling removes the handlers before adding them, so repeated init calls on unlocked items
+    /// keep one click handler each.
     /// </summary>
     void enableSocialButtonsHelper(bool enabled) {
         facebookButton.gameObject.SetActive(enabled);
@@ -52,6 +52,8 @@ public class MerchandiseItemInfoPanel : MonoBehaviour {
         disabledFacebookButton.SetActive(!enabled);
         disabledTwitterButton.SetActive(!enabled);
         if (enabled) {
+            facebookButton.click -= onFacebookButtonClicked;
+            twitterButton.click -= onTwitterButtonClicked;
             facebookButton.click += onFacebookButtonClicked;
             twitterButton.click += onTwitterButtonClicked;
         }
@@ -103,7 +105,8 @@ public class MerchandiseItemInfoPanel : MonoBehaviour {
             itemDisplay.transform.localScale = new Vector3(scale, scale, 1);
         }
         
-        // Subscribed on every init, so the close handler is added again each time the panel opens.
+        // Removed first, so the close handler is subscribed once however often the panel opens.
+        closeButton.click -= closeButtonClick;
         closeButton.click += closeButtonClick;
     }
     

@@ -17,12 +17,12 @@ public class RatingOverlay : MonoBehaviour
 
     void Update()
     {
-        // The back key fires the rate-game handler, not not-now.
+        // The back key dismisses the prompt as not-now does.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if (rateGameButton.click != null)
+            if (notNowButton.click != null)
             {
-                rateGameButton.click();
+                notNowButton.click();
             }
         }
     }

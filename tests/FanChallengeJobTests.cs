@@ -80,6 +80,28 @@ public class FanChallengeJobTests
     }
 
     [Fact]
+    public void Job13_TheFanRankAfterALevelChangeShowsTheNewRankAndThePointsStillRequired()
+    {
+        using (var start = new Start(true))
+        {
+            start.Run(PickTeam);
+            using (Start.Session play = start.Open())
+            {
+                // While the fixture hub shows: two wins (6 of 12 points, rank 9), then three losses (relegated, 6 of 12 again).
+                play.Do(ToFixtures);
+                for (int i = 0; i < 2; i++) Challenge(start, "player/1/fan/", 9, "1");
+                Assert.Matches("\"Points for level 8:\"\\s+\\(\\d+, \\d+\\)\\s+\"6\"", play.Do("tap rankButton; wait 10; screen"));
+                play.Do("tap backButton; wait 3");
+                for (int i = 0; i < 3; i++) Challenge(start, "player/1/fan/", -1, "");
+                string relegated = play.Do("tap rankButton; wait 10; screen");
+                Assert.Matches("\"Level\"\\s+\\(\\d+, \\d+\\)\\s+\"10\"", relegated);
+                Assert.Matches("\"Points for level 9:\"\\s+\\(\\d+, \\d+\\)\\s+\"6\"", relegated);
+            }
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+
+    [Fact]
     public void Job14_FanLeagueTablesThisWeekLastWeekChampionsFixtures()
     {
         using (var start = new Start(true))
@@ -91,6 +113,12 @@ public class FanChallengeJobTests
             Assert.Contains("\"Last week\"", screen);
             Assert.Contains("\"Eastholm Harriers\"", screen);
             Assert.Contains("\"pending\"", screen);
+            // last week's position is shared from last week's fixtures too
+            Assert.Contains("[open url] twitter://post?message=Redport%20Rovers%20finished%20", start.Run(ToFixtures
+                + "tap tableButton; wait 3; tap lastWeekButton; wait 3; tap fixturesButton; wait 3; tap twitterButton; wait 1"));
+            // offline the table's request fails, and the player is told
+            using (Start.Session play = start.Open(offline: true))
+                Assert.Contains("\"Check your internet connection\"", play.Do(ToFixtures + "tap tableButton; wait 3; screen"));
             Assert.DoesNotContain("Exception", start.Errors);
         }
     }
@@ -111,6 +139,10 @@ public class FanChallengeJobTests
             Assert.Contains("\"3 / 27\"", screen);
             Assert.Matches("\"MUG\"[^>]*\"Unlocked:\"", screen);
             Assert.Matches("\"HOME SHIRT\"[^>]*\"To unlock:\"", screen);
+            // the mug's panel opened twice shares once a tap
+            string shared = start.Run(ToFixtures + "tap merchButton; wait 3; tap 155 152; wait 2; tap closeButton; wait 1; tap 155 152; wait 2; "
+                + "tap twitterButton; wait 1");
+            Assert.Single(Regex.Matches(shared, "twitter://post"));
             Assert.DoesNotContain("Exception", start.Errors);
         }
     }
@@ -137,6 +169,30 @@ public class FanChallengeJobTests
                 start.Requests.Substring(before));
             Assert.Equal(0L, start.Query("SELECT count(*) FROM pendingPosts"));
             Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+}
+
+/// <summary>Job 14 in the game's world in-process, where two taps can follow each other faster than a reply.</summary>
+[Collection(GameWorld.Collection)]
+public class FanChallengeTablesTests
+{
+    // Fixtures tapped straight after last week: last week's late reply is dropped, the fixtures' reply shows.
+    [Fact]
+    public void Job14_AReplyToAViewLeftBehindIsDropped()
+    {
+        GameWorld.Open();
+        using (new GameServer())
+        {
+            SettingsStore.storeSetting(SettingsIds.fcTeamId, 1);
+            App.instance.StartCoroutine(App.instance.showFanChallengeLeagueTablesMenu());
+            GameWorld.Run(2);
+            UnityEngine.Input.Tap(UnityEngine.ScreenPrint.Find("lastWeekButton").Value);
+            UnityEngine.Input.Tap(UnityEngine.ScreenPrint.Find("fixturesButton").Value);
+            GameWorld.Run(2);
+            string screen = UnityEngine.ScreenPrint.Print();
+            Assert.Contains("[leagueButton]", screen);
+            Assert.DoesNotContain("\"Redport Rovers\"", screen);
         }
     }
 }

@@ -160,6 +160,10 @@ public class WorldDominationJobTests
                 play.PlayUntil("Out of time!", false);
                 string rating = play.Do("tap continueButton; wait 3; tap noButton; wait 3; tap continueButton; wait 3; screen");
                 Assert.Contains("\"Rate the game\"", rating);
+                // the back key dismisses the prompt as "not now" does, without opening the store
+                string dismissed = play.Do("back; wait 2; screen");
+                Assert.DoesNotContain("[open url]", dismissed);
+                Assert.DoesNotContain("\"Rate the game\"", dismissed);
             }
             Assert.DoesNotContain("Exception", start.Errors);
         }
