@@ -86,9 +86,15 @@ public class AllStarPostMatchOverlay : Menu {
         replayButton.setText(StringsStore.retrieve("replay"));
         continueButton.setText(StringsStore.retrieve("continue"));
 
-        // The scores buttons are subscribed in OnEnable, which has run by now.
         facebookButton.click += onFacebookButtonClicked;
         twitterButton.click += onTwitterButtonClicked;
+        // OnEnable has subscribed these already, so each is removed first to stay subscribed once.
+        nationalScoresButton.click -= onNationalScoresClicked;
+        nationalScoresButton.click += onNationalScoresClicked;
+        globalScoresButton.click -= onGlobalScoresClicked;
+        globalScoresButton.click += onGlobalScoresClicked;
+        friendsScoresButton.click -= onFriendsScoresClicked;
+        friendsScoresButton.click += onFriendsScoresClicked;
 
         // Score data must be requested first because it creates the login object that the friend
         // list request reuses.
@@ -173,6 +179,8 @@ public class AllStarPostMatchOverlay : Menu {
 
             findFriendsButton.gameObject.SetActive(true);
             findFriendsTitle.text = StringsStore.retrieve("findFriends");
+            findFriendsButton.click -= onAddMoreFriendsButtonClicked;
+            findFriendsButton.click += onAddMoreFriendsButtonClicked;
             friendsScoresButton.gameObject.SetActive(false);
 
         } else {
@@ -353,8 +361,7 @@ public class AllStarPostMatchOverlay : Menu {
 
     /// <summary>
     /// Adds the navigation handlers back each time the screen is shown, because each handler
-    /// removes itself after one use and OnDisable removes the rest; these are their only
-    /// subscriptions.
+    /// removes itself after one use and OnDisable removes the rest.
     /// </summary>
     public void OnEnable() {
         friendsScoresButton.click += onFriendsScoresClicked;

@@ -83,8 +83,8 @@ public class TimeAttackPreMatchMenu : Menu {
 			populateFriendsList();
 		}
 
-		// Subscribes on every enable, the handler's only subscription; OnDisable removes it again,
-		// so one click runs it once.
+		// Subscribes on every enable; OnDisable removes it again, and the friend list reply removes
+		// it before adding it, so one click runs it once.
 		findFriendsButton.click += onAddMoreFriendsButtonClicked;
 	}
 
@@ -375,6 +375,8 @@ public class TimeAttackPreMatchMenu : Menu {
 		{
 			findFriendsButton.gameObject.SetActive(true);
 			findFriendsTitle.text = StringsStore.retrieve("findFriends");
+			findFriendsButton.click -= onAddMoreFriendsButtonClicked;
+			findFriendsButton.click += onAddMoreFriendsButtonClicked;
 			friendsScoresButton.gameObject.SetActive(false);
 		}
 		else

@@ -65,8 +65,8 @@ public class WorldDomPreMatchMenu : Menu
 			populateFriendsList ();
 		}
 		      
-		// The only subscriptions of the find-friends handlers: OnDisable removes them again, so
-		// re-subscribing here on every enable keeps one handler per button.
+		// OnDisable removes these again, and every other place removes a handler before adding it,
+		// so re-subscribing here on every enable keeps one handler per button.
 		addMoreFriendsButtons.click += onAddMoreFriendsButtonClicked;
 		garteNoButton.click += onGarteNoButtonClicked;
 		facebookButton.click += onFacebookButtonClicked;
@@ -346,6 +346,8 @@ public class WorldDomPreMatchMenu : Menu
 			addMoreFriendsButtons.gameObject.SetActive (true);
 			
 			addMoreFriendsButtons.setText (StringsStore.retrieve("addMoreFriends"));
+			addMoreFriendsButtons.click -= onAddMoreFriendsButtonClicked;
+			addMoreFriendsButtons.click += onAddMoreFriendsButtonClicked;
 			
 			findFriendsButtons.SetActive(false);
 		}
@@ -369,6 +371,13 @@ public class WorldDomPreMatchMenu : Menu
 		
 		gameCenterButton.gameObject.SetActive (true);
 		googlePlusButton.gameObject.SetActive (false);
+		
+		garteNoButton.click -= onGarteNoButtonClicked;
+		garteNoButton.click += onGarteNoButtonClicked;
+		gameCenterButton.click -= onGameCenterButtonClicked;
+		gameCenterButton.click += onGameCenterButtonClicked;
+		facebookButton.click -= onFacebookButtonClicked;
+		facebookButton.click += onFacebookButtonClicked;
 	}
 	
 	void initButtonsAndroid ()
@@ -379,6 +388,11 @@ public class WorldDomPreMatchMenu : Menu
 		
 		gameCenterButton.gameObject.SetActive (false);
 		googlePlusButton.gameObject.SetActive (false);
+		
+		garteNoButton.click -= onGarteNoButtonClicked;
+		garteNoButton.click += onGarteNoButtonClicked;
+		facebookButton.click -= onFacebookButtonClicked;
+		facebookButton.click += onFacebookButtonClicked;
 	}
 	
 	#endregion

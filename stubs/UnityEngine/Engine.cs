@@ -53,7 +53,8 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Behaviours()) if (!b.m_destroyed && b.gameObject.activeInHierarchy) b.Tick();
             foreach (Component c in s_components.ToArray()) if (!c.m_destroyed && c.gameObject.activeInHierarchy) (c as IAnimated)?.Advance(Time.deltaTime);
             foreach (MonoBehaviour b in Behaviours()) if (Running(b)) Send(b, "OnGUI");
-            foreach (Object o in s_destroyQueue.ToArray()) DestroyNow(o);
+            // By index, so what an OnDestroy destroys in turn goes too.
+            for (int i = 0; i < s_destroyQueue.Count; i++) DestroyNow(s_destroyQueue[i]);
             s_destroyQueue.Clear();
             if (s_pendingLevel != null) LoadPendingLevel();
         }
