@@ -21,11 +21,11 @@ public class CenteredHorizontalScroll : Scroll
 
 	/// <summary>
 	/// Returns 0 until a calculator exists, and also for Y direction, where the X calculator is a
-	/// plain ScrollCalculator and the cast yields null.
+	/// plain ScrollCalculator.
 	/// </summary>
 	public int currentItem
 	{ get {
-			if (scrollCalculatorX != null) {
+			if (direction == Direction.X && scrollCalculatorX != null) {
 				return (scrollCalculatorX as CenteredHorizontalScrollCalculator).currentItem;
 			}
 		
@@ -37,7 +37,7 @@ public class CenteredHorizontalScroll : Scroll
 	{ get {
 			float x = 0;
 		
-			if (scrollCalculatorX != null) {
+			if (direction == Direction.X && scrollCalculatorX != null) {
 				x = (scrollCalculatorX as CenteredHorizontalScrollCalculator).itemPos (currentItem);
 			}
 		

@@ -141,17 +141,16 @@ public class CenteredScroll : Scroll
 		}
 		if(direction == Direction.Y)
 		{
-			// Y is passed the negated position and is not min-based, so item 0 lines up with the
-			// content's top edge.
+			// Y is not min-based, so item 0 lines up with the content's top edge.
 			CenteredScrollCalculator calculator = new CenteredScrollCalculator(draggableRect.yMin, draggableRect.yMax,
-			contentRect.yMin, contentRect.yMax, -yPos, size, false);
+			contentRect.yMin, contentRect.yMax, yPos, size, false);
 			calculator.itemChanged += dispatchItemChanged;
 			scrollCalculatorY = calculator;
 		}
 		else
 		{
 			scrollCalculatorY = new ScrollCalculator(draggableRect.yMin, draggableRect.yMax,
-			contentRect.yMin, contentRect.yMax, -yPos);
+			contentRect.yMin, contentRect.yMax, yPos);
 		}
 	}
 	

@@ -111,10 +111,11 @@ public class Scroll : MonoBehaviour
 		draggableCollider = draggableArea;
 		content = contentArea.gameObject;
 		
-		// xPos and yPos are taken away so the rect is given in content coordinates at zero scroll.
+		// The collider's centre is in the content's own space, so the rect does not move with the
+		// scroll.
 		contentRect = new Rect(
-			contentCollider.center.x - contentCollider.size.x / 2 - xPos,
-			contentCollider.center.y - contentCollider.size.y / 2 - yPos,
+			contentCollider.center.x - contentCollider.size.x / 2,
+			contentCollider.center.y - contentCollider.size.y / 2,
 			contentCollider.size.x,
 			contentCollider.size.y
 		);
@@ -157,16 +158,14 @@ public class Scroll : MonoBehaviour
 		if(scrollXRequired())
 		{
 			scrollX = true;
-			// The world position is read here while xPos writes local position; the two agree only
-			// when the parent has no offset.
-			_xPos = content.transform.position.x;
+			_xPos = content.transform.localPosition.x;
 			newScrollCalculatorX();
 		}
 		
 		if(scrollYRequired())
 		{
 			scrollY = true;
-			_yPos = content.transform.position.y;
+			_yPos = content.transform.localPosition.y;
 			newScrollCalculatorY();
 		}
 		
@@ -183,8 +182,8 @@ public class Scroll : MonoBehaviour
 		draggableCollider.enabled = true;
 		
 		contentRect = new Rect(
-			contentCollider.center.x - contentCollider.size.x / 2 - xPos,
-			contentCollider.center.y - contentCollider.size.y / 2 - yPos,
+			contentCollider.center.x - contentCollider.size.x / 2,
+			contentCollider.center.y - contentCollider.size.y / 2,
 			contentCollider.size.x,
 			contentCollider.size.y
 		);
@@ -219,7 +218,7 @@ public class Scroll : MonoBehaviour
 		if(draggableRect.width < contentRect.width)
 		{
 			scrollX = true;
-			_xPos = content.transform.position.x;
+			_xPos = content.transform.localPosition.x;
 			newScrollCalculatorX();
 		}
 		else if(scrollX)
@@ -234,7 +233,7 @@ public class Scroll : MonoBehaviour
 		if(draggableRect.height < contentRect.height)
 		{
 			scrollY = true;
-			_yPos = content.transform.position.y;
+			_yPos = content.transform.localPosition.y;
 			newScrollCalculatorY();
 		}
 		else if(scrollY)
@@ -254,9 +253,8 @@ public class Scroll : MonoBehaviour
 	
 	protected virtual void newScrollCalculatorY()
 	{
-		// Y is handed over negated, and the calculator's pos is written back as is.
 		scrollCalculatorY = new ScrollCalculator(draggableRect.yMin, draggableRect.yMax,
-			contentRect.yMin, contentRect.yMax, -yPos);
+			contentRect.yMin, contentRect.yMax, yPos);
 	}
 	
 	protected virtual void nullScrollCalculatorX()
@@ -275,9 +273,12 @@ public class Scroll : MonoBehaviour
 		{
 			scrollCalculatorX.scrollToInstantly(x);
 			xPos = scrollCalculatorX.pos;
-			// The X calculator's posY also drives Y, which puts a second motion on the same
-			// content.
-			yPos = scrollCalculatorX.posY;
+			// A centred X calculator's posY also drives Y, which puts a second motion on the same
+			// content; a plain one has none, so Y is left where it is.
+			if(scrollCalculatorX is CenteredScrollCalculator)
+			{
+				yPos = scrollCalculatorX.posY;
+			}
 		}
 		if(scrollY)
 		{
@@ -335,7 +336,10 @@ public class Scroll : MonoBehaviour
 		if(scrollX)
 		{
 			xPos = scrollCalculatorX.pos;
-			yPos = scrollCalculatorX.posY;
+			if(scrollCalculatorX is CenteredScrollCalculator)
+			{
+				yPos = scrollCalculatorX.posY;
+			}
 		}
 		if(scrollY)
 		{

@@ -63,6 +63,8 @@ public class ScrollCalculator
 		}
 		distance *= ratio * ratio;
 		
+		// A drag takes over from any scrollTo still running.
+		moving = false;
 		speed = distance / time;
 		pos = pos + distance;
 	}

@@ -99,10 +99,26 @@ public class TopScroll : Scroll
 		scrollCalculatorY = null;
 	}
 	
-	/// <summary>
-	/// Only the Y calculator is overridden, so along X the base builds a plain ScrollCalculator and
-	/// the casts to TopScrollCalculator in the X branches would fail.
-	/// </summary>
+	protected override void newScrollCalculatorX()
+	{
+		if(direction == Direction.X && scrollCalculatorX != null)
+		{
+			((TopScrollCalculator)scrollCalculatorX).itemChanged -= dispatchItemChanged;
+		}
+		if(direction == Direction.X)
+		{
+			TopScrollCalculator calculator = new TopScrollCalculator(draggableRect.xMin, draggableRect.xMax,
+			contentRect.xMin, contentRect.xMax, xPos, size);
+			calculator.itemChanged += dispatchItemChanged;
+			scrollCalculatorX = calculator;
+		}
+		else
+		{
+			scrollCalculatorX = new ScrollCalculator(draggableRect.xMin, draggableRect.xMax,
+			contentRect.xMin, contentRect.xMax, xPos);
+		}
+	}
+	
 	protected override void newScrollCalculatorY()
 	{
 		// The old calculator is unsubscribed before it is replaced, so the dropped one cannot keep
@@ -113,16 +129,15 @@ public class TopScroll : Scroll
 		}
 		if(direction == Direction.Y)
 		{
-			// The position is passed negated, in the same way as the base Y calculator.
 			TopScrollCalculator calculator = new TopScrollCalculator(draggableRect.yMin, draggableRect.yMax,
-			contentRect.yMin, contentRect.yMax, -yPos, size);
+			contentRect.yMin, contentRect.yMax, yPos, size);
 			calculator.itemChanged += dispatchItemChanged;
 			scrollCalculatorY = calculator;
 		}
 		else
 		{
 			scrollCalculatorY = new ScrollCalculator(draggableRect.yMin, draggableRect.yMax,
-			contentRect.yMin, contentRect.yMax, -yPos);
+			contentRect.yMin, contentRect.yMax, yPos);
 		}
 	}
 	

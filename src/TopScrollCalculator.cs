@@ -80,15 +80,14 @@ public class TopScrollCalculator : ScrollCalculator
 	
 	public void scrollToItem(int item, float time)
 	{
-		// This offset of half an item does not use the area or content edges, unlike itemPos; item
-		// 2 with size 200 gives 300.
-		float newPos = item * itemSize - itemSize / 2;
+		// The same position as itemPos, the one snapping and checkItem use for this item.
+		float newPos = itemPos(item);
 		scrollTo(newPos, time);
 	}
 	
 	public void scrollToItemInstantly(int item)
 	{
-		float newPos = item * itemSize - itemSize / 2;
+		float newPos = itemPos(item);
 		scrollToInstantly(newPos);
 	}
 	

@@ -173,8 +173,9 @@ public class ValueBarTexturedDoubleEnded : MonoBehaviour {
                 // x pos of split between left and right points.
                 float leftToRightDiff = fillBarRight.transform.localPosition.x - fillBarLeft.transform.localPosition.x;
 
-                // must move along this with ratio of the values, i.e. the line where they join.
-                float valueDifferenceInPoints = fillBarLeft.transform.localPosition.x + (leftToRightDiff * (newLeftValue/(newRightValue + newLeftValue)));
+                // must move along this with ratio of the values, i.e. the line where they join;
+                // a side that did not move this frame is read from its bar.
+                float valueDifferenceInPoints = fillBarLeft.transform.localPosition.x + (leftToRightDiff * (fillBarLeft.transform.localScale.x/(fillBarRight.transform.localScale.x + fillBarLeft.transform.localScale.x)));
 
                 finishedMovingAnimTransform.localPosition = new Vector3(
                     valueDifferenceInPoints,

@@ -80,6 +80,21 @@ public class FanChallengeJobTests
     }
 
     [Fact]
+    public void Job13_TheTeamsFoundAppearInPlace()
+    {
+        using (var start = new Start(true))
+        {
+            // a frame at a time from typing: the first row of the results never slides into place
+            string screen = start.Run(Anonymous + "tap StickFootballFanChallengeTile(Clone); wait 3; type A"
+                + string.Concat(System.Linq.Enumerable.Repeat("; wait 0.02; screen", 20)));
+            MatchCollection rows = Regex.Matches(screen, "\"GREENFIELD ATHLETIC\"\\s+(\\(\\d+, \\d+\\))");
+            Assert.NotEmpty(rows);
+            foreach (System.Text.RegularExpressions.Match row in rows) Assert.Equal("(320, 626)", row.Groups[1].Value);
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+
+    [Fact]
     public void Job14_FanLeagueTablesThisWeekLastWeekChampionsFixtures()
     {
         using (var start = new Start(true))

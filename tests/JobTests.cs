@@ -125,6 +125,18 @@ public class JobTests
     }
 
     [Fact]
+    public void Job08_ANudgeWhileTheCarouselSnapsBackCarriesOn()
+    {
+        using (var start = new Start(false))
+        {
+            // a short nudge toward Time Attack snaps back; a second one during that snap goes on to Time Attack
+            string screen = start.Run(Boot + "swipe 330 480 300 480; wait 1.1; swipe 330 480 300 480; wait 3; screen");
+            Assert.Matches("\"Time Attack\"\\s+\\(320, 480\\)", screen);
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+
+    [Fact]
     public void Job21_HelpHubPagesAndLinks()
     {
         using (var start = new Start(false))

@@ -48,6 +48,25 @@ public class WorldDominationJobTests
     }
 
     [Fact]
+    public void Job09_ALongFriendsListOnThePreMatchStartsAtItsTop()
+    {
+        using (var start = new Start(true))
+        {
+            // Set up through the server's API: six players (1 to 6) who scored on level 1; the game's player 7 follows them.
+            for (int i = 1; i <= 6; i++)
+            {
+                start.Api("player/registration", "{\"email\": \"fr" + i + "@example.com\", \"password\": \"secret1\"}");
+                start.Api("player/" + i + "/worlddom/1/result", "{\"level\": 1, \"stars\": 2, \"goalsFor\": 3, \"goalsAgainst\": 1, \"country\": \"France\"}");
+            }
+            start.Run(Anonymous);
+            start.Api("player/7/follow", "{\"service\": \"garteno\", \"serviceIds\": [\"1\", \"2\", \"3\", \"4\", \"5\", \"6\"]}");
+            string preMatch = start.Run(Boot + ToLevelMap + "tap playButton; wait 3; screen");
+            Assert.Matches("\"fr1\"\\s+\\(110, 736\\)", preMatch);
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+
+    [Fact]
     public void Job22_DominatingLevelFourMeetsTheStrikerBootsConditionAtOnce()
     {
         using (var start = new Start(false))
@@ -136,6 +155,25 @@ public class WorldDominationJobTests
             Assert.Contains("[facebookButton]", friends); // the Android buttons: no Game Center
             Assert.DoesNotContain("[gameCenterButton]", friends);
             Assert.Contains("POST /api/soccer/player/2/follow 200", start.Requests);
+            Assert.DoesNotContain("Exception", start.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job20_ALongSearchResultAppearsInPlace()
+    {
+        using (var start = new Start(true))
+        {
+            // Set up through the server's API: six players, bo1 to bo6.
+            for (int i = 1; i <= 6; i++)
+                start.Api("player/registration", "{\"email\": \"bo" + i + "@example.com\", \"password\": \"secret1\"}");
+            // a frame at a time from the search: the first row never slides into place
+            string screen = start.Run(Boot + "tap garteNoButton; wait 2; tap createAccountButton; wait 2; tap emailArea; type ann@example.com; "
+                + "tap passwordArea; type secret1; tap createAccountButton; wait 3; " + ToLevelMap + "tap playButton; wait 3; "
+                + "tap garteNoButton; wait 3; tap textArea; type bo; tap searchButton" + string.Concat(System.Linq.Enumerable.Repeat("; wait 0.02; screen", 20)));
+            MatchCollection rows = Regex.Matches(screen, "\"bo1\"\\s+(\\(\\d+, \\d+\\))");
+            Assert.NotEmpty(rows);
+            foreach (System.Text.RegularExpressions.Match row in rows) Assert.Equal("(110, 736)", row.Groups[1].Value);
             Assert.DoesNotContain("Exception", start.Errors);
         }
     }
