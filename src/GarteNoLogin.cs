@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Json;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Client for the game's online service. Each request method builds a JSON body or URL, then hands
@@ -317,9 +318,10 @@ public class GarteNoLogin {
 				JsonArray jsonAchievements = (JsonArray)(json["achievements"]);
 				profileData.achievements = new AchievementData[jsonAchievements.Count];
 				for (int i=0; i<jsonAchievements.Count; i++) {
-					// Progress is read as a string and parsed with float.Parse. A value that does
-					// not parse throws, and the catch leaves the achievements array partly filled.
-					profileData.achievements[i] = new AchievementData(jsonAchievements[i]["achievement"],float.Parse(jsonAchievements[i]["progress"]));
+					// Progress is read as a string and parsed with a dot for decimals, whatever the
+					// device's number format. A value that does not parse throws, and the catch
+					// leaves the achievements array partly filled.
+					profileData.achievements[i] = new AchievementData(jsonAchievements[i]["achievement"],float.Parse(jsonAchievements[i]["progress"], CultureInfo.InvariantCulture));
 				}
 						
 		
@@ -1186,9 +1188,9 @@ public class GarteNoLogin {
 		for (int i=0; i<array.Count; i++) {
 			
 			string name = array[i]["achievement"];
-			// Progress arrives as text and is parsed with float.Parse. One unparsable entry throws
-			// after the earlier entries have already been stored.
-			float progress = float.Parse(array[i]["progress"]);
+			// Progress arrives as text with a dot for decimals. One unparsable entry throws after
+			// the earlier entries have already been stored.
+			float progress = float.Parse(array[i]["progress"], CultureInfo.InvariantCulture);
 			
 			// Each achievement is written to the local progress store before the success delegate
 			// fires, so subscribers can read the updated values.

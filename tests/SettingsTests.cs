@@ -34,6 +34,32 @@ public class SettingsTests
         finally { Thread.CurrentThread.CurrentCulture = before; }
     }
 
+    // An account's achievement progress, which the server sends as text, reads with a dot too.
+    [Fact]
+    public void AccountAchievementsReadInAnyCulture()
+    {
+        GameWorld.Open();
+        using (var server = new GameServer())
+        {
+            int id = server.NewPlayer("device-de");
+            SettingsStore.storeSetting(SettingsIds.playerId, id);
+            new GarteNoLogin().sendAchievementState(id, UnlockableIds.BeatWorldDomLevel01, 0.5f);
+            GameWorld.Until(() => server.Requests().Length == 2);
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                UserData account = null;
+                var login = new GarteNoLogin();
+                login.fetchProfileComplete += user => account = user;
+                login.fetchPlayerProfile(id);
+                GameWorld.Until(() => account != null);
+                Assert.Equal(0.5f, account.achievements[0].progress);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = before; }
+        }
+    }
+
     // Encrypted ids keep no plain value in Progress.db, read back through the id they were stored
     // under (also the defaults SqliteUtils writes), and a value moved to another id reads as nothing.
     [Fact]
