@@ -11,11 +11,13 @@ public class FormationsStore {
     public static FormationData retrieveFormationAndCameraById(string formationId, string cameraId) {
         var connection = SqliteUtils.instance.getConnection("CoreData");
 
-        SqliteCommand command;
-        SqliteDataReader reader;
+        SqliteCommand command = null;
+        SqliteDataReader reader = null;
 
         var details = new FormationData();
 
+        // The finally releases the open reader and command when parsing a row throws.
+        try {
         command = connection.CreateCommand();
         command.CommandText = "SELECT playerPosition FROM formations WHERE formationId = ?";
         command.Parameters.Add(SqliteUtils.newSqlParameter(formationId));
@@ -42,6 +44,10 @@ public class FormationsStore {
         reader.Close();
 
         command.Dispose();
+        } finally {
+            if (reader != null) reader.Close();
+            if (command != null) command.Dispose();
+        }
         return details;
     }
 

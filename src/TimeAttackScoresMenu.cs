@@ -24,6 +24,8 @@ public class TimeAttackScoresMenu : Menu {
 	
 	private GarteNoLogin garteNoLogin;
 
+	private WarningOkOverlay warningOverlay;
+
 	private Vector3 thisWeekPos;
 	private Vector3 lastWeekPos;
 	private Vector3 thisPos;
@@ -157,7 +159,33 @@ public class TimeAttackScoresMenu : Menu {
         garteNoLogin.retrieveTimeAttackHighScoreListFailed -= onRetrieveTimeAttackHighScoreListFailed;
 
 		loadingIcon.SetActive(false);
+		// The failure carries no reason, so the player gets the no-network warning.
+		if(warningOverlay == null)
+		{
+			warningOverlay = MenuManager.instance.instantiateWarningOkOverlay();
+			warningOverlay.init(StringsStore.retrieve("networkNotConnected"));
+			warningOverlay.onOkButtonClicked += warningOkButtonClicked;
+		}
     }
+
+	private void warningOkButtonClicked()
+	{
+		warningOverlay.onOkButtonClicked -= warningOkButtonClicked;
+		Destroy(warningOverlay.gameObject);
+		warningOverlay = null;
+	}
+
+	/// <summary>
+	/// The overlay is separate from this menu, so it is destroyed here or it would outlive the menu.
+	/// </summary>
+	public void OnDisable()
+	{
+		if(warningOverlay != null)
+		{
+			Destroy(warningOverlay.gameObject);
+			warningOverlay = null;
+		}
+	}
 
 	private void onLastWeekButtonClicked()
 	{

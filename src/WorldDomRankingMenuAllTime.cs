@@ -105,7 +105,7 @@ public class WorldDomRankingMenuAllTime : WorldDomRankingMenuBox
         this.garteNoLogin.retrieveFanChallengeScoreListComplete -= this.onRetrieveFanChallengeScoreListComplete;
         this.garteNoLogin.retrieveFanChallengeScoreListFailed -= this.onRetrieveFanChallengeScoreListFailed;
 
-        // The loading icon is also hidden on failure, where the list is never filled.
+        // The loading icon is also hidden on failure, where the list is never filled and a warning shows.
         this.loadingIcon.SetActive(false);
 
         // Display text uses culture grouping, for example 12345 shows as "12,345" in English,
@@ -140,6 +140,14 @@ public class WorldDomRankingMenuAllTime : WorldDomRankingMenuBox
         this.garteNoLogin.retrieveFanChallengeScoreListFailed -= this.onRetrieveFanChallengeScoreListFailed;
 
         this.loadingIcon.SetActive(false);
+        // The failure carries no reason, so the player gets the no-network warning. The three
+        // boards load together, so a lost connection warns once, from the first board to fail.
+        if (this.warningOverlay == null && FindObjectOfType<WarningOkOverlay>() == null)
+        {
+            this.warningOverlay = MenuManager.instance.instantiateWarningOkOverlay();
+            this.warningOverlay.init(StringsStore.retrieve("networkNotConnected"));
+            this.warningOverlay.onOkButtonClicked += this.warningOkButtonClicked;
+        }
     }
 
     private void onFacebookButtonClicked()

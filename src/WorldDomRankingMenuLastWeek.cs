@@ -136,6 +136,14 @@ public class WorldDomRankingMenuLastWeek : WorldDomRankingMenuBox
         this.garteNoLogin.retrieveFanChallengeScoreListFailed -= this.onRetrieveFanChallengeScoreListFailed;
 
         this.loadingIcon.SetActive(false);
+        // The failure carries no reason, so the player gets the no-network warning. The three
+        // boards load together, so a lost connection warns once, from the first board to fail.
+        if (this.warningOverlay == null && FindObjectOfType<WarningOkOverlay>() == null)
+        {
+            this.warningOverlay = MenuManager.instance.instantiateWarningOkOverlay();
+            this.warningOverlay.init(StringsStore.retrieve("networkNotConnected"));
+            this.warningOverlay.onOkButtonClicked += this.warningOkButtonClicked;
+        }
     }
 
     private void onFacebookButtonClicked()

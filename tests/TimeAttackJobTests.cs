@@ -87,6 +87,9 @@ public class TimeAttackJobTests
             string quick = play.Do("tap nationalTabButton; wait 3; screen");
             Assert.Contains("\"cat\"", quick);
             Assert.DoesNotContain("\"bob\"", quick);
+            // offline the table's request fails, and the player is told
+            using (var offline = new Start(false))
+                Assert.Contains("\"No network connection.\"", offline.Run("wait 6; " + ToPreMatch + "tap friendsScoresButton; wait 3; screen"));
             Assert.DoesNotContain("Exception", start.Errors);
         }
     }

@@ -125,6 +125,10 @@ public class WorldDominationJobTests
             Assert.Contains("\"All time\"", screens[3]);
             Assert.Matches("\"France\"[^\"]+\"7\"", screens[3]);
             Assert.Contains("GET /api/soccer/player/2/fanchallenge/alltime 200", start.Requests);
+            // offline the three boards' requests fail, and the player is told once
+            using (Start.Session play = start.Open(offline: true))
+                Assert.Single(Regex.Matches(play.Do(Boot + "tap StickFootballWorldDomItem(Clone); wait 3; tap MainMenuFanChallengeTile(Clone); wait 3; screen"),
+                    "\"No network connection.\""));
             Assert.DoesNotContain("Exception", start.Errors);
         }
     }
