@@ -177,7 +177,7 @@ public class GoalKeeperStateMachine
 		Vector3 worldLeftDirection = (worldLeftPos - initialPosition).normalized;
 		worldLeftPos = worldLeftPos + worldLeftDirection*.5f;
 		
-		standUpState.setInitialPositionX(position);
+		standUpState.setInitialPosition(position);
 		
 		Debug.DrawLine (goalKeeperTransform.position, worldRightPos, Color.green, 50);
 		Debug.DrawLine (goalKeeperTransform.position, worldLeftPos, Color.green, 50);

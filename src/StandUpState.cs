@@ -47,7 +47,7 @@ public class StandUpState : State
 		}
 	}
 
-	public void setInitialPositionX(Vector3 position)
+	public void setInitialPosition(Vector3 position)
 	{
 		initialPosition = position;
 	}
