@@ -161,7 +161,7 @@ public class Game : MonoBehaviour
 	
 	// Message Listeners
 	
-	private void ballInGoal(Ball b)
+	private void ballInGoal(Ball ball)
 	{
 		match.playerNumGoals++;
 		
@@ -180,7 +180,7 @@ public class Game : MonoBehaviour
 			AudioManager.instance.play(AudioIds.CrowdGoal2);
 		}
 		
-		if (b.didHitDefender)
+		if (ball.didHitDefender)
 		{
 			int numDeflections = SettingsStore.retrieveSetting<int>(SettingsIds.numberOfDeflections);
 			// True only on the fifth deflected goal, so the achievement fires once.
@@ -198,7 +198,7 @@ public class Game : MonoBehaviour
 			SSAchievementManager.instance.updateAchievement(AchievementIds.fergieTime, 100f);
 		}
 		
-		if (b.isGolden)
+		if (ball.isGolden)
 		{
 			int goldenBallGoals = SettingsStore.retrieveSetting<int>(SettingsIds.numberOfGoldenBallGoals) + 1;
 			SettingsStore.storeSetting(SettingsIds.numberOfGoldenBallGoals, goldenBallGoals);
@@ -222,7 +222,7 @@ public class Game : MonoBehaviour
 		ballTimeCounter = ConfigurationParameters.timeBetweenDeliveries;
 	}
 	
-	private void ballMissed(Ball b)
+	private void ballMissed(Ball ball)
 	{
 		ballTimeCounter = ConfigurationParameters.timeBetweenDeliveries;
 		
@@ -240,14 +240,14 @@ public class Game : MonoBehaviour
 		}
 	}
 	
-	private void ballHitPost(Ball b)
+	private void ballHitPost(Ball ball)
 	{
 		match.playerScore += GameConfig.hitPostScore;
 	}
 	
-	private void ballDestroyed(Ball b)
+	private void ballDestroyed(Ball ball)
 	{
-		if (b.wentOverCrossbar)
+		if (ball.wentOverCrossbar)
 		{
 			ballsOverCrossbarInARow ++;
 		}
@@ -260,7 +260,7 @@ public class Game : MonoBehaviour
 			SSAchievementManager.instance.updateAchievement(AchievementIds.rowZ, 100f);
 		}
 		
-		if (!b.wentInGoal)
+		if (!ball.wentInGoal)
 		{
 			match.playerNumGoalsInARow = 0;
 		}

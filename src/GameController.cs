@@ -43,7 +43,7 @@ public class GameController
         destroyHowToPlayOverlay();
     }
 
-    public virtual void ballInGoal(Ball b)
+    public virtual void ballInGoal(Ball ball)
     {
     }
 

@@ -160,7 +160,7 @@ public class ReactState : State
 		}
 	}
 
-	private void ballHitDefender(Ball b)
+	private void ballHitDefender(Ball ball)
 	{
 		// The handler unsubscribes itself, so only the first defender hit is seen.
 		MessageBus.instance.BallHitDefender -= ballHitDefender;
