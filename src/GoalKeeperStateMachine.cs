@@ -153,18 +153,18 @@ public class GoalKeeperStateMachine
 		// Rays from the camera toward each post hit the keeper's collider, marking the widest
 		// points he covers from the shooter's view.
 		Vector3 leftDirection = ((new Vector3(leftPostPosition.x,0,leftPostPosition.z)) -  (new Vector3(cameraPosition.x,0,cameraPosition.z))).normalized;
-		Ray ray = new Ray (cameraPosition, leftDirection);
+		Ray leftRay = new Ray (cameraPosition, leftDirection);
 		Debug.DrawRay (cameraPosition, leftDirection * length, Color.green, 10);
 		// On a miss, the previous world position stays in use.
-		if (collider.Raycast (ray, out hit, length)) 
+		if (collider.Raycast (leftRay, out hit, length)) 
 		{
 			worldLeftPos = new Vector3(hit.point.x,0,hit.point.z);
 		}
 
 		Vector3 rightDirection = ( (new Vector3(rightPostPosition.x,0,rightPostPosition.z)) -  (new Vector3(cameraPosition.x,0,cameraPosition.z))).normalized;
-		Ray ray2 = new Ray(cameraPosition, rightDirection);
+		Ray rightRay = new Ray(cameraPosition, rightDirection);
 		Debug.DrawRay (cameraPosition, rightDirection * length, Color.green, 10);
-		if (collider.Raycast (ray2, out hit, length)) 
+		if (collider.Raycast (rightRay, out hit, length)) 
 		{
 			worldRightPos = new Vector3(hit.point.x,0,hit.point.z);
 		}
