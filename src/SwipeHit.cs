@@ -119,24 +119,24 @@ public class SwipeHit
     /// </summary>
     protected float calculateCurve()
     {
-        Vector2 p0 = screenPoints[0].point;
-        Vector2 p1 = screenPoints[screenPoints.Count-1].point - p0;
-        p1.Normalize();
-        Vector2 normal = new Vector2(-p1.y, p1.x);
+        Vector2 start = screenPoints[0].point;
+        Vector2 direction = screenPoints[screenPoints.Count-1].point - start;
+        direction.Normalize();
+        Vector2 normal = new Vector2(-direction.y, direction.x);
 
         // Both start at 0 so a perfectly straight swipe yields 0.
         float min = 0;
         float max = 0;
-        foreach(SwipePoint sp in screenPoints)
+        foreach(SwipePoint swipePoint in screenPoints)
         {
-            float val = Vector2.Dot(normal, sp.point - p0);
-            if (val < min) min = val;
-            if (val > max) max = val;
+            float offset = Vector2.Dot(normal, swipePoint.point - start);
+            if (offset < min) min = offset;
+            if (offset > max) max = offset;
         }
 
         // Whichever side bulges further wins; ties go to the negative side.
-        if (max > -min) return max / Vector2.Distance(screenPoints[screenPoints.Count-1].point, p0);
-        return min / Vector2.Distance(screenPoints[screenPoints.Count-1].point, p0);
+        if (max > -min) return max / Vector2.Distance(screenPoints[screenPoints.Count-1].point, start);
+        return min / Vector2.Distance(screenPoints[screenPoints.Count-1].point, start);
     }
     
     /// <summary>
@@ -148,15 +148,15 @@ public class SwipeHit
         // A zero-length segment would make the division below divide by zero.
         if (point1.Equals(point2)) return point1;
         
-        Vector2 line1 = point2 - point1;
-        Vector2 line2 = target - point1;
+        Vector2 segment = point2 - point1;
+        Vector2 toTarget = target - point1;
     
-        float t = Vector2.Dot(line2, line1)/line1.sqrMagnitude;
+        float t = Vector2.Dot(toTarget, segment)/segment.sqrMagnitude;
         
         if (t <= 0) return point1;
         if (t >= 1) return point2;
         
-        return point1 + line1 * t;
+        return point1 + segment * t;
     }
     
     
