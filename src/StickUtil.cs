@@ -93,12 +93,12 @@ public class StickUtil
 	/// </summary>
 	public static void setVertexColor(Mesh mesh, Color color) {
 		int numVerts = mesh.vertices.Length;
-		Color[] verts = new Color[numVerts];
+		Color[] colors = new Color[numVerts];
 		for (int i = 0; i < numVerts; i++) {
-			verts[i] = color;
+			colors[i] = color;
 		}
 		
-		mesh.colors = verts;
+		mesh.colors = colors;
 	}
 	
 	public static bool isIPadRetina() {
@@ -218,22 +218,22 @@ public class StickUtil
 	}
 
 	public static void debugDrawPlane(Vector3 position, Vector3 normal) {
-		Vector3 v3 = Vector3.zero;
+		Vector3 cornerOffset = Vector3.zero;
 		// Crossing with forward gives a zero vector when the normal points along forward, so up is
 		// used then.
 		if (normal.normalized != Vector3.forward)
-			v3 = Vector3.Cross(normal, Vector3.forward).normalized * normal.magnitude;
+			cornerOffset = Vector3.Cross(normal, Vector3.forward).normalized * normal.magnitude;
 		else
-			v3 = Vector3.Cross(normal, Vector3.up).normalized * normal.magnitude;		
+			cornerOffset = Vector3.Cross(normal, Vector3.up).normalized * normal.magnitude;		
 
 		// The corners sit one normal-length from the centre. The lines stay visible for 10
 		// seconds.
-		Vector3 corner0 = position + v3;
-		Vector3 corner2 = position - v3;
-		Quaternion q = Quaternion.AngleAxis(90.0f, normal);
-		v3 = q * v3;
-		Vector3 corner1 = position + v3;
-		Vector3 corner3 = position - v3;
+		Vector3 corner0 = position + cornerOffset;
+		Vector3 corner2 = position - cornerOffset;
+		Quaternion quarterTurn = Quaternion.AngleAxis(90.0f, normal);
+		cornerOffset = quarterTurn * cornerOffset;
+		Vector3 corner1 = position + cornerOffset;
+		Vector3 corner3 = position - cornerOffset;
 		
 		Debug.DrawLine(corner0, corner2, Color.green, 10.0f);
 		Debug.DrawLine(corner1, corner3, Color.green, 10.0f);
@@ -289,9 +289,9 @@ public class StickUtil
 		EntityManager.instance.StartCoroutine(removeDebugPrimitive(line, time));
 	}
 	
-	private static IEnumerator removeDebugPrimitive(GameObject obj, float time) {
+	private static IEnumerator removeDebugPrimitive(GameObject primitive, float time) {
 		yield return new WaitForSeconds(time);
-		UnityEngine.Object.Destroy(obj);	
+		UnityEngine.Object.Destroy(primitive);	
 	}
 	
 	public static void pauseTime(int frames) {
@@ -312,7 +312,7 @@ public class StickUtil
 	
 	public static DateTime dateFromUnixEpoch(uint timestamp) {
 		DateTime dateTime = new DateTime(1970,1,1,0,0,0, DateTimeKind.Utc);
-		dateTime = dateTime.AddSeconds((double)timestamp);
+		dateTime = dateTime.AddSeconds(timestamp);
 		return dateTime;
 	}
 	
