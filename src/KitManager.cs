@@ -33,9 +33,7 @@ public static class KitManager {
 
         sb.Append("_512");
 
-        Texture tex = Resources.Load(sb.ToString(), typeof(Texture)) as Texture;
-
-        return tex;
+        return Resources.Load(sb.ToString(), typeof(Texture)) as Texture;
     }
 	
 }

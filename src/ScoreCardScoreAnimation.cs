@@ -127,11 +127,9 @@ public class ScoreCardScoreAnimation : MonoBehaviour
 
 	protected GoTween createPosTween(Transform targetObject, Vector3 targetPos)
 	{
-		GoTween contentTween = new GoTween(targetObject, TweenHelper.TWEEN_TIME, new GoTweenConfig()
+		return new GoTween(targetObject, TweenHelper.TWEEN_TIME, new GoTweenConfig()
 				.setEaseType(GoEaseType.QuadInOut)
 				.position(targetPos, false), null);
-		
-		return contentTween;
 	}
 	
 	void Update()

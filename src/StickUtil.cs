@@ -64,8 +64,7 @@ public class StickUtil
 		int secs = seconds % 60;
 		int milliseconds = (int) ((time - seconds) * 1000.0f);
 		
-		string retTime = minutes + "." + formatTime00(secs) + "." + formatTime000(milliseconds);
-		return retTime;
+		return minutes + "." + formatTime00(secs) + "." + formatTime000(milliseconds);
 	}
 	
 	/// <summary>
@@ -75,8 +74,7 @@ public class StickUtil
 		int seconds = Mathf.FloorToInt (time);
 		int milliseconds = (int) ((time - seconds) * 1000.0f);
 		
-		string retTime = formatTime00(seconds) + "." + formatTime000(milliseconds);
-		return retTime;
+		return formatTime00(seconds) + "." + formatTime000(milliseconds);
 	}
 	
 	/// <summary>
@@ -213,8 +211,7 @@ public class StickUtil
 	/// </summary>
 	public static uint getUnixEpochNow() {
 		TimeSpan timeSpan = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-		uint timestamp = (uint)timeSpan.TotalSeconds;
-		return timestamp;
+		return (uint)timeSpan.TotalSeconds;
 	}
 
 	public static void debugDrawPlane(Vector3 position, Vector3 normal) {
@@ -319,8 +316,7 @@ public class StickUtil
 	public static string httpDate(uint timestamp) {
 		DateTime date = dateFromUnixEpoch(timestamp);
 		// "R" is the RFC 1123 pattern used in HTTP headers, in GMT.
-		string httpDate = date.ToString("R");
-		return httpDate;
+		return date.ToString("R");
 	}
 
 	public static Vector3 screenToCameraCoordinates(Vector2 screenPosition) {
