@@ -64,8 +64,7 @@ public class StickUtil
 		int secs = seconds % 60;
 		int milliseconds = (int) ((time - seconds) * 1000.0f);
 		
-		string retTime = minutes + "." + formatTime00(secs) + "." + formatTime000(milliseconds);
-		return retTime;
+		return minutes + "." + formatTime00(secs) + "." + formatTime000(milliseconds);
 	}
 	
 	/// <summary>
@@ -75,8 +74,7 @@ public class StickUtil
 		int seconds = Mathf.FloorToInt (time);
 		int milliseconds = (int) ((time - seconds) * 1000.0f);
 		
-		string retTime = formatTime00(seconds) + "." + formatTime000(milliseconds);
-		return retTime;
+		return formatTime00(seconds) + "." + formatTime000(milliseconds);
 	}
 	
 	/// <summary>
@@ -93,12 +91,12 @@ public class StickUtil
 	/// </summary>
 	public static void setVertexColor(Mesh mesh, Color color) {
 		int numVerts = mesh.vertices.Length;
-		Color[] verts = new Color[numVerts];
+		Color[] colors = new Color[numVerts];
 		for (int i = 0; i < numVerts; i++) {
-			verts[i] = color;
+			colors[i] = color;
 		}
 		
-		mesh.colors = verts;
+		mesh.colors = colors;
 	}
 	
 	public static bool isIPadRetina() {
@@ -213,27 +211,26 @@ public class StickUtil
 	/// </summary>
 	public static uint getUnixEpochNow() {
 		TimeSpan timeSpan = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-		uint timestamp = (uint)timeSpan.TotalSeconds;
-		return timestamp;
+		return (uint)timeSpan.TotalSeconds;
 	}
 
 	public static void debugDrawPlane(Vector3 position, Vector3 normal) {
-		Vector3 v3 = Vector3.zero;
+		Vector3 cornerOffset = Vector3.zero;
 		// Crossing with forward gives a zero vector when the normal points along forward, so up is
 		// used then.
 		if (normal.normalized != Vector3.forward)
-			v3 = Vector3.Cross(normal, Vector3.forward).normalized * normal.magnitude;
+			cornerOffset = Vector3.Cross(normal, Vector3.forward).normalized * normal.magnitude;
 		else
-			v3 = Vector3.Cross(normal, Vector3.up).normalized * normal.magnitude;		
+			cornerOffset = Vector3.Cross(normal, Vector3.up).normalized * normal.magnitude;		
 
 		// The corners sit one normal-length from the centre. The lines stay visible for 10
 		// seconds.
-		Vector3 corner0 = position + v3;
-		Vector3 corner2 = position - v3;
-		Quaternion q = Quaternion.AngleAxis(90.0f, normal);
-		v3 = q * v3;
-		Vector3 corner1 = position + v3;
-		Vector3 corner3 = position - v3;
+		Vector3 corner0 = position + cornerOffset;
+		Vector3 corner2 = position - cornerOffset;
+		Quaternion quarterTurn = Quaternion.AngleAxis(90.0f, normal);
+		cornerOffset = quarterTurn * cornerOffset;
+		Vector3 corner1 = position + cornerOffset;
+		Vector3 corner3 = position - cornerOffset;
 		
 		Debug.DrawLine(corner0, corner2, Color.green, 10.0f);
 		Debug.DrawLine(corner1, corner3, Color.green, 10.0f);
@@ -289,9 +286,9 @@ public class StickUtil
 		EntityManager.instance.StartCoroutine(removeDebugPrimitive(line, time));
 	}
 	
-	private static IEnumerator removeDebugPrimitive(GameObject obj, float time) {
+	private static IEnumerator removeDebugPrimitive(GameObject primitive, float time) {
 		yield return new WaitForSeconds(time);
-		UnityEngine.Object.Destroy(obj);	
+		UnityEngine.Object.Destroy(primitive);	
 	}
 	
 	public static void pauseTime(int frames) {
@@ -312,15 +309,14 @@ public class StickUtil
 	
 	public static DateTime dateFromUnixEpoch(uint timestamp) {
 		DateTime dateTime = new DateTime(1970,1,1,0,0,0, DateTimeKind.Utc);
-		dateTime = dateTime.AddSeconds((double)timestamp);
+		dateTime = dateTime.AddSeconds(timestamp);
 		return dateTime;
 	}
 	
 	public static string httpDate(uint timestamp) {
 		DateTime date = dateFromUnixEpoch(timestamp);
 		// "R" is the RFC 1123 pattern used in HTTP headers, in GMT.
-		string httpDate = date.ToString("R");
-		return httpDate;
+		return date.ToString("R");
 	}
 
 	public static Vector3 screenToCameraCoordinates(Vector2 screenPosition) {
