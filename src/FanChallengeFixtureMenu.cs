@@ -216,13 +216,13 @@ public class FanChallengeFixtureMenu : Menu
 		string[] unlocked_merchandise = fanTeamData.merchandise;
 		merchStats.text = (unlocked_merchandise.Length) + " / " + TOTAL_MERCHANDISE_ITEMS;
 		
-		int level_stage = 0;
-		int level_number = 0;
-		FanChallengePlayerData.parseLevel (fanTeamData.playerData.level, ref level_stage, ref level_number);
-		// Unlockables are checked against the level stage, not the level number.
-		ProgressStore.checkFanChallengeUnlockablesForLevel (level_stage);
-		rankField.text = level_stage.ToString();
-		levelField.text = StringsStore.retrieve("fcLevel" + level_stage).ToUpper();
+		int rankLevel = 0;
+		int rankProgress = 0;
+		FanChallengePlayerData.parseLevel (fanTeamData.playerData.level, ref rankLevel, ref rankProgress);
+		// Unlockables are checked against the rank level, not the rank progress.
+		ProgressStore.checkFanChallengeUnlockablesForLevel (rankLevel);
+		rankField.text = rankLevel.ToString();
+		levelField.text = StringsStore.retrieve("fcLevel" + rankLevel).ToUpper();
 		fanField.text = fanTeamData.playerData.fanTeam.name.ToUpper() + " " + StringsStore.retrieve ("fcFan");
 		fanField.color = player_team_colour;
 		nameField.color = player_team_colour;
@@ -239,10 +239,10 @@ public class FanChallengeFixtureMenu : Menu
 			playerTeamField.Text = fanTeamData.fixtureData.playerTeam.name.ToUpper ();
 			opponentTeamField.Text = fanTeamData.fixtureData.opponentTeam.name.ToUpper ();
 
-			// Level number 1 maps to rankLevels[0], so rankLevels needs at least as many sprites
-			// as the highest level number. Zero or below shows no sprite.
-			if (level_number > 0) {
-				rankRenderer.sprite = rankLevels [level_number - 1];
+			// Progress 1 maps to rankLevels[0], so rankLevels needs at least as many sprites
+			// as the highest progress. Zero or below shows no sprite.
+			if (rankProgress > 0) {
+				rankRenderer.sprite = rankLevels [rankProgress - 1];
 			} else {
 				rankRenderer.sprite = null;
 			}
