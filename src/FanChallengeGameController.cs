@@ -48,10 +48,10 @@ public class FanChallengeGameController : GameController
 			currentScenario = Scenarios[match.matchConfig.worldDomIndex];
 
 			int fanRank = 0;
-			int subY = 0;
+			int rankProgress = 0;
 			
 			// A rank mismatch is only logged; the scenario picked by index is still used.
-			FanChallengePlayerData.parseLevel(SettingsStore.retrieveSetting<float>(SettingsIds.fcPlayerLevel), ref fanRank, ref subY);
+			FanChallengePlayerData.parseLevel(SettingsStore.retrieveSetting<float>(SettingsIds.fcPlayerLevel), ref fanRank, ref rankProgress);
 
 			if (fanRank != currentScenario.fanRank)
 			{
