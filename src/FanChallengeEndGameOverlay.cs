@@ -52,15 +52,15 @@ public class FanChallengeEndGameOverlay : Overlay
 		playerResult.Text = match.matchConfig.playerTeam.name.ToUpper() + " " + match.playerNumGoals;
 		opponentResult.Text = match.matchConfig.opponentTeam.name.ToUpper() + " " + match.opponentNumGoals;
 		this.fullTime.Text = StringsStore.retrieve("fullTime");
-		float num = sBigFontScaling;
+		float fontScaling = sBigFontScaling;
 		// If either line is over 12 characters both use the small scale, keeping the two rows the
 		// same size.
 		if (this.playerResult.Text.Length > sMaxTextLengthForBigFont || this.opponentResult.Text.Length > sMaxTextLengthForBigFont)
 		{
-			num = sSmallFontScaling;
+			fontScaling = sSmallFontScaling;
 		}
-		this.playerResult.transform.localScale = new Vector3(num, num, 1f);
-		this.opponentResult.transform.localScale = new Vector3(num, num, 1f);
+		this.playerResult.transform.localScale = new Vector3(fontScaling, fontScaling, 1f);
+		this.opponentResult.transform.localScale = new Vector3(fontScaling, fontScaling, 1f);
 		StartCoroutine(tweenIn());
 	}
 

@@ -44,10 +44,10 @@ public class FanChallengePauseOverlay : Overlay
 		this.resumeButton.setText(StringsStore.retrieve("resume"));
 		this.forfeitButton.setText(StringsStore.retrieve("forfeit"));
 		this.soundButton.setText(StringsStore.retrieve("sound"));
-		string text = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
-		string text2 = StringsStore.retrieve(MatchManager.instance.currentMatch.matchConfig.opponentTeam.id);
-        playerNumGoalsLabel.Text = text + " " + playerNumGoals;
-        opponentNumGoalsLabel.Text = text2 + " " + opponentNumGoals;
+		string playerTeamName = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
+		string opponentTeamName = StringsStore.retrieve(MatchManager.instance.currentMatch.matchConfig.opponentTeam.id);
+        playerNumGoalsLabel.Text = playerTeamName + " " + playerNumGoals;
+        opponentNumGoalsLabel.Text = opponentTeamName + " " + opponentNumGoals;
 		// Handlers are appended, so a second init would run each action twice per click.
 		this.resumeButton.click = (Action)Delegate.Combine(this.resumeButton.click, new Action(this.resumeButtonClick));
 		this.forfeitButton.click = (Action)Delegate.Combine(this.forfeitButton.click, new Action(this.forfeitButtonClick));
