@@ -30,7 +30,7 @@ public class FanChallengePlayerData {
             // The fraction is scaled to 0..5 steps. For example, 3.5 gives floor(0.5 * 6) = 3, and
             // 3.99 gives 5, never 6.
             float levelProgress = levelIn - Mathf.Floor(levelIn);
-            rankProgressOut = Mathf.FloorToInt(levelProgress * (float) s_rankStepsTotal);
+            rankProgressOut = Mathf.FloorToInt(levelProgress * s_rankStepsTotal);
         }
     }
 }
