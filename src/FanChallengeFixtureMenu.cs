@@ -708,7 +708,7 @@ public class FanChallengeFixtureMenu : Menu
 			if (showingAbout) {
 				// Resets the scroll to the first page, which starts at x = 1046, so the about
 				// pages open at the start next time.
-				aboutScroll.scrollToInstantly(1046f, aboutScroll.transform.position.y);
+				aboutScroll.scrollToInstantly(s_aboutPanelWidth, aboutScroll.transform.position.y);
 				tweenInFromAbout();
 
 			} else {
