@@ -330,8 +330,7 @@ public class FanChallengeFixtureMenu : Menu
 		}
 		
 		//Store all seen items
-		string merchansdiseString = string.Join(",", unlockedMerchandise);
-		SettingsStore.storeSetting (SettingsIds.fcUnlockedMerchandise, merchansdiseString);
+		SettingsStore.storeSetting (SettingsIds.fcUnlockedMerchandise, string.Join(",", unlockedMerchandise));
 	}
 	
 	/// <summary>
