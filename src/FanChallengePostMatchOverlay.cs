@@ -524,9 +524,8 @@ public class FanChallengePostMatchOverlay : Overlay
     
     void warningOkButtonClicked()
     {
-        WarningOkOverlay warningOkOverlay = warningOverlay;
-        warningOkOverlay.onOkButtonClicked -= warningOkButtonClicked;
-        Destroy(warningOkOverlay.gameObject);
+        warningOverlay.onOkButtonClicked -= warningOkButtonClicked;
+        Destroy(warningOverlay.gameObject);
         warningOverlay = null;
     }
     
