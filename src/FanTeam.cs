@@ -47,7 +47,7 @@ public class FanTeam {
         return (name != null && name.Length > 0);
     }
 
-    private float getHighestRbgValue(Color c) {
+    private float getHighestRgbValue(Color c) {
         return Mathf.Max(Mathf.Max(c.r, c.g), c.b);
     }
 
@@ -65,7 +65,7 @@ public class FanTeam {
                 return contrastColour;
             }
         }
-        return (getHighestRbgValue(c) > 0.5f)? Color.black : Color.white;
+        return (getHighestRgbValue(c) > 0.5f)? Color.black : Color.white;
     }
 
     private float getMaxColourDiff(Color c1, Color c2) {
