@@ -350,8 +350,8 @@ public class FanChallengeFixtureMenu : Menu
 			if (alreadySeenMerchandise != null && alreadySeenMerchandise.Length > 0)
 			{
 				//Have already unlocked some merchandise, create a list
-				string[] seperators = {","};
-				string[] alreadySeenMerchandiseArray = alreadySeenMerchandise.Split(seperators, System.StringSplitOptions.RemoveEmptyEntries);
+				string[] separators = {","};
+				string[] alreadySeenMerchandiseArray = alreadySeenMerchandise.Split(separators, System.StringSplitOptions.RemoveEmptyEntries);
 				List<string> alreadySeenMerchandiseList = new List<string>(alreadySeenMerchandiseArray);
 				
 				foreach (string merch in newMerchandise)
