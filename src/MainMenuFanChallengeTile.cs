@@ -30,7 +30,7 @@ public class MainMenuFanChallengeTile : Button
 		// call would be missed.
 		garteNoLogin.retrieveThisWeekFanChallengeScoreList(playerId);
 		garteNoLogin.retrieveFanChallengeScoreListComplete += onRetrieveFanChallengeScoreListComplete;
-		garteNoLogin.retrieveFanChallengeScoreListFailed += onRetrieveFanchallengeScoreListFailed;
+		garteNoLogin.retrieveFanChallengeScoreListFailed += onRetrieveFanChallengeScoreListFailed;
 
 		loadingIcon.SetActive(true);
 
@@ -43,7 +43,7 @@ public class MainMenuFanChallengeTile : Button
 	void onRetrieveFanChallengeScoreListComplete(FanChallengeData fanChallengeData)
 	{
 		garteNoLogin.retrieveFanChallengeScoreListComplete -= onRetrieveFanChallengeScoreListComplete;
-		garteNoLogin.retrieveFanChallengeScoreListFailed -= onRetrieveFanchallengeScoreListFailed;
+		garteNoLogin.retrieveFanChallengeScoreListFailed -= onRetrieveFanChallengeScoreListFailed;
 
 		loadingIcon.SetActive(false);
 
@@ -97,11 +97,11 @@ public class MainMenuFanChallengeTile : Button
 		}
 	}
 
-	void onRetrieveFanchallengeScoreListFailed()
+	void onRetrieveFanChallengeScoreListFailed()
 	{
 		loadingIcon.SetActive(false);
 
 		garteNoLogin.retrieveFanChallengeScoreListComplete -= onRetrieveFanChallengeScoreListComplete;
-		garteNoLogin.retrieveFanChallengeScoreListFailed -= onRetrieveFanchallengeScoreListFailed;
+		garteNoLogin.retrieveFanChallengeScoreListFailed -= onRetrieveFanChallengeScoreListFailed;
     }
 }
