@@ -158,7 +158,7 @@ public class FanChallengeFanRankMenu : Menu
 			backButton.click += onBackButtonClicked;
 		}
 		
-		facebookButton.click += onFaceBookButtonClicked;
+		facebookButton.click += onFacebookButtonClicked;
 		twitterButton.click += onTwitterButtonClicked;
 		
 		base.init();
@@ -879,7 +879,7 @@ public class FanChallengeFanRankMenu : Menu
 		StartCoroutine(App.instance.showFanChallengePreMatchMenu());
 	}
 	
-	private void onFaceBookButtonClicked()
+	private void onFacebookButtonClicked()
 	{
 		string playerTeam = SettingsStore.retrieveSetting<string>(SettingsIds.fcPlayerTeam);
 		// Lowering first makes ToTitleCase act on upper-case names, since it leaves all-capital
