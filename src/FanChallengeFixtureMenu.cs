@@ -216,13 +216,13 @@ public class FanChallengeFixtureMenu : Menu
 		string[] unlocked_merchandise = fanTeamData.merchandise;
 		merchStats.text = (unlocked_merchandise.Length) + " / " + TOTAL_MERCHANDISE_ITEMS;
 		
-		int level_stage = 0;
-		int level_number = 0;
-		FanChallengePlayerData.parseLevel (fanTeamData.playerData.level, ref level_stage, ref level_number);
-		// Unlockables are checked against the level stage, not the level number.
-		ProgressStore.checkFanChallengeUnlockablesForLevel (level_stage);
-		rankField.text = level_stage.ToString();
-		levelField.text = StringsStore.retrieve("fcLevel" + level_stage).ToUpper();
+		int rankLevel = 0;
+		int rankProgress = 0;
+		FanChallengePlayerData.parseLevel (fanTeamData.playerData.level, ref rankLevel, ref rankProgress);
+		// Unlockables are checked against the rank level, not the rank progress.
+		ProgressStore.checkFanChallengeUnlockablesForLevel (rankLevel);
+		rankField.text = rankLevel.ToString();
+		levelField.text = StringsStore.retrieve("fcLevel" + rankLevel).ToUpper();
 		fanField.text = fanTeamData.playerData.fanTeam.name.ToUpper() + " " + StringsStore.retrieve ("fcFan");
 		fanField.color = player_team_colour;
 		nameField.color = player_team_colour;
@@ -239,10 +239,10 @@ public class FanChallengeFixtureMenu : Menu
 			playerTeamField.Text = fanTeamData.fixtureData.playerTeam.name.ToUpper ();
 			opponentTeamField.Text = fanTeamData.fixtureData.opponentTeam.name.ToUpper ();
 
-			// Level number 1 maps to rankLevels[0], so rankLevels needs at least as many sprites
-			// as the highest level number. Zero or below shows no sprite.
-			if (level_number > 0) {
-				rankRenderer.sprite = rankLevels [level_number - 1];
+			// Progress 1 maps to rankLevels[0], so rankLevels needs at least as many sprites
+			// as the highest progress. Zero or below shows no sprite.
+			if (rankProgress > 0) {
+				rankRenderer.sprite = rankLevels [rankProgress - 1];
 			} else {
 				rankRenderer.sprite = null;
 			}
@@ -330,8 +330,7 @@ public class FanChallengeFixtureMenu : Menu
 		}
 		
 		//Store all seen items
-		string merchansdiseString = string.Join(",", unlockedMerchandise);
-		SettingsStore.storeSetting (SettingsIds.fcUnlockedMerchandise, merchansdiseString);
+		SettingsStore.storeSetting (SettingsIds.fcUnlockedMerchandise, string.Join(",", unlockedMerchandise));
 	}
 	
 	/// <summary>
@@ -351,8 +350,8 @@ public class FanChallengeFixtureMenu : Menu
 			if (alreadySeenMerchandise != null && alreadySeenMerchandise.Length > 0)
 			{
 				//Have already unlocked some merchandise, create a list
-				string[] seperators = {","};
-				string[] alreadySeenMerchandiseArray = alreadySeenMerchandise.Split(seperators, System.StringSplitOptions.RemoveEmptyEntries);
+				string[] separators = {","};
+				string[] alreadySeenMerchandiseArray = alreadySeenMerchandise.Split(separators, System.StringSplitOptions.RemoveEmptyEntries);
 				List<string> alreadySeenMerchandiseList = new List<string>(alreadySeenMerchandiseArray);
 				
 				foreach (string merch in newMerchandise)
@@ -708,7 +707,7 @@ public class FanChallengeFixtureMenu : Menu
 			if (showingAbout) {
 				// Resets the scroll to the first page, which starts at x = 1046, so the about
 				// pages open at the start next time.
-				aboutScroll.scrollToInstantly(1046f, aboutScroll.transform.position.y);
+				aboutScroll.scrollToInstantly(s_aboutPanelWidth, aboutScroll.transform.position.y);
 				tweenInFromAbout();
 
 			} else {
