@@ -14,10 +14,10 @@ public class Overlay : MonoBehaviour
     /// </summary>
     protected virtual void Start()
     {
-        Scroll[] alll = GameObject.FindObjectsOfType<Scroll>();
-        if (alll != null)
+        Scroll[] allScrolls = GameObject.FindObjectsOfType<Scroll>();
+        if (allScrolls != null)
         {
-            foreach (Scroll s in alll)
+            foreach (Scroll s in allScrolls)
             {
                 m_scrolls.Add(s, s.enableDragging);
                 s.enableDragging = false;
