@@ -105,20 +105,20 @@ public class ScrollCalculator
 			
 			if(pos + contentMin > areaMin)
 			{
-				float area = pos + contentMin - areaMin;
+				float overrun = pos + contentMin - areaMin;
 				// The pull back grows with the square of the overrun: 10 units over adds 80 + 15 =
 				// 95 per second.
-				speed -= (area * area * pullSq + area * pull) * time;
+				speed -= (overrun * overrun * pullSq + overrun * pull) * time;
 			}
 			else if(areaSize > contentSize)
 			{
-				float area = areaMin - contentMin - pos;
-				speed += (area * area * pullSq + area * pull) * time;
+				float overrun = areaMin - contentMin - pos;
+				speed += (overrun * overrun * pullSq + overrun * pull) * time;
 			}
 			else if(pos + contentMax < areaMax)
 			{
-				float area = areaMax - pos - contentMax;
-				speed += (area * area * pullSq + area * pull) * time;
+				float overrun = areaMax - pos - contentMax;
+				speed += (overrun * overrun * pullSq + overrun * pull) * time;
 			}
 			
 			float distance = speed * time;
