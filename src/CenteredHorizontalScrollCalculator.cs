@@ -52,8 +52,7 @@ public class CenteredHorizontalScrollCalculator : ScrollCalculator
 			
 			if (xPos != pos) {
 				// Duration is one time unit per item of distance; half an item takes 0.5.
-				float time2 = Mathf.Abs(xPos - pos) / itemSize;
-				scrollTo(xPos,time2);
+				scrollTo(xPos,Mathf.Abs(xPos - pos) / itemSize);
 			}
 		}
 	}

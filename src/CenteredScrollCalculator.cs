@@ -50,8 +50,7 @@ public class CenteredScrollCalculator : ScrollCalculator
 			if(newPos != pos)
 			{
 				// The snap lasts one second per full item of distance; half an item takes 0.5 s.
-				float time2 = Mathf.Abs(newPos - pos) / itemSize;
-				scrollTo(newPos, time2);
+				scrollTo(newPos, Mathf.Abs(newPos - pos) / itemSize);
 			}
 		}
 	}

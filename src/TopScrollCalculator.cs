@@ -37,8 +37,7 @@ public class TopScrollCalculator : ScrollCalculator
 			newPos = Mathf.Round((pos + contentMax - areaMax) / itemSize) * itemSize + areaMax - contentMax;
 			if(newPos != pos)
 			{
-				float time2 = Mathf.Abs(newPos - pos) / itemSize;
-				scrollTo(newPos, time2);
+				scrollTo(newPos, Mathf.Abs(newPos - pos) / itemSize);
 			}
 		}
 	}
