@@ -80,20 +80,17 @@ public class TopScrollCalculator : ScrollCalculator
 	public void scrollToItem(int item, float time)
 	{
 		// The same position as itemPos, the one snapping and checkItem use for this item.
-		float newPos = itemPos(item);
-		scrollTo(newPos, time);
+		scrollTo(itemPos(item), time);
 	}
 	
 	public void scrollToItemInstantly(int item)
 	{
-		float newPos = itemPos(item);
-		scrollToInstantly(newPos);
+		scrollToInstantly(itemPos(item));
 	}
 	
 	public float itemPos(int index)
 	{
-		float pos = index * itemSize + areaMax - contentMax;
-		return pos;
+		return index * itemSize + areaMax - contentMax;
 	}
 	
 	public float itemPosY(int index)
