@@ -99,14 +99,12 @@ public class MenuManager
 	/// </summary>
 	private TransitionOverlay instantiateTransitionOverlay()
 	{
-        TransitionOverlay transitionOverlay = (UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Menus/" + (Dimensions.useSD ? "SD" : "HD") + "/TransitionOverlay")) as GameObject).GetComponent<TransitionOverlay>();
-        return transitionOverlay;
+        return (UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Menus/" + (Dimensions.useSD ? "SD" : "HD") + "/TransitionOverlay")) as GameObject).GetComponent<TransitionOverlay>();
 	}
 
 	public SplashTransitionOverlay instantiateSplashTransitionOverlay()
 	{
-		SplashTransitionOverlay transitionOverlay = (UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Menus/" + (Dimensions.useSD ? "SD" : "HD") + "/SplashTransitionOverlay")) as GameObject).GetComponent<SplashTransitionOverlay>();
-        return transitionOverlay;
+		return (UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Menus/" + (Dimensions.useSD ? "SD" : "HD") + "/SplashTransitionOverlay")) as GameObject).GetComponent<SplashTransitionOverlay>();
 	}
 
 	public MainMenu instantiateMainMenu()
@@ -116,8 +114,7 @@ public class MenuManager
 		GameObject mainMenuGO = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Menus/" + (Dimensions.useSD ? "SD" : "HD") + "/MainMenu")) as GameObject;
 		mainMenuGO.name = "MainMenu";
 
-		MainMenu mainMenu = mainMenuGO.GetComponent<MainMenu>();
-		return mainMenu;
+		return mainMenuGO.GetComponent<MainMenu>();
 	}
 	
 	public ParameterMenu instantiateParameterMenu()
