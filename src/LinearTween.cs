@@ -78,8 +78,7 @@ public class LinearTween : MonoBehaviour
 	/// </summary>
 	public static LinearTween tweenPosition(Transform tweeningTransform, Vector3 endPosition, float time, bool isLocal)
 	{
-		GameObject g = new GameObject("tween");
-		LinearTween tween = g.AddComponent<LinearTween>();
+		LinearTween tween = new GameObject("tween").AddComponent<LinearTween>();
 		
 		tween.init(tweeningTransform, endPosition, time, isLocal);
 		

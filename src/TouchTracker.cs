@@ -33,8 +33,7 @@ public static class TouchTracker
 
     private static TouchTrackerTouch[] GetTouches(bool newBall)
     {
-        TouchTrackerTouch[] touches = HandleTouch(newBall);
-        return touches;
+        return HandleTouch(newBall);
     }
 	
 	private static TouchTrackerTouch[] HandleTouch(bool newBall)
