@@ -63,8 +63,8 @@ public class MenuBackground : MonoBehaviour {
             float alpha = timeCounter / fadeTime;
             foreach (SpriteRenderer sr in renderers)
             {
-                Color _c = sr.color;
-                sr.color = new Color(_c.r, _c.g, _c.b, alpha);
+                Color color = sr.color;
+                sr.color = new Color(color.r, color.g, color.b, alpha);
             }
             if (timeCounter >= fadeTime)
             {
@@ -79,8 +79,8 @@ public class MenuBackground : MonoBehaviour {
             float alpha = timeCounter / fadeTime;
             foreach (SpriteRenderer sr in renderers)
             {
-                Color _c = sr.color;
-                sr.color = new Color(_c.r, _c.g, _c.b, alpha);
+                Color color = sr.color;
+                sr.color = new Color(color.r, color.g, color.b, alpha);
             }
             if (timeCounter <= 0 )
             {
@@ -101,8 +101,8 @@ public class MenuBackground : MonoBehaviour {
     {
        foreach (SpriteRenderer sr in renderers)
         {
-            Color _c = sr.color;
-            sr.color = new Color(_c.r, _c.g, _c.b, a);
+            Color color = sr.color;
+            sr.color = new Color(color.r, color.g, color.b, a);
         }
         // Keeps timeCounter consistent with the set alpha so a later fade continues from it.
         timeCounter = a * fadeTime;
