@@ -306,8 +306,8 @@ public class ItemListSearchable : MonoBehaviour
         controllingMenu.hideKeyboard();
 
         bool hasExistingTeamSelected = false;
-        string existingTeamId = SettingsStore.retrieveSetting<string>(SettingsIds.fcPlayerTeam);
-        if (existingTeamId != null && existingTeamId.Length > 0)
+        string existingTeamName = SettingsStore.retrieveSetting<string>(SettingsIds.fcPlayerTeam);
+        if (existingTeamName != null && existingTeamName.Length > 0)
         {
             hasExistingTeamSelected = true;
         }
