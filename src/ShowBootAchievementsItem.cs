@@ -23,34 +23,34 @@ public class ShowBootAchievementsItem : MonoBehaviour
 		this.bootName.text = bootsData.name;
 		// An achievement counts as done only when its stored progress is exactly 1; partial
 		// progress leaves it open.
-		float num = ProgressStore.retrieveUnlockable(bootsData.unlockableIds[0]);
-		bool flag = num == 1f;
-		this.unlockableItem.init(this.createUnlockableMessage(bootsData.unlockableIds[0]), flag);
-		int num2 = 0;
-		if (flag)
+		float progress = ProgressStore.retrieveUnlockable(bootsData.unlockableIds[0]);
+		bool isUnlocked = progress == 1f;
+		this.unlockableItem.init(this.createUnlockableMessage(bootsData.unlockableIds[0]), isUnlocked);
+		int numUnlocked = 0;
+		if (isUnlocked)
 		{
-			num2++;
+			numUnlocked++;
 		}
 		// Starts at 1 because index 0 already filled the template row; a boot with one id clones
 		// nothing.
 		for (int i = 1; i < bootsData.unlockableIds.Length; i++)
 		{
-			num = ProgressStore.retrieveUnlockable(bootsData.unlockableIds[i]);
-			flag = (num == 1f);
-			if (flag)
+			progress = ProgressStore.retrieveUnlockable(bootsData.unlockableIds[i]);
+			isUnlocked = (progress == 1f);
+			if (isUnlocked)
 			{
-				num2++;
+				numUnlocked++;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.unlockableItem.gameObject) as GameObject;
-			UnlockableItem component = gameObject.GetComponent<UnlockableItem>();
-			component.init(this.createUnlockableMessage(bootsData.unlockableIds[i]), flag);
-			component.transform.parent = base.transform;
+			GameObject copy = UnityEngine.Object.Instantiate(this.unlockableItem.gameObject) as GameObject;
+			UnlockableItem item = copy.GetComponent<UnlockableItem>();
+			item.init(this.createUnlockableMessage(bootsData.unlockableIds[i]), isUnlocked);
+			item.transform.parent = base.transform;
 			// Each clone sits 63 units below the template per index, so id 3 lands 189 units
 			// lower.
-			component.transform.localPosition = new Vector3(this.unlockableItem.transform.localPosition.x, this.unlockableItem.transform.localPosition.y - (float)i * 63f, this.unlockableItem.transform.localPosition.z);
+			item.transform.localPosition = new Vector3(this.unlockableItem.transform.localPosition.x, this.unlockableItem.transform.localPosition.y - (float)i * 63f, this.unlockableItem.transform.localPosition.z);
 		}
 		// The "#" in the title becomes done/total, e.g. "2/5" when two of five are complete.
-		this.numberOfAchievementsTitle.text = StringsStore.retrieve("endNumberOfAchievements").Replace("#", num2.ToString() + '/' + bootsData.unlockableIds.Length.ToString());
+		this.numberOfAchievementsTitle.text = StringsStore.retrieve("endNumberOfAchievements").Replace("#", numUnlocked.ToString() + '/' + bootsData.unlockableIds.Length.ToString());
 	}
 
 	private string createUnlockableMessage(string id)
