@@ -47,7 +47,7 @@ public class ShowBootAchievementsItem : MonoBehaviour
 			item.transform.parent = base.transform;
 			// Each clone sits 63 units below the template per index, so id 3 lands 189 units
 			// lower.
-			item.transform.localPosition = new Vector3(this.unlockableItem.transform.localPosition.x, this.unlockableItem.transform.localPosition.y - (float)i * 63f, this.unlockableItem.transform.localPosition.z);
+			item.transform.localPosition = new Vector3(this.unlockableItem.transform.localPosition.x, this.unlockableItem.transform.localPosition.y - i * itemSize, this.unlockableItem.transform.localPosition.z);
 		}
 		// The "#" in the title becomes done/total, e.g. "2/5" when two of five are complete.
 		this.numberOfAchievementsTitle.text = StringsStore.retrieve("endNumberOfAchievements").Replace("#", numUnlocked.ToString() + '/' + bootsData.unlockableIds.Length.ToString());
