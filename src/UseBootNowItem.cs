@@ -40,10 +40,10 @@ public class UseBootNowItem : MonoBehaviour
 			this.stats.SetActive(true);
 			this.logo.SetActive(false);
 			// Stats are divided by 10 for the bars, so a showPower of 7 gives 0.7.
-			float value = bootData.showPower / 10f;
-			float value2 = bootData.showCurve / 10f;
-			this.powerBar.init(StringsStore.retrieve("power"), value);
-			this.curveBar.init(StringsStore.retrieve("curve"), value2);
+			float showPower = bootData.showPower / 10f;
+			float showCurve = bootData.showCurve / 10f;
+			this.powerBar.init(StringsStore.retrieve("power"), showPower);
+			this.curveBar.init(StringsStore.retrieve("curve"), showCurve);
 		}
         sprite.sprite = Resources.Load("Boots/" + bootData.sprite, typeof(Sprite)) as Sprite;
 		// The handler is appended, so calling init twice would equip the boot twice per click.
