@@ -47,7 +47,7 @@ public class UseBootNowItem : MonoBehaviour
 		}
         sprite.sprite = Resources.Load("Boots/" + bootData.sprite, typeof(Sprite)) as Sprite;
 		// The handler is appended, so calling init twice would equip the boot twice per click.
-		this.button.click = (Action)Delegate.Combine(this.button.click, new Action(this.useBootsButtonClicked));
+		this.button.click += this.useBootsButtonClicked;
 	}
 
 	private void useBootsButtonClicked()
