@@ -26,8 +26,8 @@ public class BootPanel : MonoBehaviour
 	{
 		nameText.text = data.name;
         // Shown stats are on a 0 to 10 scale, so 7 gives a bar filled to 0.7.
-        float normPower = ((float)data.showPower) / 10f;
-        float normCurve = ((float)data.showCurve) / 10f;
+        float normPower = data.showPower / 10f;
+        float normCurve = data.showCurve / 10f;
 		
 		powerBar.init(StringsStore.retrieve("power") + ":",normPower);
 		curveBar.init(StringsStore.retrieve("curve") + ":",normCurve);
