@@ -58,10 +58,10 @@ public class BootListLargeItem : BootListItem {
 
 		bool bOrActive = false;
 
-		PurchasableItem item1 = Unibiller.GetPurchasableItemById(bootsData.purchaseId);
+		PurchasableItem purchasableItem = Unibiller.GetPurchasableItemById(bootsData.purchaseId);
 
-		if (item1 != null) {
-			price.text = item1.localizedPriceString;
+		if (purchasableItem != null) {
+			price.text = purchasableItem.localizedPriceString;
 			// The divider shows only when both ways exist: at least one unlockable and a non-empty
 			// store price.
 			bOrActive = (bootsData.unlockableIds.Length > 0 && price.text.Length >0) ;
