@@ -67,14 +67,14 @@ public static class BootsHelpers
 		currentBoots = null;
 		changeBootsRecommendation = null;
 		buyBootsRecommendation = null;
-        BootsData[] array = BootsStore.retrieveBoots();
+        BootsData[] allBoots = BootsStore.retrieveBoots();
         if (debugString != null)
         {
             debugString.Append("Boots analysis:\nLooking for current...");
         }
 		int index = 0;
 		int currentIndex = -1;
-        foreach (BootsData data in array)
+        foreach (BootsData data in allBoots)
         {
             if (debugString != null)
             {
@@ -104,7 +104,7 @@ public static class BootsHelpers
                 debugString.Append("\nNow Looking for recommendations...");
             }
             index = 0;
-            foreach (BootsData data in array)
+            foreach (BootsData data in allBoots)
             {
                 if (debugString != null)
                 {
@@ -161,7 +161,7 @@ public static class BootsHelpers
                 if (changeBootsRecommendation.id == "boots_03" || changeBootsRecommendation.id == "boots_04")
                 {
                     string alternateBootsId = (changeBootsRecommendation.id == "boots_03") ? "boots_04" : "boots_03";
-                    BootsData alternateBoot = getBootWithIdFromArray(array, alternateBootsId);
+                    BootsData alternateBoot = getBootWithIdFromArray(allBoots, alternateBootsId);
                     // Assumes both boots_03 and boots_04 exist in the table, since a missing one
                     // leaves alternateBoot null.
                     if (alternateBoot.owned)
@@ -182,7 +182,7 @@ public static class BootsHelpers
                 if (buyBootsRecommendation.id == "boots_03" || buyBootsRecommendation.id == "boots_04")
                 {
                     string alternateBootsId = (buyBootsRecommendation.id == "boots_03") ? "boots_04" : "boots_03";
-                    BootsData alternateBoot = getBootWithIdFromArray(array, alternateBootsId);
+                    BootsData alternateBoot = getBootWithIdFromArray(allBoots, alternateBootsId);
                     if (alternateBoot.owned == false)
                     {
                         if (UnityEngine.Random.Range(0f, 1f) < 0.5f)
