@@ -185,13 +185,13 @@ public class MainMenu : Menu
 		
 		// Each mode tile is scrolled to in turn to capture the carousel position that centres it;
 		// a tile click later makes that position the tween-in target.
-		scrollPane.scrollToItemInstantly (1);
+		scrollPane.scrollToItemInstantly (WorldDomIndex);
 		worldDomPos = scrollPane.transform.position;
 
-		scrollPane.scrollToItemInstantly (0);
+		scrollPane.scrollToItemInstantly (FanChallengeIndex);
 		fanChallengePos = scrollPane.transform.position;
 
-		scrollPane.scrollToItemInstantly (2);
+		scrollPane.scrollToItemInstantly (TimeAttackIndex);
 		timeAttackPos = scrollPane.transform.position;
 
 		// The previously chosen tile is restored last, so the start position saved a few lines
