@@ -76,19 +76,19 @@ public class MerchandiseManager : MonoBehaviour
 	/// Matches the key against enum names, so the string must equal the member name exactly, for
 	/// example "merchMug"; returns -1 when absent.
 	/// </summary>
-	int getIndexForKey(string k)
+	int getIndexForKey(string key)
 	{
-		int item = -1;
+		int index = -1;
 		for (int i = 0; i < merchandiseKeys.Length; i++)
 		{
-			if (k == merchandiseKeys[i].ToString())
+			if (key == merchandiseKeys[i].ToString())
 			{
-				item = i;
+				index = i;
 				break;
 			}
 		}
 		
-		return item;
+		return index;
 	}
 
 	/// <summary>
