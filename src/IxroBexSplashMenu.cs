@@ -19,9 +19,9 @@ public class IxroBexSplashMenu : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// adder is a label for the step and does not affect the bar.
+	/// stepName is a label for the step and does not affect the bar.
 	/// </summary>
-	public void addToLoadingProgress(float value, string adder)
+	public void addToLoadingProgress(float value, string stepName)
 	{
 		loadingProgressBar.addValue(value);
 	}
