@@ -12,7 +12,7 @@ public class DisclamerTextCopies
     /// <summary>
     /// Matches the exact English language name; any name not listed falls back to the English text.
     /// </summary>
-    public static string retrieveDisclamerForLanguage(string language)
+    public static string retrieveDisclaimerForLanguage(string language)
     {
         string copyForLanguage;
         switch (language)

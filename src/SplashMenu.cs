@@ -59,13 +59,13 @@ public class SplashMenu : MonoBehaviour
 		}
 		
 		StringsStore.language = language;
-		string disclamerText = DisclamerTextCopies.retrieveDisclamerForLanguage(language);
-		SplashTransitionOverlay.disclamerText = disclamerText;
+		string disclaimerText = DisclamerTextCopies.retrieveDisclaimerForLanguage(language);
+		SplashTransitionOverlay.disclaimerText = disclaimerText;
 		
 		FlurryAnalytics.startSession("YOUR_FLURRY_API_KEY", "YOUR_FLURRY_SECONDARY_KEY");
 		
 		ixroBexSplashMenu = MenuManager.instance.instantiateIxroBexSplashMenu();
-		ixroBexSplashMenu.init(disclamerText);
+		ixroBexSplashMenu.init(disclaimerText);
 		ixroBexSplashMenu.addToLoadingProgress(0.2f, "Initial");
 		
 		// The database callback continues the start-up chain: encryption check, server domain,

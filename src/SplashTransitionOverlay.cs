@@ -10,7 +10,7 @@ public class SplashTransitionOverlay : TransitionOverlayBase
 	public Action onAnimationEnded;
 
 	public CCText messageText;
-	public static string disclamerText;
+	public static string disclaimerText;
 
 	public AnimationHandler logoAnimation;
 
@@ -25,9 +25,9 @@ public class SplashTransitionOverlay : TransitionOverlayBase
 	public void Start()
 	{
 		Transform messageTextTransform = messageText.transform;
-		// disclamerText is static and set by SplashMenu.Start, so it must be assigned before this
+		// disclaimerText is static and set by SplashMenu.Start, so it must be assigned before this
 		// Start runs or the text is empty.
-		messageText.Text = disclamerText;
+		messageText.Text = disclaimerText;
 		messageTextTransform.position = new Vector3(messageTextTransform.position.x, Dimensions.bottom, messageTextTransform.position.z); 
 	}
 
