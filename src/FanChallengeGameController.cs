@@ -271,7 +271,7 @@ public class FanChallengeGameController : GameController
 			worldDomHUD.deactivateApartFromScorecard();
 			worldDomHalfTimeOverlay = EntityManager.instance.instantiateWorldDomHalfTimeOverlay();
 			worldDomHalfTimeOverlay.init(match);
-			worldDomHalfTimeOverlay.onContinueButtonCliked += startSecondHalf;
+			worldDomHalfTimeOverlay.onContinueButtonClicked += startSecondHalf;
 			// Same as at full time: the half-time pause must not open the pause overlay.
 			MessageBus.instance.GamePaused -= gamePaused;
 			MessageBus.instance.dispatchGamePaused(true);

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class WorldDomDrawOverlay : Overlay
 {
-	public Action onContinueButtonCliked;
+	public Action onContinueButtonClicked;
 
 	public CCText drawTitle;
 	public CCText message;
@@ -26,9 +26,9 @@ public class WorldDomDrawOverlay : Overlay
 
 	private void continueButtonClick()
 	{
-		if (onContinueButtonCliked != null)
+		if (onContinueButtonClicked != null)
 		{
-			this.onContinueButtonCliked();
+			this.onContinueButtonClicked();
 		}
 	}
 }

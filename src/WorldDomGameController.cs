@@ -201,7 +201,7 @@ public class WorldDomGameController : GameController
 			{
 				worldDomDrawOverlay = EntityManager.instance.instantiateWorldDomTieOverlay();
 				worldDomDrawOverlay.init();
-				worldDomDrawOverlay.onContinueButtonCliked += resumeGameOnDrawContinue;
+				worldDomDrawOverlay.onContinueButtonClicked += resumeGameOnDrawContinue;
 			}
 			else
 			{
@@ -226,7 +226,7 @@ public class WorldDomGameController : GameController
 			worldDomHUD.deactivateApartFromScorecard();
 			worldDomHalfTimeOverlay = EntityManager.instance.instantiateWorldDomHalfTimeOverlay();
 			worldDomHalfTimeOverlay.init(match);
-			worldDomHalfTimeOverlay.onContinueButtonCliked += startSecondHalf;
+			worldDomHalfTimeOverlay.onContinueButtonClicked += startSecondHalf;
 			MessageBus.instance.GamePaused -= gamePaused;
 			MessageBus.instance.dispatchGamePaused(true);
 			

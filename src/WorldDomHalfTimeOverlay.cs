@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class WorldDomHalfTimeOverlay : Overlay
 {
-	public Action onContinueButtonCliked;
+	public Action onContinueButtonClicked;
 
 	public CCText halfTimeTitle;
 	public CCText playerNumGoalsLabel;
@@ -25,9 +25,9 @@ public class WorldDomHalfTimeOverlay : Overlay
 
 	private void continueButtonClick()
 	{
-		if (onContinueButtonCliked != null)
+		if (onContinueButtonClicked != null)
 		{
-			this.onContinueButtonCliked();
+			this.onContinueButtonClicked();
 		}
 	}
 }
