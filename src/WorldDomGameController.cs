@@ -520,8 +520,8 @@ public class WorldDomGameController : GameController
 		worldDomScore.won = won;
 		worldDomScore.stars = stars;
 		SettingsStore.storeSetting(SettingsIds.worldDomLastMatchIndex, match.matchConfig.worldDomIndex);
-		GarteNoLogin spr = new GarteNoLogin();
-		spr.sendWorldDom(worldDomScore);
+		GarteNoLogin login = new GarteNoLogin();
+		login.sendWorldDom(worldDomScore);
 		
 		WorldDomScoreData prevScore = ProgressStore.retrieveWorldDomById(match.matchConfig.matchId);
 		// The saved best is replaced on a first result, more stars, or a better goal difference. A
@@ -569,8 +569,8 @@ public class WorldDomGameController : GameController
 	
 	public void ballHitGoalCrossBar(Vector2 screenPosition)
 	{
-		string hackTheCrossbarString = StringsStore.retrieve("hitTheCrossbar");
-		worldDomHUD.showMissedTitle(screenPosition, hackTheCrossbarString);
+		string hitTheCrossbarString = StringsStore.retrieve("hitTheCrossbar");
+		worldDomHUD.showMissedTitle(screenPosition, hitTheCrossbarString);
 	}
 	
 	public void ballCloseToPost(Vector2 screenPosition)
