@@ -787,8 +787,8 @@ public class ParameterSwipeHit : SwipeHit
 		xCurve += curve;
 		xCurveMagnitude *= 1 + curve;
 		
-		Ray ray1 = Camera.main.ScreenPointToRay ((Vector3)(hitPoint - deltaVector));
-		Ray ray2 = Camera.main.ScreenPointToRay ((Vector3)(hitPoint));
+		Ray ray1 = Camera.main.ScreenPointToRay (hitPoint - deltaVector);
+		Ray ray2 = Camera.main.ScreenPointToRay (hitPoint);
 		Plane prj = new Plane (Vector3.up, Vector3.zero);
 		
 		float dist1 = 0;
