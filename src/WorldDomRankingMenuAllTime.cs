@@ -154,27 +154,27 @@ public class WorldDomRankingMenuAllTime : WorldDomRankingMenuBox
     {
         // The country setting is used as a string key to get a localized team name, which is then
         // lower-cased and title-cased, so "UNITED STATES" becomes "United States".
-        string mt = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
-        mt = CultureInfo.CurrentCulture.TextInfo.ToLower(mt);
-        mt = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(mt);
+        string teamName = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
+        teamName = CultureInfo.CurrentCulture.TextInfo.ToLower(teamName);
+        teamName = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(teamName);
 
         string message = StringsStore.retrieve("bragFCfballtime");
         // goals is 0 until the score list has loaded, so bragging before that posts zero goals.
         message = message.Replace("#goals", this.goals.ToString());
-        message = message.Replace("#team", mt);
+        message = message.Replace("#team", teamName);
 
         FacebookManager.instance.postMessage(message, null);
     }
 
     private void onTwitterButtonClicked()
     {
-        string mt = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
-        mt = CultureInfo.CurrentCulture.TextInfo.ToLower(mt);
-        mt = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(mt);
+        string teamName = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
+        teamName = CultureInfo.CurrentCulture.TextInfo.ToLower(teamName);
+        teamName = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(teamName);
 
         string message = StringsStore.retrieve("bragFCtwalltime");
         message = message.Replace("#goals", this.goals.ToString());
-        message = message.Replace("#team", mt);
+        message = message.Replace("#team", teamName);
 
         // world dom team has an alias so we look it up for the hashtag
         if (MatchesStore.isWorldDomTeam(SettingsStore.retrieveSetting<string>(SettingsIds.country)))

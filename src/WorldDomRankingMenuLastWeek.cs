@@ -150,27 +150,27 @@ public class WorldDomRankingMenuLastWeek : WorldDomRankingMenuBox
     {
         // Localized team name, normalized to title case, for example "UNITED STATES" becomes
         // "United States".
-        string mt = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
-        mt = CultureInfo.CurrentCulture.TextInfo.ToLower(mt);
-        mt = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(mt);
+        string teamName = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
+        teamName = CultureInfo.CurrentCulture.TextInfo.ToLower(teamName);
+        teamName = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(teamName);
 
         string message = StringsStore.retrieve("bragFCfblastweek");
         // goals is 0 until the list has loaded.
         message = message.Replace("#goals", this.goals.ToString());
-        message = message.Replace("#team", mt);
+        message = message.Replace("#team", teamName);
 
         FacebookManager.instance.postMessage(message, null);
     }
 
     private void onTwitterButtonClicked()
     {
-        string mt = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
-        mt = CultureInfo.CurrentCulture.TextInfo.ToLower(mt);
-        mt = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(mt);
+        string teamName = StringsStore.retrieve(SettingsStore.retrieveSetting<string>(SettingsIds.country));
+        teamName = CultureInfo.CurrentCulture.TextInfo.ToLower(teamName);
+        teamName = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(teamName);
 
         string message = StringsStore.retrieve("bragFCtwlastweek");
         message = message.Replace("#goals", this.goals.ToString());
-        message = message.Replace("#team", mt);
+        message = message.Replace("#team", teamName);
 
         // world dom team has an alias so we look it up for the hashtag
         if (MatchesStore.isWorldDomTeam(SettingsStore.retrieveSetting<string>(SettingsIds.country)))
