@@ -45,9 +45,9 @@ public class TimeAttackGameController : GameController
 		
 		
 		// Time Attack HUD
-		AllStarCountDownOverlay aux = EntityManager.instance.instantiateAllStarCountDownOverlay();
+		AllStarCountDownOverlay fontLoadOverlay = EntityManager.instance.instantiateAllStarCountDownOverlay();
 		// Creates a countdown overlay only to load its font, and it destroys itself afterwards.
-		aux.initFontThenDestroy ();
+		fontLoadOverlay.initFontThenDestroy ();
 		
 		timeAttackHUD = EntityManager.instance.instantiateAllStarHUD();
 		timeAttackHUD.init (match);
@@ -545,9 +545,9 @@ public class TimeAttackGameController : GameController
 		// Draws again until the camera id differs from the current one, so each countdown moves to
 		// a new view. This needs the row to hold at least two different camera ids, or the loop
 		// never ends.
-		string tempCameraId = cameraId;
+		string previousCameraId = cameraId;
 		string formationId = String.Empty;
-		while(tempCameraId == cameraId){
+		while(previousCameraId == cameraId){
 			int rand = UnityEngine.Random.Range(0, FormationManager.TimeAttackFormationIds.GetLength(1));
 			formationId = FormationManager.TimeAttackFormationIds[half, rand];
 			cameraId = FormationManager.TimeAttackCameraIds[half, rand];
@@ -711,9 +711,9 @@ public class TimeAttackGameController : GameController
 	}
 	
 	private void changeCameraPosition(int cameraIndex) {
-		string tempCameraId = cameraId;
+		string previousCameraId = cameraId;
 		string formationId = String.Empty;
-		while(tempCameraId == cameraId){
+		while(previousCameraId == cameraId){
 			int rand = UnityEngine.Random.Range(0, FormationManager.TimeAttackFormationIds.GetLength(1));
 			formationId = FormationManager.TimeAttackFormationIds[cameraIndex, rand];
 			cameraId = FormationManager.TimeAttackCameraIds[cameraIndex, rand];
