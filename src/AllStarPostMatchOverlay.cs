@@ -111,22 +111,22 @@ public class AllStarPostMatchOverlay : Menu {
         if(!SettingsStore.retrieveSetting<bool>(SettingsIds.hasRatedGame) && ConfigStore.retrieveConfig<bool>(ConfigIds.showRatingPrompt) && isBest) {
             int notRatedTimes = SettingsStore.retrieveSetting<int>(SettingsIds.hasNotRatedGameTimes);
 
-            int instructionsAfter;
-            // Each "not now" moves to the next threshold; after three declines instructionsAfter
+            int ratingAfterPlays;
+            // Each "not now" moves to the next threshold; after three declines ratingAfterPlays
             // is -1 and the prompt never shows again. For example, with a first threshold of 5,
             // the prompt first appears on a new best at the fifth play or later.
             if (notRatedTimes == 0) {
-                instructionsAfter = ConfigStore.retrieveConfig<int>(ConfigIds.rating1TimeAttackAfterPlays);
+                ratingAfterPlays = ConfigStore.retrieveConfig<int>(ConfigIds.rating1TimeAttackAfterPlays);
             } else if (notRatedTimes == 1) {
-                instructionsAfter = ConfigStore.retrieveConfig<int>(ConfigIds.rating2TimeAttackAfterPlays);
+                ratingAfterPlays = ConfigStore.retrieveConfig<int>(ConfigIds.rating2TimeAttackAfterPlays);
             } else if (notRatedTimes == 2) {
-                instructionsAfter = ConfigStore.retrieveConfig<int>(ConfigIds.rating3TimeAttackAfterPlays);
+                ratingAfterPlays = ConfigStore.retrieveConfig<int>(ConfigIds.rating3TimeAttackAfterPlays);
             } else {
-                instructionsAfter = -1;
+                ratingAfterPlays = -1;
             }
 
 
-            if (timeAttackPlayedTimes >= instructionsAfter && instructionsAfter >= 0) {
+            if (timeAttackPlayedTimes >= ratingAfterPlays && ratingAfterPlays >= 0) {
                 showRating = true;
             }
         }
