@@ -33,11 +33,11 @@ public class WorldDomUpsellItem : MonoBehaviour
 		{
 			this.stats.SetActive(true);
 			this.logo.SetActive(false);
-			float value = bootData.showPower / 10f;
-			float value2 = bootData.showCurve / 10f;
+			float powerValue = bootData.showPower / 10f;
+			float curveValue = bootData.showCurve / 10f;
 			// Stats are divided by 10 for the bars, so 8 becomes 0.8.
-			this.powerBar.init(StringsStore.retrieve("power") + ":", value);
-			this.curveBar.init(StringsStore.retrieve("curve") + ":", value2);
+			this.powerBar.init(StringsStore.retrieve("power") + ":", powerValue);
+			this.curveBar.init(StringsStore.retrieve("curve") + ":", curveValue);
 		}
 		PurchasableItem purchasableItemById = Unibiller.GetPurchasableItemById(bootData.purchaseId);
 		// With no store item for this id the price text is left unchanged.
