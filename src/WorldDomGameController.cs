@@ -201,7 +201,7 @@ public class WorldDomGameController : GameController
 			{
 				worldDomDrawOverlay = EntityManager.instance.instantiateWorldDomTieOverlay();
 				worldDomDrawOverlay.init();
-				worldDomDrawOverlay.onContinueButtonCliked += resumeGameOnDrawContinue;
+				worldDomDrawOverlay.onContinueButtonClicked += resumeGameOnDrawContinue;
 			}
 			else
 			{
@@ -226,7 +226,7 @@ public class WorldDomGameController : GameController
 			worldDomHUD.deactivateApartFromScorecard();
 			worldDomHalfTimeOverlay = EntityManager.instance.instantiateWorldDomHalfTimeOverlay();
 			worldDomHalfTimeOverlay.init(match);
-			worldDomHalfTimeOverlay.onContinueButtonCliked += startSecondHalf;
+			worldDomHalfTimeOverlay.onContinueButtonClicked += startSecondHalf;
 			MessageBus.instance.GamePaused -= gamePaused;
 			MessageBus.instance.dispatchGamePaused(true);
 			
@@ -520,8 +520,8 @@ public class WorldDomGameController : GameController
 		worldDomScore.won = won;
 		worldDomScore.stars = stars;
 		SettingsStore.storeSetting(SettingsIds.worldDomLastMatchIndex, match.matchConfig.worldDomIndex);
-		GarteNoLogin spr = new GarteNoLogin();
-		spr.sendWorldDom(worldDomScore);
+		GarteNoLogin login = new GarteNoLogin();
+		login.sendWorldDom(worldDomScore);
 		
 		WorldDomScoreData prevScore = ProgressStore.retrieveWorldDomById(match.matchConfig.matchId);
 		// The saved best is replaced on a first result, more stars, or a better goal difference. A
@@ -569,8 +569,8 @@ public class WorldDomGameController : GameController
 	
 	public void ballHitGoalCrossBar(Vector2 screenPosition)
 	{
-		string hackTheCrossbarString = StringsStore.retrieve("hitTheCrossbar");
-		worldDomHUD.showMissedTitle(screenPosition, hackTheCrossbarString);
+		string hitTheCrossbarString = StringsStore.retrieve("hitTheCrossbar");
+		worldDomHUD.showMissedTitle(screenPosition, hitTheCrossbarString);
 	}
 	
 	public void ballCloseToPost(Vector2 screenPosition)
@@ -787,8 +787,8 @@ public class ParameterSwipeHit : SwipeHit
 		xCurve += curve;
 		xCurveMagnitude *= 1 + curve;
 		
-		Ray ray1 = Camera.main.ScreenPointToRay ((Vector3)(hitPoint - deltaVector));
-		Ray ray2 = Camera.main.ScreenPointToRay ((Vector3)(hitPoint));
+		Ray ray1 = Camera.main.ScreenPointToRay (hitPoint - deltaVector);
+		Ray ray2 = Camera.main.ScreenPointToRay (hitPoint);
 		Plane prj = new Plane (Vector3.up, Vector3.zero);
 		
 		float dist1 = 0;
