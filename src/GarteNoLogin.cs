@@ -1509,7 +1509,7 @@ public class GarteNoLogin {
 		
 		request = new JsonRequest();
 		request.complete += parseSendFanChallengeResultResponse;
-		request.failed += parseSendFanChallegeResultError;
+		request.failed += parseSendFanChallengeResultError;
 		request.postRequest(url, json);	
 	}
 	
@@ -1528,7 +1528,7 @@ public class GarteNoLogin {
 		
 		request = new JsonRequest();
 		request.complete += parseSendFanChallengeResultResponse;
-		request.failed += parseSendFanChallegeResultError;
+		request.failed += parseSendFanChallengeResultError;
 		request.postRequest(url, json);	
 	}
 	
@@ -1567,7 +1567,7 @@ public class GarteNoLogin {
 		}
 	}
 	
-	public void parseSendFanChallegeResultError(string error) {
+	public void parseSendFanChallengeResultError(string error) {
 		if (sendFanChallengeResultFailed != null) {
 			sendFanChallengeResultFailed(error);
 		}

@@ -22,14 +22,14 @@ public class MatchesStore {
 
 		// This is the opponent used for the first fixture when shifting, unless a worldDom00 row
 		// supplies another one first.
-		string overridenOpponentTeam = "Scotland";
+		string overriddenOpponentTeam = "Scotland";
 
         while (reader.Read()) {
 			string nextTeamId = reader.GetString(0);
 
 			//worldDom00 is a hidden fixture; its team only becomes the opponent of the next fixture
 			if (nextTeamId == "worldDom00") {
-				overridenOpponentTeam = reader.GetString(1);
+				overriddenOpponentTeam = reader.GetString(1);
 				continue;
 			}
 
@@ -39,13 +39,13 @@ public class MatchesStore {
 
 			//to ensure the game is played between the user and the correct fixture, rebuild the name here
 			if (insertPlayersTeamAsFirstFixture) {
-				nextData.teamId = overridenOpponentTeam;
+				nextData.teamId = overriddenOpponentTeam;
 
 				//only want this to happen up to the player's own team
-				overridenOpponentTeam = reader.GetString(1);
+				overriddenOpponentTeam = reader.GetString(1);
 				// Once the player's team has been held back, the rows that follow keep their own
 				// teams.
-				if (overridenOpponentTeam == playersTeam) {
+				if (overriddenOpponentTeam == playersTeam) {
 					insertPlayersTeamAsFirstFixture = false;
 				}
 			}

@@ -119,7 +119,7 @@ public class RefreshProfile : MonoBehaviour
             if (userData.playerId == SettingsStore.retrieveSetting<string>(SettingsIds.gameCenterPlayerId))
             {
                 GameCenterManager.instance.followFriends(null);
-                enableMainMainAchievementButton();
+                enableMainMenuAchievementButton();
             }
             else
             {
@@ -155,7 +155,7 @@ public class RefreshProfile : MonoBehaviour
             if (userData.playerId == SettingsStore.retrieveSetting<string>(SettingsIds.googlePlusPlayerId))
             {
                 GooglePlusManager.instance.followFriends(null);
-                enableMainMainAchievementButton();
+                enableMainMenuAchievementButton();
             }
             else
             {
@@ -196,7 +196,7 @@ public class RefreshProfile : MonoBehaviour
 
     // ======== OTHER ========
     // =======================
-    private void enableMainMainAchievementButton()
+    private void enableMainMenuAchievementButton()
     {
         // The main menu may not exist in the current scene, so either missing object is skipped
         // without error.

@@ -18,7 +18,7 @@ public class ScoresStore
 	/// <summary>
 	/// Returns ten fixed placeholder rows, not stored data.
 	/// </summary>
-	public static ScoreData[] retrieveFanChallegeScores() {
+	public static ScoreData[] retrieveFanChallengeScores() {
 		List<ScoreData> scores = new List<ScoreData>();
 
 		for (int i =0; i < 10; i++){
