@@ -128,7 +128,7 @@ public class AvatarShow : MonoBehaviour
 			}
 
 			//listen for the fb image to be set
-			fbImage.onimageLoaded += onFBImageLoaded;
+			fbImage.onImageLoaded += onFBImageLoaded;
 			fbImage.init(newAvatarName);
 		}
 		else
@@ -236,7 +236,7 @@ public class AvatarShow : MonoBehaviour
 
 	public void onFBImageLoaded() 
 	{
-		fbImage.onimageLoaded -= onFBImageLoaded;
+		fbImage.onImageLoaded -= onFBImageLoaded;
 		if (blankAvatar != null)
 		{
 			blankAvatar.gameObject.SetActive(false);

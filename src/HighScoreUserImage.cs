@@ -11,7 +11,7 @@ public class HighScoreUserImage : MonoBehaviour {
 
     public Texture myTexture;
 
-    public Action onimageLoaded;
+    public Action onImageLoaded;
 
     public void init(string imageURL) {
         url = imageURL;
@@ -50,8 +50,8 @@ public class HighScoreUserImage : MonoBehaviour {
         }
         myTexture = imageWWW.texture;
         imageWWW.Dispose();
-        if (onimageLoaded != null) {
-            onimageLoaded();
+        if (onImageLoaded != null) {
+            onImageLoaded();
         }
     }
 

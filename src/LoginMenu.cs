@@ -24,7 +24,7 @@ public class LoginMenu : Menu
 	public Button anonymousConfirm, signInAgain;
 
 	//button starting positions
-	private Vector3 garteNoPos, gameCenterPos, googlePlusPos, faceBookPos, signInPos, backPos, benefitsPos;
+	private Vector3 garteNoPos, gameCenterPos, googlePlusPos, facebookPos, signInPos, backPos, benefitsPos;
 
 	//signin anonymously button
 	public Button signInAnonymousButton;
@@ -97,7 +97,7 @@ public class LoginMenu : Menu
 		garteNoPos = garteNoButton.transform.position;
 		gameCenterPos = gameCenterButton.transform.position;
 		googlePlusPos = googlePlusButton.transform.position;
-		faceBookPos = facebookButton.transform.position;
+		facebookPos = facebookButton.transform.position;
 		signInPos = signInBox.transform.position;
 		backPos = backButton.transform.position;
 		benefitsPos = benefitsBox.transform.position;
@@ -150,7 +150,7 @@ public class LoginMenu : Menu
 		flow.insert (0.05f, createPosTween (garteNoButton.transform, garteNoPos));
 		flow.insert (0.1f, createPosTween (gameCenterButton.transform, gameCenterPos));
 		flow.insert (0.15f, createPosTween (googlePlusButton.transform, googlePlusPos));
-		flow.insert (0.2f, createPosTween (facebookButton.transform, faceBookPos));
+		flow.insert (0.2f, createPosTween (facebookButton.transform, facebookPos));
 		if (backButton != null)
 		{
 			flow.insert (0.25f, createPosTween (backButton.transform, backPos));
