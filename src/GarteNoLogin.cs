@@ -1147,7 +1147,7 @@ public class GarteNoLogin {
 #region achievements
 	
 	// send achievement
-	public void sendAchievementState(int playerId, string achievementName, float bootProgress) {
+	public void sendAchievementState(int playerId, string achievementName, float progress) {
 		
 		// create playerId
 		string playerIdString = playerId == 0 ? "{playerId}" : playerId.ToString();
@@ -1159,7 +1159,7 @@ public class GarteNoLogin {
 		JsonObject json = new JsonObject();
 		json.Add("playerId", playerIdString);
 		json.Add("achievement", achievementName);
-		json.Add("progress", bootProgress);
+		json.Add("progress", progress);
 		
 		// send the pending post
 		RetryingPostManager.storePendingPost(url, json);
@@ -1267,14 +1267,14 @@ public class GarteNoLogin {
 	public void sendFanChallengeTeam(int playerId, int playerTeam) {
 		string url = "/api/soccer/player/" + playerId + "/fan/team";
 		
-		JsonObject followRequest = new JsonObject();
-		followRequest.Add("playerId",playerId);
-		followRequest.Add("teamId",playerTeam);
+		JsonObject teamRequest = new JsonObject();
+		teamRequest.Add("playerId",playerId);
+		teamRequest.Add("teamId",playerTeam);
 		
 		request = new JsonRequest();
 		request.complete += parseSendFanChallengeTeamResponse;
 		request.failed += parseSendFanChallengeTeamError;
-		request.postRequest(url, followRequest);	
+		request.postRequest(url, teamRequest);	
 	}
 	
 	void parseSendFanChallengeTeamResponse(JsonValue json) {
@@ -1753,25 +1753,25 @@ public class GarteNoLogin {
 
 
 	// convert json to fan team
-	FanTeam jsonToFanTeam(JsonObject arrayToConvert) {
+	FanTeam jsonToFanTeam(JsonObject jsonFanTeam) {
 
 		return new FanTeam() {
-			id = arrayToConvert["id"],
-			name = arrayToConvert["name"],
-			shortName = arrayToConvert["shortName"],
-			shirtPattern = arrayToConvert["shirtPattern"],
-			shirtColour1 = arrayToConvert["shirtColour1"],
-			shirtColour2 = arrayToConvert["shirtColour2"],
-			shortsColour = arrayToConvert["shortsColour"],
-			hairColour = arrayToConvert["hairColour"],
-			socksColour = arrayToConvert["socksColour"],
-			skinColour = arrayToConvert["skinColour"],
-			primaryColour = arrayToConvert["primaryColour"],
-			secondaryColour = arrayToConvert["secondaryColour"],
-			menuSkinColour = arrayToConvert["menuSkinColour"],
-			gkShirtColour = arrayToConvert["gkShirtColour"],
-			gkShortsColour = arrayToConvert["gkShortsColour"],
-			gkSocksColour = arrayToConvert["gkSocksColour"]
+			id = jsonFanTeam["id"],
+			name = jsonFanTeam["name"],
+			shortName = jsonFanTeam["shortName"],
+			shirtPattern = jsonFanTeam["shirtPattern"],
+			shirtColour1 = jsonFanTeam["shirtColour1"],
+			shirtColour2 = jsonFanTeam["shirtColour2"],
+			shortsColour = jsonFanTeam["shortsColour"],
+			hairColour = jsonFanTeam["hairColour"],
+			socksColour = jsonFanTeam["socksColour"],
+			skinColour = jsonFanTeam["skinColour"],
+			primaryColour = jsonFanTeam["primaryColour"],
+			secondaryColour = jsonFanTeam["secondaryColour"],
+			menuSkinColour = jsonFanTeam["menuSkinColour"],
+			gkShirtColour = jsonFanTeam["gkShirtColour"],
+			gkShortsColour = jsonFanTeam["gkShortsColour"],
+			gkSocksColour = jsonFanTeam["gkSocksColour"]
 		};
 	}
 }
