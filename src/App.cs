@@ -129,12 +129,12 @@ public class App : MonoBehaviour
             else
             {
 				// deep linking
-                IDictionary[] notification = NotificationsManager.getNotifications();
+                IDictionary[] notifications = NotificationsManager.getNotifications();
                 // Only the first pending notification is acted on. All of them are cleared
                 // afterwards, so the rest are dropped.
-                if (notification != null && notification.Length > 0)
+                if (notifications != null && notifications.Length > 0)
                 {
-                    IDictionary notif = notification[0];
+                    IDictionary notif = notifications[0];
                     string str = "\nNotification\n";
                     foreach (DictionaryEntry e in notif)
                         str += "  " + e.Key.ToString() + " : " + e.Value.ToString() + "\n";

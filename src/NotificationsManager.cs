@@ -13,7 +13,7 @@ public class NotificationsManager
     private const string regUrl = "/api/soccer/player/{id}/notifications";
     private static bool registered = false;
     private static int playerId = 0;
-    private static MonoBehaviour gameObject = null;
+    private static MonoBehaviour runner = null;
 
     public static void checkRegistration()
     {
@@ -30,8 +30,8 @@ public class NotificationsManager
             NotificationsManager.registered = NotificationsManager.sendDeviceId();
             yield return null;
         }
-        GameObject.Destroy(NotificationsManager.gameObject.gameObject);
-        NotificationsManager.gameObject = null;
+        GameObject.Destroy(NotificationsManager.runner.gameObject);
+        NotificationsManager.runner = null;
     }
 
     private static void register()

@@ -148,14 +148,14 @@ public class RetryingPostManager
 		cmd.ExecuteNonQuery();
 		cmd.Dispose();
 
-		SqliteCommand cmd2 = connection.CreateCommand();
-		cmd2.CommandText = "INSERT INTO pendingPosts (timestamp, url, body) VALUES (?,?,?)";
+		SqliteCommand insertCommand = connection.CreateCommand();
+		insertCommand.CommandText = "INSERT INTO pendingPosts (timestamp, url, body) VALUES (?,?,?)";
 		SqliteParameter timestamp = new SqliteParameter();
-		cmd2.Parameters.Add(timestamp);
+		insertCommand.Parameters.Add(timestamp);
 		SqliteParameter url = new SqliteParameter();
-		cmd2.Parameters.Add(url);
+		insertCommand.Parameters.Add(url);
 		SqliteParameter body = new SqliteParameter();
-		cmd2.Parameters.Add(body);
+		insertCommand.Parameters.Add(body);
        
 		cmd = connection.CreateCommand();
 		cmd.CommandText = "SELECT timestamp, url, body FROM pendingPostsOld ORDER BY timestamp";
@@ -167,13 +167,13 @@ public class RetryingPostManager
 			url.Value = EncryptionHelper.EncryptString(urlx);
 			string bodyx = reader.GetString(2);
 			body.Value = EncryptionHelper.EncryptString(bodyx);
-			cmd2.ExecuteNonQuery();
+			insertCommand.ExecuteNonQuery();
 		}
 		
         reader.Close();
         cmd.Dispose();
 
-       cmd2.Dispose();
+       insertCommand.Dispose();
 
 		cmd = connection.CreateCommand();
 		cmd.CommandText = "DROP TABLE IF EXISTS pendingPostsOld";

@@ -249,9 +249,9 @@ public class SqliteUtils : MonoBehaviour
 			headers.Add("If-Modified-Since", StickUtil.httpDate(updateTime));
 
 			// create url
-			string dbfilename = "https://static.gamedata.example/db/football/" + filename + ".db";
+			string url = "https://static.gamedata.example/db/football/" + filename + ".db";
 
-			WWW wwwFile = new WWW(dbfilename, null, headers);
+			WWW wwwFile = new WWW(url, null, headers);
 			yield return wwwFile;
 
 			// A failed or empty download leaves the existing database in place.
@@ -540,10 +540,10 @@ public class SqliteUtils : MonoBehaviour
 	/// </summary>
 	void OnDestroy()
 	{
-		foreach(KeyValuePair<string, SqliteConnection> setting in storedConnections)
+		foreach(KeyValuePair<string, SqliteConnection> storedConnection in storedConnections)
 		{
-			setting.Value.Close();
-            setting.Value.Dispose();
+			storedConnection.Value.Close();
+            storedConnection.Value.Dispose();
 		}
 	}
 }
