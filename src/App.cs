@@ -720,7 +720,7 @@ public class App : MonoBehaviour
             // Back from match or worldDom - fade out main menus
             if (currentMenu is MainMenu)
             {
-                StartCoroutine(((MainMenu)currentMenu).tweenOut());
+                StartCoroutine(currentMenu.tweenOut());
                 while (currentMenu.tweening)
                 {
                     yield return new WaitForSeconds(0.1f);

@@ -53,7 +53,7 @@ public class ConfigStore
             }
             else if (typeof(T) == typeof(int))
             {
-                result = (int)0;
+                result = 0;
             }
             else if (typeof(T) == typeof(float))
             {

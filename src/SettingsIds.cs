@@ -140,7 +140,7 @@ public class SettingsIds
 		{timeAttackSubmitInARow, "0"},
 		{timeAttackSubmitLastDay, "0"},
 		{timeAttackTimesWithFriends, "0"},
-		{mainMenuLastSelectedTile, (1).ToString()},
+		{mainMenuLastSelectedTile, "1"},
 		{worldDomLastSelectedTile, "0"}
 	};
 	/// <summary>

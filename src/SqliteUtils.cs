@@ -66,7 +66,7 @@ public class SqliteUtils : MonoBehaviour
 		SqliteConnection connection = new SqliteConnection("URI=file:" + file);
 		connection.Open();
 		
-		_instance.storedConnections[databaseName] = connection as SqliteConnection;
+		_instance.storedConnections[databaseName] = connection;
 		return connection;
 	}
 	
