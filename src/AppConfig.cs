@@ -10,15 +10,13 @@ public class AppConfig
 
     public static int subversion1 { get {
             String[] versionBits = version.Split('.');
-            int v = int.Parse(versionBits[1]);
-            return v;
+            return int.Parse(versionBits[1]);
         }
     }
 
     public static int subversion2 { get {
             String[] versionBits = version.Split('.');
-            int v = int.Parse(versionBits[2]);
-            return v;
+            return int.Parse(versionBits[2]);
         }
     }
 }

@@ -293,7 +293,6 @@ public class GarteNoLogin {
 			// at their defaults on the profile's fan team.
 			try {
 				FanTeam fanTeam = new FanTeam();
-				fanTeam = new FanTeam();
 				fanTeam.id = json["fanTeam"]["id"];
 				fanTeam.name = json["fanTeam"]["name"];
 				fanTeam.shortName = json["fanTeam"]["shortName"];
@@ -1349,11 +1348,10 @@ public class GarteNoLogin {
 		// then it is split on commas with empties dropped. ["a", "b"] becomes {"a","b"}, and []
 		// becomes an empty array.
 		string merchandiseString = json["merchandise"].ToString().Replace("\"", string.Empty);
-		merchandiseString = merchandiseString.ToString().Replace("]", string.Empty);
-		merchandiseString = merchandiseString.ToString().Replace("[", string.Empty);
-		merchandiseString = merchandiseString.ToString().Replace(" ", string.Empty);
-		string[] merchandiseArray = merchandiseString.Split(splitSeparator, StringSplitOptions.RemoveEmptyEntries) ;
-		data.merchandise = merchandiseArray;
+		merchandiseString = merchandiseString.Replace("]", string.Empty);
+		merchandiseString = merchandiseString.Replace("[", string.Empty);
+		merchandiseString = merchandiseString.Replace(" ", string.Empty);
+		data.merchandise = merchandiseString.Split(splitSeparator, StringSplitOptions.RemoveEmptyEntries) ;
 		
 		// player data
 		JsonObject jsonPlayerData = (JsonObject)json["player"];
@@ -1361,8 +1359,7 @@ public class GarteNoLogin {
 		playerData.relegationLosses = jsonPlayerData["relegationLosses"];
 		playerData.avatar = jsonPlayerData["avatar"];
 		JsonObject jsonFanTeam = (JsonObject)jsonPlayerData["fanTeam"];
-		FanTeam fanTeam = jsonToFanTeam(jsonFanTeam);
-		playerData.fanTeam = fanTeam;
+		playerData.fanTeam = jsonToFanTeam(jsonFanTeam);
 		data.playerData = playerData;
 		
 		// league data

@@ -323,9 +323,7 @@ public class ProgressStore
 				checkBootUnlockable( bootsData.id, progress );
 			}						
 			// Still true on later calls once complete, even when nothing new was stored above.
-			bool unlockedFlag = progress == 1 ? true : false;
-
-			return unlockedFlag;
+			return progress == 1;
 		}
 		return false;
 	}

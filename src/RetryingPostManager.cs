@@ -163,10 +163,8 @@ public class RetryingPostManager
 
 		while (reader.Read()) {
 			timestamp.Value = reader.GetInt32(0);
-			string urlx = reader.GetString(1);
-			url.Value = EncryptionHelper.EncryptString(urlx);
-			string bodyx = reader.GetString(2);
-			body.Value = EncryptionHelper.EncryptString(bodyx);
+			url.Value = EncryptionHelper.EncryptString(reader.GetString(1));
+			body.Value = EncryptionHelper.EncryptString(reader.GetString(2));
 			insertCommand.ExecuteNonQuery();
 		}
 		
