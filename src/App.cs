@@ -135,10 +135,10 @@ public class App : MonoBehaviour
                 if (notifications != null && notifications.Length > 0)
                 {
                     IDictionary notif = notifications[0];
-                    string str = "\nNotification\n";
+                    string message = "\nNotification\n";
                     foreach (DictionaryEntry e in notif)
-                        str += "  " + e.Key.ToString() + " : " + e.Value.ToString() + "\n";
-                    Debug.Log(str);
+                        message += "  " + e.Key.ToString() + " : " + e.Value.ToString() + "\n";
+                    Debug.Log(message);
 
                     // Cleared before acting, so the same deep link is not replayed on the next
                     // menu scene load.
