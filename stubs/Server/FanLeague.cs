@@ -155,9 +155,9 @@ class FanLeague
 		return teams;
 	}
 
-	public JsonValue PickTeam(Player p, JsonValue b)
+	public JsonValue PickTeam(Player p, JsonValue body)
 	{
-		int id = b["teamId"];
+		int id = body["teamId"];
 		if (id < 1 || id > Data.Length) return new JsonObject { { "error", "fcNoTeamFound" } };
 		p.fanTeam = id;
 		return TeamJson(id);
@@ -220,13 +220,13 @@ class FanLeague
 	}
 
 	/// <summary>Decides the challenge on the posted score and moves fan points, rank and the fixture's team points.</summary>
-	public JsonValue Result(Player p, JsonValue b)
+	public JsonValue Result(Player p, JsonValue body)
 	{
 		Challenge c;
-		if (!open.TryGetValue(p.id, out c) || c.id != (int)b["challengeId"]) throw new ApiError(400, "fcNoChallenge");
-		bool forfeit = b["score"].ToString() == "\"forfeit\"";
-		int score = forfeit ? -1 : (int)b["score"];
-		string goals = forfeit ? null : string.Join(",", ((string)b["goals"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(g => int.Parse(g)));
+		if (!open.TryGetValue(p.id, out c) || c.id != (int)body["challengeId"]) throw new ApiError(400, "fcNoChallenge");
+		bool forfeit = body["score"].ToString() == "\"forfeit\"";
+		int score = forfeit ? -1 : (int)body["score"];
+		string goals = forfeit ? null : string.Join(",", ((string)body["goals"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(g => int.Parse(g)));
 		open.Remove(p.id);
 		string result = score < c.score ? "lose" : score > c.score ? "win" : "draw";
 		int gain = result == "win" ? 3 : result == "draw" ? 1 : 0, opponentGain = result == "lose" ? 3 : result == "draw" ? 1 : 0;

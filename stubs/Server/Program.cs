@@ -105,9 +105,9 @@ static class Program
 				if (int.TryParse(parts[i], out id)) { ids.Add(id); parts[i] = "#"; }
 			}
 			string route = method + " " + string.Join("/", parts);
-			JsonValue b = method == "POST" ? JsonValue.Parse(body) : null;
+			JsonValue json = method == "POST" ? JsonValue.Parse(body) : null;
 			lock (store) {
-				JsonValue answer = Route(route, ids, query, b);
+				JsonValue answer = Route(route, ids, query, json);
 				if (answer == null) throw new ApiError(404, "notFound");
 				return answer.ToString();
 			}
@@ -125,12 +125,12 @@ static class Program
 		}
 	}
 
-	static JsonValue Route(string route, List<int> ids, string query, JsonValue b)
+	static JsonValue Route(string route, List<int> ids, string query, JsonValue body)
 	{
 		switch (route) {
-		case "POST player/auth": return store.Auth(b);
-		case "POST player/registration": return store.Register(b);
-		case "POST player/passwordreset": return store.ResetPassword(b);
+		case "POST player/auth": return store.Auth(body);
+		case "POST player/registration": return store.Register(body);
+		case "POST player/passwordreset": return store.ResetPassword(body);
 		case "POST validation/purchase": return new JsonObject { { "status", "failed" } };
 		case "GET fan/teams": return league.Teams();
 		case "GET fan/league/team/#": return league.League(ids[0], 0);
@@ -143,10 +143,10 @@ static class Program
 		Player p = store.Get(ids[0]);
 		switch (route.Replace("player/#/", "")) {
 		case "GET profile": return store.Profile(p);
-		case "POST profile": return store.UpdateProfile(p, b);
-		case "POST worlddom/#/result": return store.WorldDomResult(p, ids[1], b);
+		case "POST profile": return store.UpdateProfile(p, body);
+		case "POST worlddom/#/result": return store.WorldDomResult(p, ids[1], body);
 		case "GET worlddom/#/following": return store.FollowedWorldDom(p, ids[1]);
-		case "POST timeattack/result": return store.TimeAttackResult(p, b);
+		case "POST timeattack/result": return store.TimeAttackResult(p, body);
 		case "GET timeattack/rank": return store.TimeAttackRank(p);
 		case "GET timeattack/global": return store.TimeAttackTable(p, "global", 0);
 		case "GET timeattack/global/previous": return store.TimeAttackTable(p, "global", 1);
@@ -159,13 +159,13 @@ static class Program
 		case "GET fanchallenge/alltime": return store.CountryRanking(p, -1);
 		case "GET search": return store.Search(p, Query(query, "q"));
 		case "GET following": return store.Following(p);
-		case "POST follow": return store.Follow(p, b);
-		case "POST achievements": return store.StoreAchievement(p, b);
-		case "POST fan/team": return league.PickTeam(p, b);
+		case "POST follow": return store.Follow(p, body);
+		case "POST achievements": return store.StoreAchievement(p, body);
+		case "POST fan/team": return league.PickTeam(p, body);
 		case "GET fan/status": return league.Status(p);
 		case "GET fan/challenge": return league.Challenge(p, false);
 		case "GET fan/challenge/swap": return league.Challenge(p, true);
-		case "POST fan/challenge": return league.Result(p, b);
+		case "POST fan/challenge": return league.Result(p, body);
 		case "GET fan/points": return league.Points(p);
 		}
 		return null;

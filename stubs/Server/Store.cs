@@ -55,31 +55,31 @@ class Store
 
 #region accounts
 
-	public JsonValue Auth(JsonValue b)
+	public JsonValue Auth(JsonValue body)
 	{
-		int sent = b.ContainsKey("playerId") ? (int)b["playerId"] : 0;
-		string method = b["method"], key, name;
+		int sent = body.ContainsKey("playerId") ? (int)body["playerId"] : 0;
+		string method = body["method"], key, name;
 		switch (method) {
 		case "device":
-			return Profile(Link("device:" + (string)b["deviceId"], 0, null, null));
+			return Profile(Link("device:" + (string)body["deviceId"], 0, null, null));
 		case "garteno":
-			string email = ((string)b["login"]).Trim().ToLowerInvariant(), password;
-			if (!passwords.TryGetValue(email, out password) || password != (string)b["password"]) return Error("wrongLogin");
+			string email = ((string)body["login"]).Trim().ToLowerInvariant(), password;
+			if (!passwords.TryGetValue(email, out password) || password != (string)body["password"]) return Error("wrongLogin");
 			key = "garteno:" + email;
 			name = null;
 			break;
 		case "facebook":
-			key = "facebook:" + (string)b["facebookId"];
-			name = ((string)b["firstName"] + " " + (string)b["lastName"]).Trim();
-			if (name == "") name = ((string)b["email"] ?? "").Split('@')[0];
+			key = "facebook:" + (string)body["facebookId"];
+			name = ((string)body["firstName"] + " " + (string)body["lastName"]).Trim();
+			if (name == "") name = ((string)body["email"] ?? "").Split('@')[0];
 			break;
 		case "gamecenter":
-			key = "gamecenter:" + (string)b["gameCenterId"];
-			name = b["displayName"];
+			key = "gamecenter:" + (string)body["gameCenterId"];
+			name = body["displayName"];
 			break;
 		case "google":
-			key = "google:" + (string)b["googleId"];
-			name = b["displayName"];
+			key = "google:" + (string)body["googleId"];
+			name = body["displayName"];
 			break;
 		default:
 			throw new ApiError(400, "badMethod");
@@ -91,9 +91,9 @@ class Store
 		return Profile(Link(key, sent, name, method));
 	}
 
-	public JsonValue Register(JsonValue b)
+	public JsonValue Register(JsonValue body)
 	{
-		string email = ((string)b["email"]).Trim().ToLowerInvariant(), password = b["password"];
+		string email = ((string)body["email"]).Trim().ToLowerInvariant(), password = body["password"];
 		int at = email.IndexOf('@');
 		if (at < 1 || email.LastIndexOf('@') != at || email.IndexOf('.', at) < at + 2 || email.EndsWith(".") || email.Contains(" ")) {
 			return Error("invalidEmail");
@@ -101,13 +101,13 @@ class Store
 		if (passwords.ContainsKey(email)) return Error("emailTaken");
 		if (password == null || password.Length < 6) return Error("invalidPassword");
 		passwords[email] = password;
-		int sent = b.ContainsKey("playerId") ? (int)b["playerId"] : 0;
+		int sent = body.ContainsKey("playerId") ? (int)body["playerId"] : 0;
 		return Profile(Link("garteno:" + email, sent, email.Substring(0, at), "garteno"));
 	}
 
-	public JsonValue ResetPassword(JsonValue b)
+	public JsonValue ResetPassword(JsonValue body)
 	{
-		Console.WriteLine("password reset asked for " + (string)b["login"]);
+		Console.WriteLine("password reset asked for " + (string)body["login"]);
 		return new JsonObject();
 	}
 
@@ -153,18 +153,18 @@ class Store
 		};
 	}
 
-	public JsonValue UpdateProfile(Player p, JsonValue b)
+	public JsonValue UpdateProfile(Player p, JsonValue body)
 	{
-		p.country = b["country"];
-		if ((string)b["avatar"] != null) p.avatar = b["avatar"];
+		p.country = body["country"];
+		if ((string)body["avatar"] != null) p.avatar = body["avatar"];
 		return Profile(p);
 	}
 
 	/// <summary>Keeps every posted goal tally for the rankings and the best result per level.</summary>
-	public JsonValue WorldDomResult(Player p, int index, JsonValue b)
+	public JsonValue WorldDomResult(Player p, int index, JsonValue body)
 	{
-		int level = b["level"], stars = b["stars"], goalsFor = b["goalsFor"], goalsAgainst = b["goalsAgainst"];
-		string country = b.ContainsKey("country") && (string)b["country"] != null ? (string)b["country"] : p.country;
+		int level = body["level"], stars = body["stars"], goalsFor = body["goalsFor"], goalsAgainst = body["goalsAgainst"];
+		string country = body.ContainsKey("country") && (string)body["country"] != null ? (string)body["country"] : p.country;
 		worldDom.Add((Now, p.id, country, goalsFor));
 		int[] best;
 		if (!p.worldDom.TryGetValue(level, out best) || stars > best[1] || (stars == best[1] && goalsFor - goalsAgainst > best[2] - best[3])) {
@@ -187,9 +187,9 @@ class Store
 		return rows;
 	}
 
-	public JsonValue TimeAttackResult(Player p, JsonValue b)
+	public JsonValue TimeAttackResult(Player p, JsonValue body)
 	{
-		int points = b["points"];
+		int points = body["points"];
 		timeAttack.Add((Now, p.id, points));
 		p.timeAttackLast = points;
 		p.timeAttackBest = Math.Max(p.timeAttackBest, points);
@@ -260,9 +260,9 @@ class Store
 		return ranking;
 	}
 
-	public JsonValue StoreAchievement(Player p, JsonValue b)
+	public JsonValue StoreAchievement(Player p, JsonValue body)
 	{
-		p.achievements[(string)b["achievement"]] = (float)b["progress"];
+		p.achievements[(string)body["achievement"]] = (float)body["progress"];
 		return new JsonObject();
 	}
 
@@ -297,11 +297,11 @@ class Store
 	}
 
 	/// <summary>Follows each player named: by player id (garteno) or by a linked service id.</summary>
-	public JsonValue Follow(Player me, JsonValue b)
+	public JsonValue Follow(Player me, JsonValue body)
 	{
-		string service = b["service"];
+		string service = body["service"];
 		JsonArray rows = new JsonArray();
-		foreach (JsonValue v in (JsonArray)b["serviceIds"]) {
+		foreach (JsonValue v in (JsonArray)body["serviceIds"]) {
 			string serviceId = v;
 			int id;
 			bool found = service == "garteno" ? int.TryParse(serviceId, out id) && players.ContainsKey(id) : accounts.TryGetValue(service + ":" + serviceId, out id);
