@@ -129,16 +129,16 @@ public class App : MonoBehaviour
             else
             {
 				// deep linking
-                IDictionary[] notification = NotificationsManager.getNotifications();
+                IDictionary[] notifications = NotificationsManager.getNotifications();
                 // Only the first pending notification is acted on. All of them are cleared
                 // afterwards, so the rest are dropped.
-                if (notification != null && notification.Length > 0)
+                if (notifications != null && notifications.Length > 0)
                 {
-                    IDictionary notif = notification[0];
-                    string str = "\nNotification\n";
+                    IDictionary notif = notifications[0];
+                    string message = "\nNotification\n";
                     foreach (DictionaryEntry e in notif)
-                        str += "  " + e.Key.ToString() + " : " + e.Value.ToString() + "\n";
-                    Debug.Log(str);
+                        message += "  " + e.Key.ToString() + " : " + e.Value.ToString() + "\n";
+                    Debug.Log(message);
 
                     // Cleared before acting, so the same deep link is not replayed on the next
                     // menu scene load.
@@ -720,7 +720,7 @@ public class App : MonoBehaviour
             // Back from match or worldDom - fade out main menus
             if (currentMenu is MainMenu)
             {
-                StartCoroutine(((MainMenu)currentMenu).tweenOut());
+                StartCoroutine(currentMenu.tweenOut());
                 while (currentMenu.tweening)
                 {
                     yield return new WaitForSeconds(0.1f);

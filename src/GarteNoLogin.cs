@@ -293,7 +293,6 @@ public class GarteNoLogin {
 			// at their defaults on the profile's fan team.
 			try {
 				FanTeam fanTeam = new FanTeam();
-				fanTeam = new FanTeam();
 				fanTeam.id = json["fanTeam"]["id"];
 				fanTeam.name = json["fanTeam"]["name"];
 				fanTeam.shortName = json["fanTeam"]["shortName"];
@@ -1147,7 +1146,7 @@ public class GarteNoLogin {
 #region achievements
 	
 	// send achievement
-	public void sendAchievementState(int playerId, string achievementName, float bootProgress) {
+	public void sendAchievementState(int playerId, string achievementName, float progress) {
 		
 		// create playerId
 		string playerIdString = playerId == 0 ? "{playerId}" : playerId.ToString();
@@ -1159,7 +1158,7 @@ public class GarteNoLogin {
 		JsonObject json = new JsonObject();
 		json.Add("playerId", playerIdString);
 		json.Add("achievement", achievementName);
-		json.Add("progress", bootProgress);
+		json.Add("progress", progress);
 		
 		// send the pending post
 		RetryingPostManager.storePendingPost(url, json);
@@ -1267,14 +1266,14 @@ public class GarteNoLogin {
 	public void sendFanChallengeTeam(int playerId, int playerTeam) {
 		string url = "/api/soccer/player/" + playerId + "/fan/team";
 		
-		JsonObject followRequest = new JsonObject();
-		followRequest.Add("playerId",playerId);
-		followRequest.Add("teamId",playerTeam);
+		JsonObject teamRequest = new JsonObject();
+		teamRequest.Add("playerId",playerId);
+		teamRequest.Add("teamId",playerTeam);
 		
 		request = new JsonRequest();
 		request.complete += parseSendFanChallengeTeamResponse;
 		request.failed += parseSendFanChallengeTeamError;
-		request.postRequest(url, followRequest);	
+		request.postRequest(url, teamRequest);	
 	}
 	
 	void parseSendFanChallengeTeamResponse(JsonValue json) {
@@ -1349,11 +1348,10 @@ public class GarteNoLogin {
 		// then it is split on commas with empties dropped. ["a", "b"] becomes {"a","b"}, and []
 		// becomes an empty array.
 		string merchandiseString = json["merchandise"].ToString().Replace("\"", string.Empty);
-		merchandiseString = merchandiseString.ToString().Replace("]", string.Empty);
-		merchandiseString = merchandiseString.ToString().Replace("[", string.Empty);
-		merchandiseString = merchandiseString.ToString().Replace(" ", string.Empty);
-		string[] merchandiseArray = merchandiseString.Split(splitSeparator, StringSplitOptions.RemoveEmptyEntries) ;
-		data.merchandise = merchandiseArray;
+		merchandiseString = merchandiseString.Replace("]", string.Empty);
+		merchandiseString = merchandiseString.Replace("[", string.Empty);
+		merchandiseString = merchandiseString.Replace(" ", string.Empty);
+		data.merchandise = merchandiseString.Split(splitSeparator, StringSplitOptions.RemoveEmptyEntries) ;
 		
 		// player data
 		JsonObject jsonPlayerData = (JsonObject)json["player"];
@@ -1361,8 +1359,7 @@ public class GarteNoLogin {
 		playerData.relegationLosses = jsonPlayerData["relegationLosses"];
 		playerData.avatar = jsonPlayerData["avatar"];
 		JsonObject jsonFanTeam = (JsonObject)jsonPlayerData["fanTeam"];
-		FanTeam fanTeam = jsonToFanTeam(jsonFanTeam);
-		playerData.fanTeam = fanTeam;
+		playerData.fanTeam = jsonToFanTeam(jsonFanTeam);
 		data.playerData = playerData;
 		
 		// league data
@@ -1509,7 +1506,7 @@ public class GarteNoLogin {
 		
 		request = new JsonRequest();
 		request.complete += parseSendFanChallengeResultResponse;
-		request.failed += parseSendFanChallegeResultError;
+		request.failed += parseSendFanChallengeResultError;
 		request.postRequest(url, json);	
 	}
 	
@@ -1528,7 +1525,7 @@ public class GarteNoLogin {
 		
 		request = new JsonRequest();
 		request.complete += parseSendFanChallengeResultResponse;
-		request.failed += parseSendFanChallegeResultError;
+		request.failed += parseSendFanChallengeResultError;
 		request.postRequest(url, json);	
 	}
 	
@@ -1567,7 +1564,7 @@ public class GarteNoLogin {
 		}
 	}
 	
-	public void parseSendFanChallegeResultError(string error) {
+	public void parseSendFanChallengeResultError(string error) {
 		if (sendFanChallengeResultFailed != null) {
 			sendFanChallengeResultFailed(error);
 		}
@@ -1753,25 +1750,25 @@ public class GarteNoLogin {
 
 
 	// convert json to fan team
-	FanTeam jsonToFanTeam(JsonObject arrayToConvert) {
+	FanTeam jsonToFanTeam(JsonObject jsonFanTeam) {
 
 		return new FanTeam() {
-			id = arrayToConvert["id"],
-			name = arrayToConvert["name"],
-			shortName = arrayToConvert["shortName"],
-			shirtPattern = arrayToConvert["shirtPattern"],
-			shirtColour1 = arrayToConvert["shirtColour1"],
-			shirtColour2 = arrayToConvert["shirtColour2"],
-			shortsColour = arrayToConvert["shortsColour"],
-			hairColour = arrayToConvert["hairColour"],
-			socksColour = arrayToConvert["socksColour"],
-			skinColour = arrayToConvert["skinColour"],
-			primaryColour = arrayToConvert["primaryColour"],
-			secondaryColour = arrayToConvert["secondaryColour"],
-			menuSkinColour = arrayToConvert["menuSkinColour"],
-			gkShirtColour = arrayToConvert["gkShirtColour"],
-			gkShortsColour = arrayToConvert["gkShortsColour"],
-			gkSocksColour = arrayToConvert["gkSocksColour"]
+			id = jsonFanTeam["id"],
+			name = jsonFanTeam["name"],
+			shortName = jsonFanTeam["shortName"],
+			shirtPattern = jsonFanTeam["shirtPattern"],
+			shirtColour1 = jsonFanTeam["shirtColour1"],
+			shirtColour2 = jsonFanTeam["shirtColour2"],
+			shortsColour = jsonFanTeam["shortsColour"],
+			hairColour = jsonFanTeam["hairColour"],
+			socksColour = jsonFanTeam["socksColour"],
+			skinColour = jsonFanTeam["skinColour"],
+			primaryColour = jsonFanTeam["primaryColour"],
+			secondaryColour = jsonFanTeam["secondaryColour"],
+			menuSkinColour = jsonFanTeam["menuSkinColour"],
+			gkShirtColour = jsonFanTeam["gkShirtColour"],
+			gkShortsColour = jsonFanTeam["gkShortsColour"],
+			gkSocksColour = jsonFanTeam["gkSocksColour"]
 		};
 	}
 }
